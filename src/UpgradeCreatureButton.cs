@@ -1,0 +1,149 @@
+using UnityEngine;
+
+/// <summary>
+/// Unit row that adds health and attack stats to the base row and hides them while locked.
+/// </summary>
+public class UpgradeCreatureButton : UpgradeButton
+{
+	[SerializeField]
+	private UISprite healthIcon;
+
+	[SerializeField]
+	private UISysFontLabel healthText;
+
+	[SerializeField]
+	private UISprite atkIcon;
+
+	[SerializeField]
+	private UISysFontLabel atkText;
+
+	public override void SetupButton(UIPanel buttonOwner, PurchaseType type, Configuration config, Definition def, int currentLevel)
+	{
+		base.SetupButton(buttonOwner, type, config, def, currentLevel);
+	}
+
+	public override void RefreshButton()
+	{
+		base.RefreshButton();
+		if (this.isLocked)
+		{
+			this.healthIcon.enabled = false;
+			this.healthText.enabled = false;
+			this.atkIcon.enabled = false;
+			this.atkText.enabled = false;
+		}
+		else
+		{
+			if (this.def.AttributeMap["upgradeIcon"] != null)
+			{
+				this.atkIcon.spriteName = this.def.GetAttributeValue("upgradeIcon");
+			}
+			// Level -1 means not yet bought; stats then come from the definition itself, not a
+			// level row.
+			if (this.currentLevel != -1)
+			{
+				// Assumes the level row exists for this level; a null row would throw on the next
+				// line.
+				ObjectLevelDefinition specificLevel = this.config.GetSpecificLevel(this.def.Key, this.currentLevel);
+				string attributeValue = specificLevel.GetAttributeValue("maxLife");
+				// A unit with no maxLife has its attack stat moved into the health slot so the row
+				// has no gap.
+				if (attributeValue == null)
+				{
+					this.healthIcon.enabled = false;
+					this.healthText.enabled = false;
+					Vector3 localPosition = this.atkIcon.transform.localPosition;
+					localPosition.x = this.healthIcon.transform.localPosition.x;
+					this.atkIcon.transform.localPosition = localPosition;
+					localPosition = this.atkText.transform.localPosition;
+					localPosition.x = this.healthText.transform.localPosition.x;
+					this.atkText.transform.localPosition = localPosition;
+				}
+				else
+				{
+					this.healthText.Text = attributeValue;
+				}
+				// A definition-chosen upgradeAttribute wins; otherwise melee damage, ranged
+				// damage, then healing, in that order.
+				if (this.def.AttributeMap["upgradeAttribute"] != null && specificLevel.GetAttributeValue((string)this.def.AttributeMap["upgradeAttribute"]) != null)
+				{
+					this.atkText.Text = specificLevel.GetAttributeValue((string)this.def.AttributeMap["upgradeAttribute"]);
+				}
+				else if (specificLevel.GetAttributeValue("attackDamage") != null)
+				{
+					this.atkText.Text = specificLevel.GetAttributeValue("attackDamage");
+				}
+				else if (specificLevel.GetAttributeValue("rangeAtkDamage") != null)
+				{
+					this.atkText.Text = specificLevel.GetAttributeValue("rangeAtkDamage");
+				}
+				else if (specificLevel.GetAttributeValue("rangeHeal") != null)
+				{
+					this.atkIcon.spriteName = "icon_heal";
+					this.atkIcon.MakePixelPerfect();
+					this.atkText.Text = specificLevel.GetAttributeValue("rangeHeal");
+				}
+				else
+				{
+					this.atkIcon.enabled = false;
+					this.atkText.enabled = false;
+				}
+			}
+			else
+			{
+				if (this.def.AttributeMap["maxLife"] != null)
+				{
+					string attributeValue2 = this.def.GetAttributeValue("maxLife");
+					this.healthText.Text = attributeValue2;
+				}
+				else
+				{
+					this.healthIcon.enabled = false;
+					this.healthText.enabled = false;
+					Vector3 localPosition2 = this.atkIcon.transform.localPosition;
+					localPosition2.x = this.healthIcon.transform.localPosition.x;
+					this.atkIcon.transform.localPosition = localPosition2;
+					localPosition2 = this.atkText.transform.localPosition;
+					localPosition2.x = this.healthText.transform.localPosition.x;
+					this.atkText.transform.localPosition = localPosition2;
+				}
+				if (this.def.AttributeMap["attackDamage"] != null)
+				{
+					this.atkText.Text = this.def.GetAttributeValue("attackDamage");
+				}
+				else if (this.def.AttributeMap["rangeAtkDamage"] != null)
+				{
+					this.atkText.Text = this.def.GetAttributeValue("rangeAtkDamage");
+				}
+				else if (this.def.AttributeMap["damage"] != null)
+				{
+					this.atkText.Text = this.def.GetAttributeValue("damage");
+				}
+				else
+				{
+					this.atkIcon.enabled = false;
+					this.atkText.enabled = false;
+				}
+			}
+			UISprite uISprite = null;
+			UISysFontLabel uISysFontLabel = null;
+			// These are Unity object truth tests on the component references, not on enabled; the
+			// stat left alone is centred at x -40 (icon) and 20 (text).
+			if (!this.atkIcon)
+			{
+				uISprite = this.healthIcon;
+				uISysFontLabel = this.healthText;
+			}
+			else if (!this.healthIcon)
+			{
+				uISprite = this.atkIcon;
+				uISysFontLabel = this.atkText;
+			}
+			if (uISprite != null && uISysFontLabel != null)
+			{
+				uISprite.transform.localPosition = new Vector3(-40f, uISprite.transform.localPosition.y, uISprite.transform.localPosition.z);
+				uISysFontLabel.transform.localPosition = new Vector3(20f, uISysFontLabel.transform.localPosition.y, uISysFontLabel.transform.localPosition.z);
+			}
+		}
+	}
+}
