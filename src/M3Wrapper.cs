@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Muneris;
 using Muneris.AppEvent;
-using Muneris.InAppPurchase;
 using Muneris.Takeover;
 using Muneris.BannerAd;
 using Muneris.VirtualStore;

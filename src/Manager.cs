@@ -1,5 +1,4 @@
 using UnityEngine;
-using Muneris.Unity;
 using System;
 using System.Collections.Generic;
 using Muneris;

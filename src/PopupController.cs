@@ -10,6 +10,15 @@ public class PopupController : MonoBehaviour
     /// </summary>
     public const string KEY_OK_BTN_LABEL = "OKButtonLabel";
 
+    /// <summary>
+    /// Local z of a popup's parts: the window, its texts and image, the image background (behind
+    /// the image) and its buttons.
+    /// </summary>
+    public const float WINDOW_POSITION_Z = -1f;
+    public const float WINDOW_MESSAGE_POSITION_Z = -3f;
+    public const float WINDOW_MESSAGE_BACKGROUND_Z = -2f;
+    public const float WINDOW_PARENT_POSITION_Z = 0f;
+
     #region public fields
 
     /// <summary>

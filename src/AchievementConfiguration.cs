@@ -1,0 +1,2 @@
+public class AchievementConfiguration : Configuration {
+}

@@ -1,0 +1,2 @@
+public class LevelConfiguration : Configuration {
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Answer passed to a popup's handler.
+/// </summary>
+public enum PopupResponse {
+	FinishShow,
+	FinishHide,
+	Confirm,
+	Cancel,
+	Close,
+	OK,
+	Timesup
+}
