@@ -49,4 +49,18 @@ public class Configuration : MonoBehaviour {
 		}
 		return (ObjectLevelDefinition)def.LevelArray[level - 1];
 	}
+
+	/// <summary>
+	/// Keys of the definitions whose attribute has that value, in file order; all keys for a null
+	/// attribute.
+	/// </summary>
+	public List<string> GetKeys(string attribute, string value) {
+		List<string> keys = new List<string>();
+		foreach (Definition def in Definitions) {
+			if (attribute == null || def.GetAttributeValue(attribute) == value) {
+				keys.Add(def.Key);
+			}
+		}
+		return keys;
+	}
 }

@@ -19,6 +19,19 @@ public class DungeonConfiguration : Configuration {
 		return count;
 	}
 
+	public int GetTotalStages(int dungeon) {
+		Definition def = getDungeonSetting(dungeon);
+		return def == null || def.ChildObjectMap[KEY_LEVEL_CONFIG] == null ? 0 : ((Definition)def.ChildObjectMap[KEY_LEVEL_CONFIG]).AttributeMap.Count;
+	}
+
+	/// <summary>
+	/// The map position of each stage of a dungeon: child "pointPositions", attributes "1".."N" = "x,y".
+	/// </summary>
+	public Definition GetStagePointDefinition(int dungeon) {
+		Definition def = getDungeonSetting(dungeon);
+		return def == null ? null : (Definition)def.ChildObjectMap["pointPositions"];
+	}
+
 	public Definition getDungeonSetting(int dungeon) {
 		return GetDefinitionByInternalKey(dungeon.ToString());
 	}

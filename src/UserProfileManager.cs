@@ -8,6 +8,7 @@ public class UserProfileManager : MonoBehaviour {
 	public const string KEY_SELECTED_HERO = "SelectedHero";
 	public const string KEY_SFX_VOLUME = "SoundEffectVolume";
 	public const string KEY_BGM_VOLUME = "BackgroundMusicVolume";
+	public const string KEY_RATING = "RatingPopupPercentage";
 	public const string KEY_PAIR_PREFIX = "KeyPair.";
 	public const string DEFAULT_HERO = "Hero1";
 
@@ -46,6 +47,14 @@ public class UserProfileManager : MonoBehaviour {
 		set { PlayerPrefs.SetFloat(KEY_BGM_VOLUME, value); }
 	}
 
+	/// <summary>
+	/// Chance of the rate-the-app prompt; 0 turns it off for good.
+	/// </summary>
+	public float RatingPopupPercentage {
+		get { return PlayerPrefs.GetFloat(KEY_RATING, 1f); }
+		set { PlayerPrefs.SetFloat(KEY_RATING, value); }
+	}
+
 	void Awake() {
 		isPassedTutorial = PlayerPrefs.GetInt("isPassedTutorial", 0) == 1;
 		isWatchedOpening = PlayerPrefs.GetInt("isWatchedOpening", 0) == 1;
@@ -72,6 +81,13 @@ public class UserProfileManager : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// Drops a bonus stage's preset by reading the saved slot into the same profile again.
+	/// </summary>
+	public void ReloadUserProfile() {
+		GetSelectedProfile().Load();
+	}
+
+	/// <summary>
 	/// Writes the slot of that hero with its starting values.
 	/// </summary>
 	public void RestoreDefaultProfile(string heroKey) {
@@ -88,6 +104,7 @@ public class UserProfileManager : MonoBehaviour {
 		PlayerPrefs.SetString(KEY_SELECTED_HERO, DEFAULT_HERO);
 		PlayerPrefs.SetFloat(KEY_SFX_VOLUME, 1f);
 		PlayerPrefs.SetFloat(KEY_BGM_VOLUME, 1f);
+		PlayerPrefs.SetFloat(KEY_RATING, 1f);
 		isPassedTutorial = false;
 		isWatchedOpening = false;
 		SaveFlags();

@@ -361,7 +361,7 @@ namespace UnityEngine
 		}
 
 		// ================= messages =================
-		static readonly Dictionary<Tuple<Type, string, Type>, MethodInfo> methodCache = new Dictionary<Tuple<Type, string, Type>, MethodInfo>();
+		static readonly Dictionary<(Type, string, Type, bool), MethodInfo> methodCache = new Dictionary<(Type, string, Type, bool), MethodInfo>();
 
 		/// <summary>
 		/// Method by name on the most-derived type walking up to MonoBehaviour, any visibility, with 0 or 1 parameter
@@ -369,7 +369,7 @@ namespace UnityEngine
 		/// </summary>
 		internal static MethodInfo FindMethod(Type type, string name, Type argType, bool engine)
 		{
-			Tuple<Type, string, Type> key = Tuple.Create(type, engine ? name + "\0" : name, argType);
+			var key = (type, name, argType, engine);
 			if (engine) argType = argType ?? typeof(void);
 			MethodInfo found;
 			if (methodCache.TryGetValue(key, out found)) return found;
@@ -427,6 +427,8 @@ namespace UnityEngine
 		internal static bool Deliver(GameObject go, string name, object arg, bool engine = false)
 		{
 			if (go == null || !go.Live) return false;
+			Type at = arg == null ? null : arg.GetType();
+			if (!go.components.Exists(c => c is MonoBehaviour && FindMethod(c.GetType(), name, at, engine) != null)) return false;
 			bool any = false;
 			foreach (Component c in go.components.ToArray())
 				if (!c.destroyed && c is MonoBehaviour) any |= Call(c, name, arg, engine);
