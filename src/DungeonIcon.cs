@@ -1,5 +1,4 @@
 using System;
-using LI.Hutong;
 using UnityEngine;
 
 /// <summary>

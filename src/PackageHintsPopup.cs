@@ -192,12 +192,12 @@ public class PackageHintsPopup : PopupController
 		if(pDef.AttributeMap["NotEnoughAmount"] != null)
 		{
 			var notEnoughAmount = int.Parse((string)pDef.AttributeMap["NotEnoughAmount"]);
-			// BuyUnit is parsed case-sensitively; any unit other than Coin uses the gem package
+			// BuyUnit is parsed case-sensitively; any unit other than Coins uses the gem package
 			// list.
 			var unit = (BuyUnit) System.Enum.Parse(typeof(BuyUnit),(string)pDef.AttributeMap["BuyUnit"]);
 			List<Definition> packageList = new List<Definition>();
 			
-			if(unit == BuyUnit.Coin)
+			if(unit == BuyUnit.Coins)
 			{
 				packageList = Manager.PackageConfig.GetCoinPackageList().ArrayToList();
 			}

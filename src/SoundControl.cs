@@ -11,7 +11,50 @@ public class SoundControl : MonoBehaviour {
 		Warning
 	}
 
+	public enum IngameSFX {
+		Upgrade
+	}
+
 	public AudioClip[] commonSFX = new AudioClip[0];
+
+	/// <summary>
+	/// Sounds by index: 0 win, 1 lose, 8 level up, 9.. the heroes' voices.
+	/// </summary>
+	public AudioClip[] sfx = new AudioClip[0];
+	public AudioClip[] ingameSFX = new AudioClip[0];
+
+	private AudioSource bgmSource;
+
+	/// <summary>
+	/// The looping music source, made on first use.
+	/// </summary>
+	public AudioSource BgmSource {
+		get {
+			if (bgmSource == null) {
+				bgmSource = gameObject.AddComponent<AudioSource>();
+				bgmSource.loop = true;
+				bgmSource.playOnAwake = false;
+			}
+			return bgmSource;
+		}
+	}
+
+	/// <summary>
+	/// The music clip playing, or last played; null before any.
+	/// </summary>
+	public AudioClip BgmSound {
+		get { return BgmSource.clip; }
+	}
+
+	/// <summary>
+	/// Plays the music again from its start at that volume, so the player hears the new level.
+	/// </summary>
+	public void PlayBGMWithVolume(float volume) {
+		BgmSource.volume = volume;
+		if (BgmSource.clip != null) {
+			BgmSource.Play();
+		}
+	}
 
 	public void PlayCommonSFX(CommonSFX sfx) {
 		PlayCommonSFX(sfx, Manager.UserProfileManager.SoundEffectVolume);
@@ -25,5 +68,36 @@ public class SoundControl : MonoBehaviour {
 			source.Play();
 			Destroy(source, source.clip.length);
 		}
+	}
+
+	public AudioSource PlaySFX(int index) {
+		return PlaySFX(index, false);
+	}
+
+	/// <summary>
+	/// Plays the sound on an object of its own, which goes when the sound ends unless it loops;
+	/// null when the bank has no such sound.
+	/// </summary>
+	public AudioSource PlaySFX(int index, bool loop) {
+		return Play(index < sfx.Length ? sfx[index] : null, loop);
+	}
+
+	public AudioSource PlaySFX(IngameSFX sound) {
+		return Play((int)sound < ingameSFX.Length ? ingameSFX[(int)sound] : null, false);
+	}
+
+	private AudioSource Play(AudioClip clip, bool loop) {
+		if (clip == null) {
+			return null;
+		}
+		AudioSource source = new GameObject(clip.name).AddComponent<AudioSource>();
+		source.clip = clip;
+		source.loop = loop;
+		source.volume = Manager.UserProfileManager.SoundEffectVolume;
+		source.Play();
+		if (!loop) {
+			Destroy(source.gameObject, clip.length);
+		}
+		return source;
 	}
 }

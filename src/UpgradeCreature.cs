@@ -1,4 +1,3 @@
-using ex2D.plane;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

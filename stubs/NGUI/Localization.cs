@@ -31,6 +31,8 @@ public class Localization : MonoBehaviour
                 DontDestroyOnLoad(go);
                 Localization created = go.AddComponent<Localization>();
                 created.mCreated = true;
+                // The languages a scene's Localization would be given: every file under Resources/Localization.
+                created.languages = Resources.LoadAll<TextAsset>("Localization");
                 mInstance = created;
             }
             return mInstance;

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): assets (TextAsset, Texture, Material, Shader, AudioClip), Resources, WWW.
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -141,7 +142,7 @@ namespace UnityEngine
 			List<Object> r = new List<Object>();
 			string dir = Path.Combine(Root, path);
 			if (Directory.Exists(dir))
-				foreach (string f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
+				foreach (string f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
 				{
 					string rel = Path.GetRelativePath(Root, f).Replace('\\', '/');
 					Object o = Load(rel.Substring(0, rel.Length - Path.GetExtension(rel).Length), type);

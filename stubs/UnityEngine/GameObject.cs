@@ -75,6 +75,10 @@ namespace UnityEngine
 				foreach (Type req in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
 					if (req != null && !req.IsAbstract && GetComponent(req) == null) AddComponent(req);
 			Component c = (Component)Activator.CreateInstance(type, true);
+			// As Unity's serializer does, null serialized lists and arrays start empty.
+			foreach (System.Reflection.FieldInfo f in Serialization.SerializedFields(type))
+				if (f.GetValue(c) == null && (f.FieldType.IsArray || f.FieldType.IsGenericType))
+					f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
 			Attach(c);
 			if (Live) Player.Wake(c);
 			return c;

@@ -129,25 +129,50 @@ namespace UnityEngine
 		public static void ApplicationPause(bool paused) { SendToAll("OnApplicationPause", paused); }
 
 		/// <summary>
-		/// Creates an active root object with a T whose null serialized GameObject/Component fields are first filled with blank
-		/// child objects named after the fields (before Awake runs).
+		/// Creates a root object with a T whose null serialized GameObject/Component fields are first filled with blank
+		/// child objects named after the fields (before Awake runs), and so on for the blank children's own components,
+		/// three levels deep; active unless asked otherwise.
 		/// </summary>
-		public static T Create<T>(string name) where T : Component
+		public static T Create<T>(string name, bool active = true) where T : Component
 		{
 			GameObject go = new GameObject(name, true, false);
 			T c = go.AddComponent<T>();
+			Fill(c, 3);
+			go.SetActive(active);
+			return c;
+		}
+		static void Fill(Component c, int depth)
+		{
+			if (depth == 0) return;
 			foreach (FieldInfo f in Serialization.SerializedFields(c.GetType()))
 			{
 				Type ft = f.FieldType;
 				if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
 				if ((Object)f.GetValue(c) != null) continue;
 				GameObject child = new GameObject(f.Name);
-				child.transform.SetParent(go.transform, false);
-				object v = ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)(child.GetComponent(ft) ?? child.AddComponent(ft));
-				f.SetValue(c, v);
+				child.transform.SetParent(c.transform, false);
+				Component added = ft == typeof(GameObject) || ft == typeof(Transform) ? null : child.GetComponent(ft) ?? child.AddComponent(ft);
+				f.SetValue(c, ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)added);
+				if (added != null) Fill(added, depth - 1);
 			}
-			go.SetActive(true);
-			return c;
+		}
+
+		/// <summary>
+		/// Takes a root object that never woke out of the scene and makes it an active prefab asset: no lifecycle, not
+		/// found by Find; Instantiate makes live clones of it.
+		/// </summary>
+		public static T Prefab<T>(T component) where T : Component
+		{
+			ToTemplate(component.gameObject);
+			component.gameObject.SetActive(true);
+			return component;
+		}
+		static void ToTemplate(GameObject go)
+		{
+			go.inScene = false;
+			objects.Remove(go);
+			foreach (Component c in go.components) Unregister(c);
+			foreach (Transform t in go.transform.children) ToTemplate(t.gameObject);
 		}
 
 		/// <summary>Names a layer for LayerMask.NameToLayer/LayerToName (built-in names are preset; user layers are 8..31).</summary>

@@ -1,0 +1,9 @@
+/// <summary>
+/// Tabs of the loadout screen; the names complete the "txt_Select" title keys.
+/// </summary>
+public enum SelectionTab {
+	Ally,
+	Skill,
+	Item,
+	PVPItem
+}

@@ -1,0 +1,110 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// What the menu scenes hold, built through the host API: popup prefabs and the upgrade tabs.
+/// </summary>
+static class MenuScene {
+	public static void Set(object target, string field, object value) {
+		for (Type t = target.GetType(); t != null; t = t.BaseType) {
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) {
+				f.SetValue(target, value);
+				return;
+			}
+		}
+		throw new ArgumentException(field);
+	}
+
+	public static T Get<T>(object target, string field) {
+		for (Type t = target.GetType(); t != null; t = t.BaseType) {
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) {
+				return (T)f.GetValue(target);
+			}
+		}
+		throw new ArgumentException(field);
+	}
+
+	/// <summary>
+	/// A popup prefab whose OK, Cancel and Close buttons answer through PopupConfirm/PopupCancel.
+	/// </summary>
+	public static T Popup<T>(PopupType type) where T : PopupController {
+		T popup = Player.Create<T>(typeof(T).Name, false);
+		popup.gameObject.AddComponent<UIPanel>();
+		popup.gameObject.AddComponent<BoxCollider>();
+		foreach (string button in new string[] { "okButton", "closeButton" }) {
+			Transform child = popup.transform.Find(button);
+			if (child != null && button == "okButton") child.gameObject.AddComponent<PopupConfirm>().popController = popup;
+			if (child != null && button == "closeButton") child.gameObject.AddComponent<PopupCancel>().popController = popup;
+		}
+		if (popup.GetType().GetField("popupType", BindingFlags.Instance | BindingFlags.NonPublic) != null) Set(popup, "popupType", type);
+		return Player.Prefab(popup);
+	}
+
+	/// <summary>
+	/// A scene's PopupRoot with the given popup prefabs and a camera.
+	/// </summary>
+	public static void PopupRoot(params PopupController[] popups) {
+		GameObject root = new GameObject("PopupRoot");
+		new GameObject("Camera").transform.parent = root.transform;
+		root.transform.Find("Camera").gameObject.AddComponent<Camera>();
+		root.AddComponent<PopupRoot>().preloadPopupList = popups;
+	}
+
+	public static void MenuPopups() {
+		PopupRoot(Popup<MessagePopup>(PopupType.Message), Popup<UpgradePopup>(PopupType.Upgrade),
+			Popup<PackageHintsPopup>((PopupType)18), Popup<ShopPopup>(PopupType.Shop));
+	}
+
+	/// <summary>
+	/// A prefab row whose child "button" holds the row's upgrade button.
+	/// </summary>
+	public static GameObject Row<B>() where B : UpgradeButton {
+		GameObject row = new GameObject(typeof(B).Name);
+		row.SetActive(false);
+		B button = Player.Create<B>("button", false);
+		button.transform.parent = row.transform;
+		button.gameObject.SetActive(true);
+		return Player.Prefab(row.transform).gameObject;
+	}
+
+	/// <summary>
+	/// The upgrade screen's tab host with its four tabs, their row prefabs set.
+	/// </summary>
+	public static UITabHost UpgradeTabs() {
+		UITabHost host = new GameObject("Tabs").AddComponent<UITabHost>();
+		host.tabs = new UITabController[] {
+			Tab<UpgradeHero>(host, "upgardeHeroItem", Row<UpgradeHeroButton>(), "upgradeSPItem", Row<UpgradeSPButton>()),
+			Tab<UpgradeCreature>(host, "upgardeHeroItem", Row<UpgradeHeroButton>(), "upgradeCreatureItem", Row<UpgradeCreatureButton>()),
+			Tab<UpgradeSupport>(host, "upgradeCreatureItem", Row<UpgradeCreatureButton>(), "upgradeSupportItem", Row<UpgradeSupportButton>()),
+			Tab<UpgradeItem>(host, "upgradeItem", Row<UpgradeItemButton>())
+		};
+		return host;
+	}
+
+	static T Tab<T>(UITabHost host, params object[] prefabs) where T : UITabController {
+		T tab = Player.Create<T>(typeof(T).Name, false);
+		tab.gameObject.AddComponent<UIButton>();
+		tab.transform.parent = host.transform;
+		Set(tab, "tabHost", host);
+		for (int i = 0; i < prefabs.Length; i += 2) {
+			Set(tab, (string)prefabs[i], prefabs[i + 1]);
+		}
+		tab.gameObject.SetActive(true);
+		return tab;
+	}
+
+	/// <summary>
+	/// The row button of an entry, by the row name "type_key".
+	/// </summary>
+	public static UpgradeButton RowOf(UITabHost host, PurchaseType type, string key) {
+		foreach (UpgradeButton button in host.GetComponentsInChildren<UpgradeButton>(true)) {
+			if (button.transform.parent.name == type + "_" + key) {
+				return button;
+			}
+		}
+		return null;
+	}
+}

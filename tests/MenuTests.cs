@@ -1,0 +1,143 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class UpgradeTests {
+	private UITabHost tabs;
+	private UserProfile profile;
+
+	public UpgradeTests() {
+		Boot.Start();
+		Player.RegisterScene("Upgrade", () => { MenuScene.MenuPopups(); tabs = MenuScene.UpgradeTabs(); });
+		Boot.LoadScene(Scene.UpgradeMenu);
+		profile = Manager.UserProfileManager.GetSelectedProfile();
+	}
+
+	private static string Label(UpgradeButton row, string field) {
+		return MenuScene.Get<UISysFontLabel>(row, field).Text;
+	}
+
+	private PopupController Confirm(UpgradeButton row) {
+		Player.Tap(row.gameObject);
+		Player.Run(0.5f);
+		PopupController popup = Manager.PopupManager.GetPopupByType(PopupType.Upgrade);
+		popup.ConfirmPressed();
+		Player.Run(0.5f);
+		return popup;
+	}
+
+	[Fact]
+	public void TabsBuildOneRowPerEntryWithLevelPriceLockAndMax() {
+		UpgradeButton hero = MenuScene.RowOf(tabs, PurchaseType.Hero, "Hero1");
+		Assert.Equal("Lv. 1", Label(hero, "levelLabel"));
+		Assert.Equal("200", Label(hero, "buyAmountLabel"));
+		Assert.Equal("Locked", Label(MenuScene.RowOf(tabs, PurchaseType.SpecialSkill, "SP13"), "buyAmountLabel"));
+
+		tabs.SelectTab(tabs.tabs[1]);
+		Assert.Equal("Lv. 1", Label(MenuScene.RowOf(tabs, PurchaseType.Unit, "G01"), "levelLabel"));
+		Assert.Equal("1", profile.AllArmyLevel["G01"].LevelNum);
+		Assert.Equal("-1", profile.AllArmyLevel["G03"].LevelNum);
+		Assert.Equal("Buy", Label(MenuScene.RowOf(tabs, PurchaseType.Unit, "G02"), "buttonLabel"));
+
+		tabs.SelectTab(tabs.tabs[2]);
+		Assert.Equal("Buy", Label(MenuScene.RowOf(tabs, PurchaseType.Support, "summonSlotLimit"), "buttonLabel"));
+
+		profile.HeroLevel = 5;
+		Boot.LoadScene(Scene.UpgradeMenu);
+		Assert.Equal("Max", Label(MenuScene.RowOf(tabs, PurchaseType.Hero, "Hero1"), "buyAmountLabel"));
+	}
+
+	[Fact]
+	public void UpgradeTakesTheRowPriceRaisesTheLevelAndSaves() {
+		UpgradeButton hero = MenuScene.RowOf(tabs, PurchaseType.Hero, "Hero1");
+		Confirm(hero);
+
+		Assert.Equal(300, profile.Coins);
+		Assert.Equal(2, PlayerPrefs.GetInt("Hero1.HeroLevel"));
+		Assert.Equal(300, PlayerPrefs.GetInt("Hero1.Coins"));
+		Assert.Equal("Lv. 2", Label(hero, "levelLabel"));
+		Assert.Equal(1, PlayerPrefs.GetInt("1stUpgradeHero"));
+		Assert.Contains(Muneris.AppEvent.AppEvents.Reported, r => r.Name == "[PVE] Upgrade Hero");
+	}
+
+	[Fact]
+	public void BuyingAnUnownedUnitTakesItsUnlockPriceInItsCurrency() {
+		profile.Coins = 60;
+		tabs.SelectTab(tabs.tabs[1]);
+		Confirm(MenuScene.RowOf(tabs, PurchaseType.Unit, "G03"));
+		Assert.Equal(10, profile.Coins);
+		Assert.Equal("1", profile.AllArmyLevel["G03"].LevelNum);
+		Assert.Contains("G03:1", PlayerPrefs.GetString("Hero1.AllArmyLevel"));
+	}
+
+	[Fact]
+	public void LockedAndMaxedRowsOpenNothing() {
+		Player.Tap(MenuScene.RowOf(tabs, PurchaseType.SpecialSkill, "SP13").gameObject);
+		profile.HeroLevel = 5;
+		Boot.LoadScene(Scene.UpgradeMenu);
+		Player.Tap(MenuScene.RowOf(tabs, PurchaseType.Hero, "Hero1").gameObject);
+		Player.Run(0.5f);
+		Assert.False(Manager.PopupManager.IsShowing);
+		Assert.False(Manager.UpgradeManager.Upgrade(PurchaseType.Hero, Manager.ArmyUnitConfig, "Hero1"));
+		Assert.Equal(500, profile.Coins);
+	}
+
+	[Fact]
+	public void ShortOfCashTakesNothingAndOffersTheClosestPackageAndTheSixth() {
+		profile.Coins = 50;
+		Confirm(MenuScene.RowOf(tabs, PurchaseType.Hero, "Hero1"));
+
+		Assert.Equal(50, profile.Coins);
+		Assert.Equal(1, profile.HeroLevel);
+		PopupController hints = Manager.PopupManager.GetPopupByType((PopupType)18);
+		Assert.Equal("pack_coins_1", MenuScene.Get<string>(MenuScene.Get<ShopPackage>(hints, "shopPackage"), "packageKey"));
+		Assert.Equal("pack_coins_6", MenuScene.Get<string>(MenuScene.Get<ShopPackage>(hints, "randomPackage"), "packageKey"));
+	}
+
+	[Fact]
+	public void BuyingAnItemTakesItsPriceAndAddsOne() {
+		tabs.SelectTab(tabs.tabs[3]);
+		UpgradeButton potion = MenuScene.RowOf(tabs, PurchaseType.Item, "RI01");
+		Confirm(potion);
+		Assert.Equal(5, profile.Gems);
+		Assert.Equal(1, profile.InGameItemQty["RI01"]);
+		Assert.Equal("x 1", ((UpgradeItemButton)potion).qtyText.Text);
+
+		profile.Gems = 2;
+		Assert.False(Manager.UpgradeManager.PurchaseItem("RI01"));
+		Assert.Equal(1, profile.InGameItemQty["RI01"]);
+	}
+
+	[Fact]
+	public void IconShowsTheEntryDescription() {
+		MenuScene.RowOf(tabs, PurchaseType.Hero, "Hero1").OnClickIcon();
+		Player.Run(0.5f);
+		PopupController popup = Manager.PopupManager.GetPopupByType(PopupType.Message);
+		Assert.Equal(Localization.instance.Get("txt_Hero1"), popup.transform.Find("title").GetComponent<UISysFontLabel>().Text);
+	}
+}
+
+public class ShopTests {
+	[Fact]
+	public void ShopRingsTheGemPacksBesideTheLimitedOfferCountingDown() {
+		Boot.Start();
+		Player.RegisterScene("Upgrade", () => MenuScene.MenuPopups());
+		Boot.LoadScene(Scene.UpgradeMenu);
+
+		ShopPopup shop = (ShopPopup)Manager.PopupManager.ShowPopup(PopupType.Shop, null, null, null);
+		shop.SetupPackage(BuyUnit.Gems);
+		Player.Run(1.5f);
+
+		Transform ring = MenuScene.Get<Transform>(shop, "package");
+		Assert.Equal(6, ring.childCount);
+		Assert.Equal(new Vector3(0f, 200f, 1f), ring.GetChild(0).localPosition);
+		Assert.Equal("pack_gems_2", MenuScene.Get<string>(ring.GetChild(1).GetComponent<ShopPackage>(), "packageKey"));
+		Assert.Equal(-116f, ring.parent.localPosition.x);
+		SpecialPackageSlot slot = MenuScene.Get<SpecialPackageSlot>(shop, "spPackageSlot");
+		Assert.StartsWith("23:59:5", MenuScene.Get<UISysFontLabel>(slot, "timeLeft").Text);
+		Assert.False(MenuScene.Get<UISprite>(shop, "freeCoinsBtn").enabled);
+
+		shop.FreeGemPressed();
+		Assert.Contains(Muneris.AppEvent.AppEvents.Reported, r => r.Name == "offers");
+	}
+}
