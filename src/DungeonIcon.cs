@@ -100,7 +100,7 @@ public class DungeonIcon : MonoBehaviour
 
     public void ConfirmBuy(PopupResponse response)
     {
-        if (response == PopupResponse.OK)
+        if (response == PopupResponse.Confirm)
         {
             // After a confirmed purchase the icon is redrawn as selected and re-reads the unlock
             // state.

@@ -7,6 +7,5 @@ public enum PopupResponse {
 	Confirm,
 	Cancel,
 	Close,
-	OK,
 	Timesup
 }

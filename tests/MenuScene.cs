@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -15,6 +16,15 @@ static class MenuScene {
 			}
 		}
 		throw new ArgumentException(field);
+	}
+
+	/// <summary>
+	/// Sets a field that Player.Create filled with a blank child, and removes that child.
+	/// </summary>
+	public static void Replace(Component target, string field, object value) {
+		UnityEngine.Object blank = Get<UnityEngine.Object>(target, field);
+		Set(target, field, value);
+		UnityEngine.Object.DestroyImmediate(blank is Component ? ((Component)blank).gameObject : blank);
 	}
 
 	public static T Get<T>(object target, string field) {
@@ -106,5 +116,42 @@ static class MenuScene {
 			}
 		}
 		return null;
+	}
+}
+
+static class SelectScene {
+	static T Prefab<T>(string name) where T : Component {
+		T c = Player.Create<T>(name, false);
+		return Player.Prefab(c);
+	}
+
+	/// <summary>
+	/// The loadout screen: slots, the scroll and slide tables of choices, the info panel and the
+	/// hero presentation, its controller last so the slots start first.
+	/// </summary>
+	public static SelectionController Build() {
+		Slot slot = Player.Create<Slot>("Slot", false);
+		MenuScene.Get<GameObject>(slot, "slotButton").AddComponent<UIButtonEventDispatcher>();
+		SlotController slots = Player.Create<SlotController>("Slots", false);
+		MenuScene.Replace(slots, "slotPrefab", Player.Prefab(slot));
+		slots.gameObject.SetActive(true);
+		SelectionController controller = Player.Create<SelectionController>("Selection", false);
+		MenuScene.Replace(controller, "slotController", slots);
+		foreach (string table in new string[] { "scrollTableController", "slideTableController" }) {
+			SelectTableController tables = MenuScene.Get<SelectTableController>(controller, table);
+			tables.gameObject.AddComponent<UIPanel>();
+			MenuScene.Replace(tables, "cellPrefab", Prefab<SelectTableCell>("Cell"));
+		}
+		SelectionMenu menu = Player.Create<SelectionMenu>("Menu", false);
+		Transform random = new GameObject("Random").transform;
+		random.parent = menu.transform;
+		MenuScene.Get<UISprite>(menu, "randonIcon").transform.parent = random;
+		menu.gameObject.SetActive(true);
+		controller.gameObject.SetActive(true);
+		return controller;
+	}
+
+	public static List<SelectTableCell> Cells(SelectionController controller) {
+		return new List<SelectTableCell>(MenuScene.Get<SelectTableController>(controller, "tableController").GetComponentsInChildren<SelectTableCell>());
 	}
 }

@@ -141,3 +141,145 @@ public class ShopTests {
 		Assert.Contains(Muneris.AppEvent.AppEvents.Reported, r => r.Name == "offers");
 	}
 }
+
+public class SelectionTests {
+	private SelectionController controller;
+	private UserProfile profile;
+
+	public SelectionTests() {
+		Boot.Start();
+		profile = Manager.UserProfileManager.GetSelectedProfile();
+		profile.SetLevel(Manager.ArmyUnitConfig, "G01", 1);
+		profile.SetLevel(Manager.ArmyUnitConfig, "G02", 1);
+		profile.SetLevel(Manager.SpConfig, "SP11", 1);
+		Player.RegisterScene("SelectMenu", () => { controller = SelectScene.Build(); });
+		Player.RegisterScene("InGame", () => { });
+	}
+
+	private void Next() {
+		Player.Tap(MenuScene.Get<UIButtonEventDispatcher>(controller, "nextButtonDispatcher").gameObject);
+		Player.Frame();
+	}
+
+	[Fact]
+	public void PickedAlliesSkillsAndItemsAreSavedAndTheBattleFollows() {
+		Boot.LoadScene(Scene.SelectionMenu);
+		List<SelectTableCell> cells = SelectScene.Cells(controller);
+		Assert.Equal(new[] { "G01", "G02" }, cells.ConvertAll(c => c.Def.Key));
+		Player.Tap(cells[1].gameObject);
+		Player.Tap(cells[1].gameObject);
+		Player.Tap(cells[0].gameObject);
+		Next();
+		Assert.Equal("G02,G01", PlayerPrefs.GetString("Hero1.SelectedArmy"));
+		Assert.Equal(new[] { "G02", "G01", "Lock", "Lock", "Lock" }, profile.SelectedSummonArmy);
+
+		Player.Tap(SelectScene.Cells(controller)[0].gameObject);
+		Next();
+		Assert.Equal("SP11", PlayerPrefs.GetString("Hero1.SelectedSP"));
+		Player.Tap(SelectScene.Cells(controller)[1].gameObject);
+		Next();
+		Assert.Equal("BI02", PlayerPrefs.GetString("Hero1.ActivatedItem"));
+		Assert.True(Player.RunUntil(() => Application.loadedLevelName == "InGame", 5f));
+		Assert.Empty(Player.Exceptions);
+	}
+
+	[Fact]
+	public void ASlotClickedEmptyFreesItsCell_BackSavesAndLeavesFromTheFirstTab() {
+		profile.SelectedArmy = new List<string> { "G01" };
+		Boot.LoadScene(Scene.SelectionMenu);
+		Slot first = MenuScene.Get<SlotController>(controller, "slotController").slotList[0];
+		Assert.Equal("G01", first.Def.Key);
+		Player.Tap(MenuScene.Get<GameObject>(first, "slotButton"));
+		Assert.Null(first.Def);
+		Assert.False(SelectScene.Cells(controller)[0].selectInSlot);
+
+		Player.Tap(MenuScene.Get<UIButtonEventDispatcher>(controller, "backButtonDispatcher").gameObject);
+		Assert.Equal("", PlayerPrefs.GetString("Hero1.SelectedArmy"));
+		Assert.True(Player.RunUntil(() => Application.loadedLevelName == "Upgrade", 5f));
+	}
+
+	[Fact]
+	public void ABonusStageLoadsItsPresetLocksItsTabsAndKeepsTheSavedProgress() {
+		profile.SaveUserProfile();
+		Boot.LoadScene(Scene.MapSelection);
+		profile.LoadPresetUserProfile(-10, 1);
+		Boot.LoadScene(Scene.SelectionMenu);
+
+		Assert.Equal("icon_A02", MenuScene.Get<UISprite>(Object.FindObjectOfType<SelectionMenu>(), "heroIcon").spriteName);
+		List<Slot> slots = MenuScene.Get<SlotController>(controller, "slotController").slotList;
+		Assert.Equal(new[] { "G01", "G02" }, slots.ConvertAll(s => s.Def.Key));
+		Assert.False(slots[0].clickable);
+		Next();
+		Assert.Equal("", PlayerPrefs.GetString("Hero1.SelectedArmy"));
+		Assert.Equal(1, PlayerPrefs.GetInt("Hero1.CurrentDungeon"));
+
+		Assert.Empty(Player.Exceptions);
+		Manager.UserProfileManager.ReloadUserProfile();
+		Assert.Equal("Hero1", profile.IngameHeroKey);
+		Assert.Empty(profile.SelectedArmy);
+	}
+}
+
+public class MenuPopupTests {
+	public MenuPopupTests() {
+		Boot.Start();
+	}
+
+	[Fact]
+	public void ALockedDungeonIsUnlockedOnlyAfterPaying() {
+		DungeonIcon icon = null;
+		Player.RegisterScene("Map", () => {
+			MenuScene.PopupRoot(MenuScene.Popup<DungeonUnlockPopup>((PopupType)9));
+			icon = Player.Create<DungeonIcon>("Dungeon2", false);
+			icon.gameObject.AddComponent<BoxCollider>();
+			icon.gameObject.AddComponent<UIImageButton>();
+			icon.gameObject.SetActive(true);
+		});
+		Boot.LoadScene(Scene.MapSelection);
+		UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+		icon.setupIcon(Manager.DungeonConfig.getDungeonSetting(2), 1);
+		icon.ChangeIcon(true, false);
+		Assert.True(icon.lockImage.enabled);
+
+		Player.Tap(icon.gameObject);
+		Player.Run(0.5f);
+		Manager.PopupManager.GetPopupByType((PopupType)9).ConfirmPressed();
+		Player.Run(0.5f);
+		Assert.True(icon.lockImage.enabled);
+		Assert.Equal(10, profile.Gems);
+
+		profile.Gems = 60;
+		Player.Tap(icon.gameObject);
+		Player.Run(0.5f);
+		Manager.PopupManager.GetPopupByType((PopupType)9).ConfirmPressed();
+		Player.Run(0.5f);
+		Assert.False(icon.lockImage.enabled);
+		Assert.Equal(10, profile.Gems);
+		Assert.True(profile.IsDungeonUnlocked(2));
+	}
+
+	[Fact]
+	public void RewardPopupLaysTheRewardedItemsOut() {
+		RewardPopup reward = Player.Create<RewardPopup>("RewardPopup", false);
+		GameObject item = new GameObject("Item");
+		item.SetActive(false);
+		new GameObject("icon").AddComponent<UISprite>().transform.parent = item.transform;
+		new GameObject("qty").AddComponent<UILabel>().transform.parent = item.transform;
+		MenuScene.Replace(reward, "itemPrefab", Player.Prefab(item.transform).gameObject);
+		MenuScene.Set(reward, "popupType", (PopupType)20);
+		reward.gameObject.AddComponent<UIPanel>();
+		Player.Prefab(reward);
+		Player.RegisterScene("Map", () => MenuScene.PopupRoot(reward));
+		Boot.LoadScene(Scene.MapSelection);
+
+		Definition def = new Definition("20");
+		def.AttributeMap.Add("Title", "Day 3");
+		def.AttributeMap.Add("RewardedItem", "icon_gold,100;icon_gem,5;");
+		PopupController popup = Manager.PopupManager.ShowPopup(null, def);
+		Transform items = MenuScene.Get<Transform>(popup, "itemPanel");
+		Assert.Equal("Day 3", MenuScene.Get<UILabel>(popup, "title").text);
+		Assert.Equal(2, items.childCount);
+		Assert.Equal("x 5", items.GetChild(1).GetComponentInChildren<UILabel>().text);
+		Assert.Equal(new[] { -175f, 175f }, new[] { items.GetChild(0).localPosition.x, items.GetChild(1).localPosition.x });
+	}
+}

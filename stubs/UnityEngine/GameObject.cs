@@ -37,8 +37,8 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return m_active; } }
 		public bool activeInHierarchy { get { return m_active && (m_transform.parent == null || m_transform.parent.gameObject.activeInHierarchy); } }
-		/// <summary>Legacy Unity 3 name: get = activeSelf, set = SetActive.</summary>
-		public bool active { get { return activeSelf; } set { SetActive(value); } }
+		/// <summary>Legacy Unity 3 name, as Unity 4 maps it: get = activeInHierarchy, set = SetActive.</summary>
+		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public bool isStatic { get; set; }
 		internal bool Live { get { return inScene && !destroyed && activeInHierarchy; } }
 
