@@ -97,7 +97,7 @@ public abstract class Ammo : MonoBehaviour {
 		if (BuffDataList != null)
 		{
 			// Buffs are never given to units of type PlayerUnit.
-			if (unit.UnitType != Unit.Type.PlayerUnit)
+			if (unit.UnitType != UnitType.PlayerUnit)
 			{
 				foreach (BuffData data in BuffDataList)
 				{

@@ -152,7 +152,7 @@ public class InGamePanel : MonoBehaviour{
 		
 		// With no time limit the whole timer group is hidden, since the countdown would have
 		// nothing to count.
-		if (timeLeftLabel != null && levelManager.PlayerWinLose == PlayerWinLose.Undecided){
+		if (timeLeftLabel != null && levelManager.PlayerWinLose == PlayerWinLose.Normal){
 			if(gameTimer.TimeLimit > 0f){
  				timeLeftLabel.Text = FormatTime(gameTimer.TimeLimit - gameTimer.GetTimeBaseOnSecond());
 			}else{
@@ -212,7 +212,7 @@ public class InGamePanel : MonoBehaviour{
 	// Update is called once per frame
 	void Update () {
 		// Clamped at zero so the label never shows a negative time once the limit is passed.
-		if(levelManager.PlayerWinLose == PlayerWinLose.Undecided){
+		if(levelManager.PlayerWinLose == PlayerWinLose.Normal){
 			timeLeftLabel.Text = FormatTime(Mathf.Max(0f, gameTimer.TimeLimit - gameTimer.GetTimeBaseOnSecond()));
 		}
 	}

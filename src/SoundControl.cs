@@ -26,4 +26,31 @@ public class SoundControl : MonoBehaviour {
 			Destroy(source, source.clip.length);
 		}
 	}
+
+	/// <summary>
+	/// Game sounds by index: 0 win, 1 lose, 8 level up.
+	/// </summary>
+	public AudioClip[] sfx = new AudioClip[0];
+
+	public AudioSource PlaySFX(int index, bool loop) {
+		return index < sfx.Length ? PlayClip(sfx[index], loop) : null;
+	}
+
+	/// <summary>
+	/// Plays the clip at the sound effect volume; a clip played once is removed when it ends.
+	/// </summary>
+	public AudioSource PlayClip(AudioClip clip, bool loop) {
+		if (clip == null) {
+			return null;
+		}
+		AudioSource source = gameObject.AddComponent<AudioSource>();
+		source.clip = clip;
+		source.loop = loop;
+		source.volume = Manager.UserProfileManager.SoundEffectVolume;
+		source.Play();
+		if (!loop) {
+			Destroy(source, clip.length);
+		}
+		return source;
+	}
 }

@@ -1,5 +1,4 @@
 using HutongGames.PlayMaker;
-using UnityEngine;
 
 namespace HutongGames.PlayMaker.Actions
 {

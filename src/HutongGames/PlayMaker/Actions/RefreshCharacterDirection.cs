@@ -55,7 +55,7 @@ namespace HutongGames.PlayMaker.Actions
 					if (transform.localScale.x > 0f) {
 						transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
 					}
-					if (character.UnitOwner != Unit.Owner.Player) {
+					if (character.UnitOwner != UnitOwner.Player) {
 						// The collider scale gets the opposite sign of the body: body x -1 gives
 						// collider x 1, body x 1 gives collider x -1.
 						colliderTransform.localScale = new Vector3(transform.localScale.x < 0f ? 1 : -1, 1, 1);
@@ -67,14 +67,14 @@ namespace HutongGames.PlayMaker.Actions
 					if (transform.localScale.x < 0f) {
 						transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
 					}
-					if (character.UnitOwner != Unit.Owner.Player) {
+					if (character.UnitOwner != UnitOwner.Player) {
 						colliderTransform.localScale = new Vector3(transform.localScale.x < 0f ? 1 : -1, 1, 1);
 					}
 					break;
 					
 				// With no direction, player units face right and all others face left.
 				case Character.Direction.None :
-					if (character.UnitOwner == Unit.Owner.Player) {
+					if (character.UnitOwner == UnitOwner.Player) {
 						if (transform.localScale.x < 0f) {
 							transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
 						}
@@ -97,7 +97,7 @@ namespace HutongGames.PlayMaker.Actions
 			// Restores the default facing for each side on exit, the same rule as the None
 			// direction.
 			if (resetOnExit && transform != null) {
-				if (character.UnitOwner == Unit.Owner.Player) {
+				if (character.UnitOwner == UnitOwner.Player) {
 					if (transform.localScale.x < 0f) {
 						transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
 					}

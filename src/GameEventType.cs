@@ -1,0 +1,8 @@
+/// <summary>
+/// Game events items hook into; item "eventTime" values name them.
+/// </summary>
+public enum GameEventType {
+	GameStart,
+	Instant,
+	PlayerPressItem
+}

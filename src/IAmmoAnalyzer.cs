@@ -1,0 +1,5 @@
+/// <summary>
+/// Type of Ammo's analyzer field, which nothing sets or reads.
+/// </summary>
+public interface IAmmoAnalyzer {
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// A unit's close attack.
+/// </summary>
+public class MeleeAttack : Action {
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The side a unit fights on.
+/// </summary>
+public enum UnitOwner {
+	Player,
+	Enemy
+}

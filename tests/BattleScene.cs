@@ -1,0 +1,177 @@
+using System.Reflection;
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
+using UnityEngine;
+
+/// <summary>
+/// What the InGame scene holds, built through the host API: the timer, the stage background, the
+/// GameCore with its managers and the FSM of notes/ingame.md "FSM order" (controls of later issues
+/// left out), the HUD, the result popup, and unit prefabs that stand and shoot what enters their range.
+/// Layers: bodies 8 (player) and 9 (enemy), range triggers 10 and 11; a range meets only the other
+/// side's bodies.
+/// </summary>
+static class BattleScene {
+	public const int PLAYER_BODY = 8, ENEMY_BODY = 9, PLAYER_RANGE = 10, ENEMY_RANGE = 11;
+	public const string LEAVE = "LEAVE";
+
+	public static GameObject Prefabs;
+
+	public static void Enter() {
+		Manager.UserProfileManager.isPassedTutorial = true;
+		Player.RegisterScene("InGame", Build);
+		Application.LoadLevel("InGame");
+		Player.Frame();
+		Player.Frame();
+	}
+
+	public static GameObject GameCore { get { return GameObject.Find("GameCore"); } }
+	public static UnitManager Units { get { return GameCore.GetComponent<UnitManager>(); } }
+	public static LevelManager Level { get { return GameCore.GetComponent<LevelManager>(); } }
+
+	public static void Build() {
+		for (int a = 0; a < 32; a++)
+			for (int b = 0; b < 32; b++)
+				Physics.IgnoreLayerCollision(a, b, a >= PLAYER_BODY || b >= PLAYER_BODY);
+		Physics.IgnoreLayerCollision(PLAYER_RANGE, ENEMY_BODY, false);
+		Physics.IgnoreLayerCollision(ENEMY_RANGE, PLAYER_BODY, false);
+
+		GameObject timer = new GameObject("Timer");
+		timer.AddComponent<GameTimer>();
+		BoxCollider bg = new GameObject("StageBG").AddComponent<BoxCollider>();
+		bg.size = new Vector3(23.5f, 10f, 1f);
+		bg.center = new Vector3(14.75f, 0f, 0f);
+		Prefabs = new GameObject("Prefabs");
+		Prefabs.SetActive(false);
+		ResultPopupTemplate();
+
+		GameObject core = new GameObject("GameCore");
+		core.SetActive(false);
+		core.AddComponent<MPGenerator>();
+		core.AddComponent<DropItemsManager>();
+		WaveResolver waves = core.AddComponent<WaveResolver>();
+		UnitManager units = core.AddComponent<UnitManager>();
+		units.unitPrefabs = new GameObject[] {
+			UnitPrefab<Hero>("Hero1", true, 4f), UnitPrefab<Hero>("Hero2", true, 4f), UnitPrefab<Character>("Base01", true, 0f),
+			UnitPrefab<Character>("E01", false, 4f), UnitPrefab<Character>("E02", false, 4f), UnitPrefab<Character>("E03", false, 4f)
+		};
+		Set(units.unitPrefabs[2].transform.Find("unit").GetComponent<Character>(), "unitType", UnitType.Tower);
+		units.playerSpawnPoint = new GameObject("PlayerSpawn").transform;
+		units.playerSpawnPoint.position = new Vector3(5f, 0f, 0f);
+		units.enemySpawnPoint = new GameObject("EnemySpawn").transform;
+		units.enemySpawnPoint.position = new Vector3(8f, 0f, 0f);
+		ProgressBar progress = Player.Create<ProgressBar>("ProgressBar");
+		Set(units, "progressBar", progress);
+		LevelManager level = core.AddComponent<LevelManager>();
+		core.AddComponent<EnvManager>();
+		PlayMakerFSM fsm = core.AddComponent<PlayMakerFSM>();
+		fsm.AddState("Init", new InitGame { sendEvent = FsmEvent.GetFsmEvent("START") }).AddTransition("START", "Battle");
+		fsm.AddState("Battle").AddTransition("GameCore/GAME_END", "Result");
+		fsm.AddState("Result", new EndGameResult { spawnTimerObject = timer, mpGeneratorObject = core, sendEvent = FsmEvent.GetFsmEvent(LEAVE) })
+			.AddTransition(LEAVE, "Leave");
+		fsm.AddState("Leave");
+
+		GameObject hud = new GameObject("InGamePanel");
+		hud.SetActive(false);
+		InGamePanel panel = hud.AddComponent<InGamePanel>();
+		Set(panel, "gameTimer", timer.GetComponent<GameTimer>());
+		Set(panel, "levelManager", level);
+		Set(panel, "waveResolver", waves);
+		Set(panel, "summonEffect", new GameObject("SummonEffect"));
+		Set(panel, "buffItemBg", Child<UISprite>(hud, "BuffBg"));
+		Set(panel, "timeLeftLabel", Child<UISysFontLabel>(Child<UIWidget>(hud, "TimeGroup").gameObject, "TimeLeft"));
+		Set(panel, "messageLabel", Child<UISysFontLabel>(hud, "Message"));
+		Set(units, "inGamePanel", panel);
+
+		HeroLife life = Player.Create<HeroLife>("HeroLife");
+		Set(life, "lifeAlertSprite", new UISprite[] { Child<UISprite>(life.gameObject, "Alert") });
+		foreach (string tweened in new string[] { "lifeSprite", "lifeEffect" })
+			((UISprite)Get(life, tweened)).gameObject.AddComponent<TweenScale>().enabled = false;
+
+		core.SetActive(true);
+		hud.SetActive(true);
+	}
+
+	/// <summary>
+	/// A unit prefab: wrapper, unit (body, kinematic rigidbody, FSM, ranged attack whose "Attack" clip
+	/// fires DoRangedDamage), and "Colliders/Range" as its range trigger. Its FSM checks for a target,
+	/// attacks it, and goes to "Death" on the death event.
+	/// </summary>
+	public static GameObject UnitPrefab<T>(string key, bool player, float range) where T : Character {
+		GameObject wrapper = new GameObject(key);
+		wrapper.transform.parent = Prefabs.transform;
+		GameObject unit = Child<Rigidbody>(wrapper, "unit").gameObject;
+		unit.layer = player ? PLAYER_BODY : ENEMY_BODY;
+		unit.rigidbody.isKinematic = true;
+		BoxCollider body = unit.AddComponent<BoxCollider>();
+		body.size = new Vector3(1f, 2f, 1f);
+		body.center = new Vector3(0f, 1f, 0f);
+		unit.AddComponent<T>();
+		PlayMakerFSM fsm = unit.AddComponent<PlayMakerFSM>();
+		fsm.Fsm.AddGlobalTransition(Unit.DEATH_EVENT_NAME, "Death");
+		if (range > 0f) {
+			GameObject colliders = new GameObject("Colliders");
+			colliders.transform.parent = unit.transform;
+			BoxCollider trigger = Child<BoxCollider>(colliders, "Range");
+			trigger.gameObject.layer = player ? PLAYER_RANGE : ENEMY_RANGE;
+			trigger.isTrigger = true;
+			trigger.size = new Vector3(2f * range, 2f, 1f);
+			RangedAttack attack = unit.AddComponent<RangedAttack>();
+			Set(attack, "rangeTracker", trigger.gameObject.AddComponent<PhysicsEventDispatcher>());
+			unit.AddComponent<exSpriteAnimation>().AddAnimation("Attack", 0.4f, WrapMode.ClampForever, 2).AddEvent(0.2f, "DoRangedDamage");
+			fsm.AddState("Check", new CheckFakeHeroTarget {
+				rangedAttackEvent = FsmEvent.GetFsmEvent("ATTACK"), stepBackwardEvent = FsmEvent.GetFsmEvent("WAIT"),
+				goForwardEvent = FsmEvent.GetFsmEvent("WAIT")
+			}).AddTransition("ATTACK", "Attack").AddTransition("WAIT", "Check");
+			fsm.AddState("Attack", new PlaySpriteAnimation { animName = "Attack", finishEvent = FsmEvent.GetFsmEvent("DONE") })
+				.AddTransition("DONE", "Check");
+		} else {
+			fsm.AddState("Idle");
+		}
+		fsm.AddState("Death");
+		return wrapper;
+	}
+
+	/// <summary>
+	/// The result popup prefab (popup "7") under a PopupRoot with a camera.
+	/// </summary>
+	static void ResultPopupTemplate() {
+		GameObject root = new GameObject("PopupRoot");
+		new GameObject("Camera").AddComponent<Camera>().transform.parent = root.transform;
+		ResultPopup popup = Player.Create<ResultPopup>("ResultPopup");
+		popup.transform.parent = Prefabs.transform;
+		GameObject go = popup.gameObject;
+		((GameObject)Get(popup, "okButton")).AddComponent<UIButtonEventDispatcher>();
+		((UISprite)Get(popup, "hintsChar")).gameObject.AddComponent<TweenPosition>().enabled = false;
+		Animation hurray = Child<Animation>(go, "DummyHero");
+		hurray.AddClip(new AnimationClip { length = 1f }, "Hurray");
+		Set(popup, "dummyHero", new Transform[] { hurray.transform });
+		Set(popup, "bgGroup", new tk2dSprite[] { Child<tk2dSprite>(go, "Bg") });
+		Set(popup, "bgData", new tk2dSpriteCollectionData[] { Child<tk2dSpriteCollectionData>(go, "Win"), Child<tk2dSpriteCollectionData>(go, "Lost") });
+		root.AddComponent<PopupRoot>().preloadPopupList = new PopupController[] { popup };
+	}
+
+	public static T Child<T>(GameObject parent, string name) where T : Component {
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		return child.AddComponent<T>();
+	}
+
+	/// <summary>
+	/// Sets a serialized field the scene data would hold.
+	/// </summary>
+	public static void Set(object target, string field, object value) {
+		Field(target, field).SetValue(target, value);
+	}
+
+	public static object Get(object target, string field) {
+		return Field(target, field).GetValue(target);
+	}
+
+	static FieldInfo Field(object target, string field) {
+		for (System.Type t = target.GetType(); t != null; t = t.BaseType) {
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (f != null) return f;
+		}
+		return null;
+	}
+}

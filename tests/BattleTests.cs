@@ -1,0 +1,177 @@
+using System.Linq;
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests {
+	private readonly UserProfile profile;
+
+	public BattleTests() {
+		Boot.Start();
+		profile = Manager.UserProfileManager.GetSelectedProfile();
+	}
+
+	private static PlayMakerFSM CoreFsm { get { return BattleScene.GameCore.GetComponent<PlayMakerFSM>(); } }
+
+	private static ResultPopup RunToResult() {
+		Assert.True(Player.RunUntil(() => CoreFsm.ActiveStateName == "Result", 60f));
+		// The fade ends before the slide's animation event, which the test calls as FinishSlide.
+		Player.Run(1.5f);
+		return Object.FindObjectOfType<ResultPopup>();
+	}
+
+	private static string Label(ResultPopup popup, string field) {
+		return ((UISysFontLabel)BattleScene.Get(popup, field)).Text;
+	}
+
+	[Fact]
+	public void AStageSpawnsHeroAndPortalRunsItsWaves_AWinPaysAwardAndPickedCoinsAdvancesAndSaves() {
+		int coins = profile.Coins;
+		BattleScene.Enter();
+		UnitManager units = BattleScene.Units;
+		Assert.Equal("Hero1", units.SummonedHero.HeroKey);
+		Assert.Equal(400f, units.SummonedHero.Hp);
+		Assert.Equal(1300f, units.HomePortal.Hp);
+		Assert.Equal("Battle", CoreFsm.ActiveStateName);
+		Player.Run(1f);
+		Assert.Equal(1, units.UnitCounter.EnemySummonCount);
+		Player.Run(5f);
+		Assert.Equal(3, units.UnitCounter.EnemySummonCount);
+		BattleScene.GameCore.GetComponent<DropItemsManager>().CollectedCoins = 7;
+
+		ResultPopup popup = RunToResult();
+		Assert.Equal(PlayerWinLose.Win, BattleScene.Level.PlayerWinLose);
+		Assert.Equal("Victory", Label(popup, "resultTitleLabel"));
+		Assert.Equal("x 67", Label(popup, "totalCoinsLabel"));
+		popup.FinishSlide();
+		Assert.Equal(coins + 67, profile.Coins);
+		Assert.Equal(2, profile.GetLastStage(1));
+		Assert.Equal(coins + 67, PlayerPrefs.GetInt("Hero1.Coins"));
+		Player.Tap((GameObject)BattleScene.Get(popup, "okButton"));
+		Assert.Equal("Leave", CoreFsm.ActiveStateName);
+		Assert.Empty(Player.Exceptions);
+	}
+
+	[Fact]
+	public void ALostStageSavesOnlyThePickedCoinsAndShowsAHint() {
+		int coins = profile.Coins;
+		BattleScene.Enter();
+		BattleScene.GameCore.GetComponent<DropItemsManager>().CollectedCoins = 5;
+		BattleScene.Units.SummonedHero.DealDamage(1000f);
+		ResultPopup popup = RunToResult();
+		Assert.Equal("Fail", Label(popup, "resultTitleLabel"));
+		Assert.Equal("x 5", Label(popup, "totalCoinsLabel"));
+		Assert.Equal(Localization.instance.Get("txt_LoseHint01"), Label(popup, "hints"));
+		popup.FinishSlide();
+		Assert.Equal(coins + 5, PlayerPrefs.GetInt("Hero1.Coins"));
+		Assert.Equal(1, profile.GetLastStage(1));
+	}
+
+	[Fact]
+	public void AReplayedWinPaysTheAwardTimesTheReplayFactor_WithoutAdvancing() {
+		profile.Advance();
+		int coins = profile.Coins;
+		BattleScene.Enter();
+		BattleScene.Level.ProcessGameEnd(PlayerWinLose.Win);
+		ResultPopup popup = RunToResult();
+		Assert.Equal("x 30", Label(popup, "totalCoinsLabel"));
+		popup.FinishSlide();
+		Assert.Equal(coins + 30, profile.Coins);
+		Assert.Equal(2, profile.GetLastStage(1));
+	}
+
+	[Fact]
+	public void ABonusStageTimeUpWithEnemiesLeftIsADrawWhoseAwardIsShownNotPaid() {
+		profile.LoadPresetUserProfile(-10, 1);
+		int coins = profile.Coins;
+		BattleScene.Enter();
+		Assert.Equal("Hero2", BattleScene.Units.SummonedHero.HeroKey);
+		GameObject.Find("Timer").GetComponent<GameTimer>().TimeLimit = 1f;
+		ResultPopup popup = RunToResult();
+		Assert.Equal(PlayerWinLose.Draw, BattleScene.Level.PlayerWinLose);
+		Assert.Equal("Draw", Label(popup, "resultTitleLabel"));
+		Assert.Equal("x 25", Label(popup, "totalCoinsLabel"));
+		popup.FinishSlide();
+		Assert.Equal(coins, profile.Coins);
+	}
+
+	[Fact]
+	public void AUnitAtZeroHpDiesOnce_AMainUnitAsksTheReviveProcessFirst() {
+		BattleScene.Enter();
+		Player.Run(1f);
+		UnitManager units = BattleScene.Units;
+		Character enemy = units.UnitCounter.EnemySpawnList.Values.Single();
+		int deaths = 0;
+		enemy.unitDeadEvent += sender => deaths++;
+		float hp = enemy.Hp;
+		enemy.DealDamage(-50f, 0f, 0f);
+		Assert.Equal(hp, enemy.Hp);
+		enemy.DealDamage(1000f, 0f, 0f);
+		enemy.DealDamage(1000f, 0f, 0f);
+		Player.Frame();
+		Assert.Equal(0f, enemy.Hp);
+		Assert.Equal(1, deaths);
+		Assert.Equal("Death", enemy.Fsm.ActiveStateName);
+		Assert.Empty(units.UnitCounter.EnemySpawnList);
+		Assert.Single(units.UnitCounter.PlayerKillList);
+
+		Hero hero = units.SummonedHero;
+		int asked = 0;
+		hero.beforeDeadEvent += sender => asked++;
+		hero.DealDamage(1000f);
+		Player.Frame();
+		Assert.Equal(1, asked);
+		Assert.False(hero.IsDead);
+		hero.ProcessRevive(false);
+		Player.Frame();
+		Assert.True(hero.IsDead);
+		Assert.Equal(PlayerWinLose.Lose, BattleScene.Level.PlayerWinLose);
+	}
+
+	[Fact]
+	public void TheHudFollowsTimerHeroLifeKillsAndTheCriticalWave() {
+		BattleScene.Enter();
+		InGamePanel panel = Object.FindObjectOfType<InGamePanel>();
+		UISysFontLabel time = (UISysFontLabel)BattleScene.Get(panel, "timeLeftLabel");
+		Player.Run(0.5f);
+		Assert.Equal("2:59", time.Text);
+		HeroLife life = Object.FindObjectOfType<HeroLife>();
+		BattleScene.Units.SummonedHero.DealDamage(320f);
+		Assert.Equal(0.2f * 213f + 53f, ((UISprite)BattleScene.Get(life, "lifeSprite")).transform.localScale.x, 3);
+		Assert.True(((UISprite[])BattleScene.Get(life, "lifeAlertSprite"))[0].enabled);
+
+		ProgressBar progress = BattleScene.Units.ProgressBar;
+		BattleScene.Units.UnitCounter.EnemySpawnList.Values.Single().DealDamage(1000f);
+		Player.Frame();
+		Assert.Equal("2", ((UISysFontLabel)BattleScene.Get(progress, "killRemain")).Text);
+		Player.Run(5f);
+		Assert.Equal(Localization.instance.Get("txt_WaveWarning"), ((UISysFontLabel)BattleScene.Get(panel, "messageLabel")).Text);
+	}
+
+	[Fact]
+	public void UnitActionsSetFacingVisibilityAppearanceComboAndShowEffects() {
+		BattleScene.Enter();
+		Player.Run(1f);
+		Character enemy = BattleScene.Units.UnitCounter.EnemySpawnList.Values.Single();
+		GameObject effect = new GameObject("Effect");
+		enemy.GetComponent<RangedAttack>().numberOfCombo = 3;
+		Fsm fsm = new Fsm { Owner = enemy.gameObject };
+		fsm.AddState("Look", new SetMoveDirection { moveDirection = Character.Direction.Right }, new SetUnitVisibility())
+			.AddTransition(Fsm.FinishedEventName, "Show");
+		fsm.AddState("Show", new RefreshCharacterDirection(), new UpdateAppearance(), new AccumulateRangedCombo(),
+			new ShowEffect { effect = effect, position = new Vector2(0.5f, 0f) }).AddTransition("RESET", "Reset");
+		fsm.AddState("Reset", new ResetRangedCombo());
+		fsm.Start();
+		fsm.Update();
+		Assert.False(enemy.IsVisible);
+		Assert.Equal("Idle", enemy.LastAnimationName);
+		Assert.True(enemy.UnitTransform.localScale.x > 0f);
+		Assert.Equal(-1f, enemy.UnitTransform.Find("Colliders").localScale.x);
+		Assert.Equal(1, (int)BattleScene.Get(enemy.GetComponent<RangedAttack>(), "currentCombo"));
+		Vector3 at = GameObject.Find("Effect(Clone)").transform.position;
+		Assert.Equal(new Vector3(enemy.UnitTransform.position.x + 0.5f, enemy.UnitTransform.position.y, -8f), at);
+		fsm.Event("RESET");
+		Assert.Equal(0, (int)BattleScene.Get(enemy.GetComponent<RangedAttack>(), "currentCombo"));
+	}
+}
