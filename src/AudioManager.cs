@@ -17,6 +17,13 @@ public class AudioManager : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// Plays a clip once at the sound effect volume.
+	/// </summary>
+	public void Play(AudioClip clip) {
+		SoundControl.PlayClip(clip, false);
+	}
+
+	/// <summary>
 	/// Loops the clip as the music, at the stored music volume.
 	/// </summary>
 	public void PlayBackgroundMusic(AudioClip clip) {
@@ -24,6 +31,10 @@ public class AudioManager : MonoBehaviour {
 		music.clip = clip;
 		music.volume = Manager.UserProfileManager.BackgroundMusicVolume;
 		music.Play();
+	}
+
+	public void StopBackgroundMusic() {
+		SoundControl.BgmSource.Stop();
 	}
 
 	/// <summary>

@@ -75,18 +75,21 @@ public class SoundControl : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Plays the sound on an object of its own, which goes when the sound ends unless it loops;
-	/// null when the bank has no such sound.
+	/// Plays a sound of the bank; null when the bank has no such sound.
 	/// </summary>
 	public AudioSource PlaySFX(int index, bool loop) {
-		return Play(index < sfx.Length ? sfx[index] : null, loop);
+		return PlayClip(index < sfx.Length ? sfx[index] : null, loop);
 	}
 
 	public AudioSource PlaySFX(IngameSFX sound) {
-		return Play((int)sound < ingameSFX.Length ? ingameSFX[(int)sound] : null, false);
+		return PlayClip((int)sound < ingameSFX.Length ? ingameSFX[(int)sound] : null, false);
 	}
 
-	private AudioSource Play(AudioClip clip, bool loop) {
+	/// <summary>
+	/// Plays the clip at the sound effect volume on an object of its own, which goes when a clip
+	/// played once ends.
+	/// </summary>
+	public AudioSource PlayClip(AudioClip clip, bool loop) {
 		if (clip == null) {
 			return null;
 		}
