@@ -51,10 +51,10 @@ static class BattleScene {
 		WaveResolver waves = core.AddComponent<WaveResolver>();
 		UnitManager units = core.AddComponent<UnitManager>();
 		units.unitPrefabs = new GameObject[] {
-			UnitPrefab<Hero>("Hero1", true, 4f), UnitPrefab<Hero>("Hero2", true, 4f), UnitPrefab<Character>("Base01", true, 0f),
-			UnitPrefab<Character>("E01", false, 4f), UnitPrefab<Character>("E02", false, 4f), UnitPrefab<Character>("E03", false, 4f)
+			UnitPrefab<Hero>("Hero1", UnitType.Hero, 4f), UnitPrefab<Hero>("Hero2", UnitType.Hero, 4f), UnitPrefab<Character>("Base01", UnitType.Tower, 0f),
+			UnitPrefab<Character>("E01", UnitType.EnemyUnit, 4f), UnitPrefab<Character>("E02", UnitType.EnemyUnit, 4f),
+			UnitPrefab<Character>("E03", UnitType.EnemyUnit, 4f)
 		};
-		Set(units.unitPrefabs[2].transform.Find("unit").GetComponent<Character>(), "unitType", UnitType.Tower);
 		units.playerSpawnPoint = new GameObject("PlayerSpawn").transform;
 		units.playerSpawnPoint.position = new Vector3(5f, 0f, 0f);
 		units.enemySpawnPoint = new GameObject("EnemySpawn").transform;
@@ -96,7 +96,8 @@ static class BattleScene {
 	/// fires DoRangedDamage), and "Colliders/Range" as its range trigger. Its FSM checks for a target,
 	/// attacks it, and goes to "Death" on the death event.
 	/// </summary>
-	public static GameObject UnitPrefab<T>(string key, bool player, float range) where T : Character {
+	public static GameObject UnitPrefab<T>(string key, UnitType type, float range) where T : Character {
+		bool player = type != UnitType.EnemyUnit && type != UnitType.Boss;
 		GameObject wrapper = new GameObject(key);
 		wrapper.transform.parent = Prefabs.transform;
 		GameObject unit = Child<Rigidbody>(wrapper, "unit").gameObject;
@@ -105,7 +106,7 @@ static class BattleScene {
 		BoxCollider body = unit.AddComponent<BoxCollider>();
 		body.size = new Vector3(1f, 2f, 1f);
 		body.center = new Vector3(0f, 1f, 0f);
-		unit.AddComponent<T>();
+		Set(unit.AddComponent<T>(), "unitType", type);
 		PlayMakerFSM fsm = unit.AddComponent<PlayMakerFSM>();
 		fsm.Fsm.AddGlobalTransition(Unit.DEATH_EVENT_NAME, "Death");
 		if (range > 0f) {
