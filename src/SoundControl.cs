@@ -13,6 +13,39 @@ public class SoundControl : MonoBehaviour {
 
 	public AudioClip[] commonSFX = new AudioClip[0];
 
+	private AudioSource bgmSource;
+
+	/// <summary>
+	/// The looping music source, made on first use.
+	/// </summary>
+	public AudioSource BgmSource {
+		get {
+			if (bgmSource == null) {
+				bgmSource = gameObject.AddComponent<AudioSource>();
+				bgmSource.loop = true;
+				bgmSource.playOnAwake = false;
+			}
+			return bgmSource;
+		}
+	}
+
+	/// <summary>
+	/// The music clip playing, or last played; null before any.
+	/// </summary>
+	public AudioClip BgmSound {
+		get { return BgmSource.clip; }
+	}
+
+	/// <summary>
+	/// Plays the music again from its start at that volume, so the player hears the new level.
+	/// </summary>
+	public void PlayBGMWithVolume(float volume) {
+		BgmSource.volume = volume;
+		if (BgmSource.clip != null) {
+			BgmSource.Play();
+		}
+	}
+
 	public void PlayCommonSFX(CommonSFX sfx) {
 		PlayCommonSFX(sfx, Manager.UserProfileManager.SoundEffectVolume);
 	}

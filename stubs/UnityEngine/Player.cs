@@ -130,9 +130,10 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Creates an active root object with a T whose null serialized GameObject/Component fields are first filled with blank
-		/// child objects named after the fields (before Awake runs).
+		/// child objects named after the fields (before Awake runs). setUp, when given, runs before the object wakes, as a
+		/// scene's or prefab's other values and components are there before Awake and OnEnable.
 		/// </summary>
-		public static T Create<T>(string name) where T : Component
+		public static T Create<T>(string name, Action<T> setUp = null) where T : Component
 		{
 			GameObject go = new GameObject(name, true, false);
 			T c = go.AddComponent<T>();
@@ -146,6 +147,7 @@ namespace UnityEngine
 				object v = ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)(child.GetComponent(ft) ?? child.AddComponent(ft));
 				f.SetValue(c, v);
 			}
+			if (setUp != null) setUp(c);
 			go.SetActive(true);
 			return c;
 		}

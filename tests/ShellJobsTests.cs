@@ -1,0 +1,234 @@
+using System;
+using System.Collections;
+using System.Globalization;
+using Muneris.AppEvent;
+using Muneris.Messages;
+using Muneris.VirtualStore;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Jobs S6..S18, each from its start in a Map scene whose PopupRoot holds the shell's popups.
+/// </summary>
+public class ShellJobsTests : IDisposable {
+	private readonly UserProfile profile;
+
+	public ShellJobsTests() {
+		Boot.Start();
+		Player.RegisterScene("Map", () => BuildPopups());
+		Player.RegisterScene("Upgrade", () => BuildPopups());
+		Player.RegisterScene("Loading", () => Player.Create<Loading>("Loading"));
+		Boot.LoadScene(Scene.MapSelection);
+		profile = Manager.UserProfileManager.GetSelectedProfile();
+	}
+
+	/// <summary>
+	/// Scripts that threw inside engine callbacks fail the test too.
+	/// </summary>
+	public void Dispose() {
+		Assert.Empty(Player.Exceptions);
+	}
+
+	private static void BuildPopups() {
+		Boot.PopupRoot();
+	}
+
+	private static T Top<T>(PopupType type) where T : PopupController {
+		return (T)Manager.PopupManager.GetPopupByType(type);
+	}
+
+	private static string Text(Component popup, string label) {
+		return popup.transform.Find(label).GetComponent<UISysFontLabel>().Text;
+	}
+
+	[Fact]
+	public void S6_MessagePopupLaysOutItsButtonsIconAndTextsFromTheAttributes() {
+		Definition def = Boot.MessageDefinition("Title");
+		def.AttributeMap.Add("PopupIcon", "icon_caution");
+		def.AttributeMap.Add("MessageAlign", "center");
+		def.AttributeMap.Add("CancelButtonLabel", " ");
+		def.AttributeMap.Add("CloseButtonVisible", "false");
+		MessagePopup popup = (MessagePopup)Manager.PopupManager.ShowPopup(null, def);
+
+		Assert.Equal("icon_caution", popup.transform.Find("icon").GetComponent<UISprite>().spriteName);
+		Assert.Equal(SysFont.Alignment.Center, popup.transform.Find("message").GetComponent<UISysFontLabel>().Alignment);
+		Assert.Equal(new Vector3(240, 28, 0), popup.transform.Find("okButton").localPosition);
+		Assert.Equal(new Vector3(-242, 28, 0), popup.transform.Find("cancelButton").localPosition);
+		Assert.False(popup.transform.Find("closeButton").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void S10_OfferCreditsAreGrantedOnceWithAPopup_ThenTheServerMessageShowsOnce() {
+		Messages.DeliverTestCredits(50, 3, "Offer");
+		Messages.DeliverTestTextMessage("Hello");
+		Manager.M3Wrapper.GetCreditsAndMessages();
+		Player.Run(1f);
+		Assert.Equal(new[] { 550, 13 }, new[] { profile.Coins, profile.Gems });
+		Assert.Equal("Offer\nYou received 3 gems and 50 coins!", Text(Top<MessagePopup>(PopupType.Message), "message"));
+
+		Manager.PopupManager.HideLastPopup();
+		Player.Run(1f);
+		Manager.M3Wrapper.GetCreditsAndMessages();
+		Player.Run(1f);
+		Assert.Equal("Hello", Text(Top<MessagePopup>(PopupType.Message), "message"));
+		Manager.PopupManager.HideLastPopup();
+		Player.Run(1f);
+		Manager.M3Wrapper.GetCreditsAndMessages();
+		Assert.False(Manager.PopupManager.IsShowing);
+		Assert.Equal(new[] { 550, 13 }, new[] { profile.Coins, profile.Gems });
+	}
+
+	[Fact]
+	public void S11_AdsPerSceneOffersSupportAndFirstTimeActionsAreReported() {
+		Manager.M3Wrapper.LoadAdsWithScene(Scene.UpgradeMenu);
+		Manager.M3Wrapper.ShowOffers();
+		Manager.M3Wrapper.ShowCustomerSupport();
+		Manager.M3Wrapper.CompleteAction("1stUpgradeHero");
+		Manager.M3Wrapper.CompleteAction("1stUpgradeHero");
+		Assert.Equal(new[] { "adZone", "offers", "customersupport", "1stUpgradeHero" }, AppEvents.Reported.ConvertAll(e => e.Name));
+		Assert.False(Manager.M3Wrapper.HasOffers());
+	}
+
+	private static OptionPanel Options() {
+		return Player.Create<OptionPanel>("Options", panel => {
+			foreach (string button in new[] { "backButton", "tutorialButton", "csButton" }) {
+				panel.transform.Find(button).gameObject.AddComponent<UIButtonEventDispatcher>();
+			}
+			foreach (string slider in new[] { "sfxSlider", "bgmSlider" }) {
+				UISlider s = panel.transform.Find(slider).GetComponent<UISlider>();
+				s.eventReceiver = panel.gameObject;
+				s.numberOfSteps = 6;
+				s.functionName = slider == "sfxSlider" ? "OnSFXSliderChange" : "OnBGMSliderChange";
+			}
+		});
+	}
+
+	[Fact]
+	public void S13_OptionsStoreAndApplyTheVolumesAcrossARestart_ShowTheVersion_ReplayTheTutorial() {
+		string prefs = System.IO.Path.GetTempFileName();
+		Boot.Start(prefs);
+		Manager.Audio.PlayBackgroundMusic(AudioClip.Create("music", 44100, 1, 44100, false, false));
+		OptionPanel panel = Options();
+		Assert.Equal("v1.0.3 (G)", Text(panel, "versionLabel"));
+		panel.SendMessage("BGMdecrease");
+		panel.SendMessage("SFXdecrease");
+		panel.SendMessage("SFXdecrease");
+		AudioSource music = Manager.Audio.SoundControl.BgmSource;
+		Assert.Equal(0.8f, music.volume, 3);
+		Assert.True(music.isPlaying);
+
+		Boot.Start(prefs);
+		panel = Options();
+		Assert.Equal(0.6f, panel.transform.Find("sfxSlider").GetComponent<UISlider>().sliderValue, 3);
+		Assert.Equal(0.8f, Manager.UserProfileManager.BackgroundMusicVolume, 3);
+		Player.RegisterScene("Loading", () => Player.Create<Loading>("Loading"));
+		Player.Tap(panel.transform.Find("tutorialButton").gameObject);
+		Assert.True(Player.RunUntil(() => Application.loadedLevelName == "InGame", 5f));
+		Assert.True(Manager.UserProfileManager.ActiveTutorial);
+		System.IO.File.Delete(prefs);
+	}
+
+	[Fact]
+	public void S14_OpeningScrollsAfterTwoSeconds_ATapSavesItAsWatchedAndGoesToProfiles() {
+		Boot.LoadScene(Scene.Opening);
+		OpeningEventListener opening = Player.Create<OpeningEventListener>("Opening", o => {
+			o.transform.Find("touchArea").gameObject.AddComponent<BoxCollider>().enabled = false;
+			o.transform.Find("openingText").localScale = new Vector3(1, 600, 1);
+			o.transform.Find("clippingPanel").GetComponent<UIPanel>().clipRange = new Vector4(0, 0, 960, 640);
+		});
+		Transform scrolled = opening.transform.Find("draggablePanel");
+		Player.Run(1.9f);
+		Assert.Equal(0f, scrolled.localPosition.y);
+		Player.Run(1f);
+		Assert.InRange(scrolled.localPosition.y, 20f, 100f);
+
+		Player.Tap(opening.transform.Find("touchArea").gameObject);
+		Assert.True(Player.RunUntil(() => Application.loadedLevelName == "Profile", 5f));
+		Assert.Equal(1, PlayerPrefs.GetInt("isWatchedOpening"));
+	}
+
+	[Fact]
+	public void S15_EndingScrolls_TheFirstNextJumpsToTheEndAndTheSecondGoesToTheMap() {
+		Boot.LoadScene(Scene.Ending);
+		EndingPanel ending = Player.Create<EndingPanel>("Ending", e => {
+			foreach (string part in new[] { "dragArea", "nextButton", "nextButtonIcon" }) {
+				e.transform.Find(part).gameObject.AddComponent<BoxCollider>();
+			}
+			e.transform.Find("nextButtonIcon").gameObject.AddComponent<TweenPosition>().enabled = false;
+			e.transform.Find("clippingPanel").GetComponent<UIPanel>().clipRange = new Vector4(0, 0, 960, 640);
+		});
+		GameObject next = ending.transform.Find("nextButton").gameObject;
+		Player.Run(2.5f);
+		Assert.True(next.activeSelf);
+
+		Player.Tap(next);
+		Assert.Equal(320f, ending.transform.Find("draggablePanel").localPosition.y, 3);
+		Assert.True(ending.transform.Find("nextButtonIcon").GetComponent<TweenPosition>().enabled);
+		Player.Tap(ending.transform.Find("nextButtonIcon").gameObject);
+		Assert.True(Player.RunUntil(() => Application.loadedLevelName == "Map", 5f));
+	}
+
+	[Fact]
+	public void S16_AReleasedFilledButtonCoolsDownWithItsGroupThenComesBack() {
+		UIFilledButton a = Player.Create<UIFilledButton>("A");
+		UIFilledButton b = Player.Create<UIFilledButton>("B");
+		a.FillDuration = b.FillDuration = 1f;
+		a.normalSprite = "ready";
+		a.disabledSprite = "cooling";
+		a.CoolDownGroup = new System.Collections.Generic.List<UIFilledButton> { b };
+
+		Player.Tap(a.gameObject);
+		Player.Run(0.5f);
+		Assert.Equal(0.5f, a.fillTarget.fillAmount, 1);
+		Assert.Equal("cooling", a.target.spriteName);
+		Assert.True(b.filling);
+		Player.Tap(a.gameObject);
+		Player.Run(0.6f);
+		Assert.False(a.filling || b.filling);
+		Assert.Equal("ready", a.target.spriteName);
+	}
+
+	[Fact]
+	public void S17_AmazonShoppingGrantsOnlyOnAPurchaseResponse_GameCircleSignsNobodyIn() {
+		Manager.CurrentStore = "Amazon";
+		try {
+			Boot.LoadScene(Scene.UpgradeMenu);
+			UpgradePanel panel = Player.Create<UpgradePanel>("Upgrade");
+			AmazonShoppingManager amazon = new GameObject("AmazonShopping").AddComponent<AmazonShoppingManager>();
+			GameCircleController circle = new GameObject("GameCircle").AddComponent<GameCircleController>();
+			Player.Run(0.1f);
+			Assert.True(circle == null);
+			GameObject button = panel.transform.Find("amazonButton").gameObject;
+			Assert.False(button.activeSelf);
+			amazon.OnServiceStatusResponse("true");
+			Player.Tap(button);
+			Player.Run(2f);
+			Assert.Contains("AmazonShoppingPlugin.showPopup()", AndroidJavaObject.Calls);
+			Assert.Equal(10, profile.Gems);
+
+			amazon.OnPurchaseResponse("100,50");
+			Player.Run(1f);
+			Assert.Equal(16, profile.Gems);
+			Assert.Equal("You received 6 gems!", Text(Top<MessagePopup>(PopupType.Message), "message"));
+		} finally {
+			Manager.CurrentStore = "Google";
+		}
+	}
+
+	[Fact]
+	public void S18_InstallTimeInternetLanguageAndVersionComeFromTheMachine() {
+		PlayerPrefs.SetString("InstallTime", DateTime.UtcNow.AddHours(-5).Ticks.ToString());
+		Assert.Equal(5, Manager.InstalledTimeSpan.TotalHours, 1);
+		Assert.False(Manager.IsConnectedToInternet());
+		Player.InternetReachability = iPhoneNetworkReachability.ReachableViaCarrierDataNetwork;
+		Assert.True(Manager.IsConnectedToInternet());
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+		Assert.Equal("fr", LocaleManager.DeviceLocale());
+		CultureInfo.CurrentCulture = culture;
+		Manager.CurrentStore = "ITunes";
+		Assert.Equal("v1.0.0 (I)", Manager.Version);
+		Manager.CurrentStore = "Google";
+	}
+}
