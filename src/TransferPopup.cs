@@ -136,7 +136,7 @@ public class TransferPopup : PopupController {
 		Destroy (this.gameObject);
 		// The shop opens only after this popup is hidden, so the two are never shown together.
 		if(moreGemsPressed) {
-			Manager.PopupManager.ShowPopup(PopupType.Shop);
+			Manager.PopupManager.ShowPopup(PopupType.Shop, null, null, null);
 			moreGemsPressed = false;
 		}
 
@@ -219,7 +219,7 @@ public class TransferPopup : PopupController {
 		switch( response ) {
 		// Confirming the "not enough gems" message opens the shop on top; cancel does nothing.
 		case PopupResponse.Confirm :
-			Manager.PopupManager.ShowPopup( PopupType.Shop );
+			Manager.PopupManager.ShowPopup( PopupType.Shop, null, null, null );
 			break;
 		case PopupResponse.Cancel : 			
 			break;

@@ -31,7 +31,26 @@ public class ShellJobsTests : IDisposable {
 	}
 
 	private static void BuildPopups() {
-		Boot.PopupRoot();
+		MessagePopup small = Boot.Popup<MessagePopup>("SmallPopup");
+		Boot.Set(small, "popupType", PopupType.Small);
+		TransferPopup transfer = Boot.Popup<TransferPopup>("TransferPopup");
+		Boot.Set(transfer, "transferPackage", Player.Create<TransferPackage>("TransferPackage"));
+		Object.DestroyImmediate(transfer.transform.Find("coinInfo").gameObject);
+		CoinInfo coinInfo = Player.Create<CoinInfo>("CoinInfo");
+		coinInfo.transform.parent = transfer.transform;
+		Boot.Set(transfer, "coinInfo", coinInfo);
+		foreach (string effect in new[] { "transferCoinEffect", "transferGemEffect" }) {
+			transfer.transform.Find(effect).gameObject.AddComponent<TweenPosition>().enabled = false;
+			transfer.transform.Find(effect).gameObject.AddComponent<TweenColor>().enabled = false;
+		}
+		ShopPopup shop = Boot.Popup<ShopPopup>("ShopPopup");
+		shop.gameObject.AddComponent<BoxCollider>();
+		Boot.Set(shop, "shopPackage", Player.Create<ShopPackage>("ShopPackage"));
+		Boot.Set(shop, "shopSpecialPackage", Player.Create<ShopPackage>("SpecialPackage"));
+		SpecialPackageSlot slot = Player.Create<SpecialPackageSlot>("SpecialPackageSlot");
+		slot.transform.parent = shop.transform;
+		Boot.Set(shop, "spPackageSlot", slot);
+		Boot.PopupRoot(small, transfer, shop);
 	}
 
 	private static T Top<T>(PopupType type) where T : PopupController {
@@ -57,6 +76,35 @@ public class ShellJobsTests : IDisposable {
 		Assert.Equal(new Vector3(-242, 28, 0), popup.transform.Find("cancelButton").localPosition);
 		Assert.False(popup.transform.Find("closeButton").gameObject.activeSelf);
 	}
+
+	[Fact]
+	public void S9_AShopPackageBuysThroughTheStore_UnpaidFailsAndOnlyATestsOwnSuccessGrants() {
+		Player.InternetReachability = iPhoneNetworkReachability.ReachableViaWiFiNetwork;
+		ShopPopup shop = (ShopPopup)Manager.PopupManager.ShowPopup(PopupType.Shop, null, null, null);
+		shop.SetupPackage(BuyUnit.Gems);
+		Player.Run(1f);
+		GameObject buy = shop.transform.Find("package").GetChild(0).GetComponent<ShopPackage>().PurchaseBtn.gameObject;
+
+		Player.Tap(buy);
+		Player.Run(0.5f);
+		Assert.Equal("Connecting to the store...", Text(Top<MessagePopup>(PopupType.Small), "message"));
+		Player.Run(1f);
+		Assert.Null(Top<MessagePopup>(PopupType.Small));
+		MessagePopup failed = Top<MessagePopup>(PopupType.Message);
+		Assert.Equal("Purchase failed", Text(failed, "title"));
+		Assert.Equal(new[] { 500, 10 }, new[] { profile.Coins, profile.Gems });
+
+		Player.Tap(failed.transform.Find("okButton").gameObject);
+		Player.Run(1f);
+		Player.Tap(buy);
+		Player.Run(0.5f);
+		VirtualStore.DeliverTestPurchase("pack_gems_1");
+		Player.Run(1f);
+		Assert.Equal(20, profile.Gems);
+		Assert.Equal("You got 10 gems!", Text(Top<MessagePopup>(PopupType.Message), "message"));
+		Assert.Null(Top<MessagePopup>(PopupType.Small));
+	}
+
 
 	[Fact]
 	public void S10_OfferCreditsAreGrantedOnceWithAPopup_ThenTheServerMessageShowsOnce() {
@@ -88,6 +136,30 @@ public class ShellJobsTests : IDisposable {
 		Manager.M3Wrapper.CompleteAction("1stUpgradeHero");
 		Assert.Equal(new[] { "adZone", "offers", "customersupport", "1stUpgradeHero" }, AppEvents.Reported.ConvertAll(e => e.Name));
 		Assert.False(Manager.M3Wrapper.HasOffers());
+	}
+
+
+	[Fact]
+	public void S12_TransferTradesGemsForCoins_TooFewGemsWarnsAndItsConfirmOpensTheShop() {
+		TransferPopup transfer = (TransferPopup)Manager.PopupManager.ShowPopup(PopupType.Transfer, null, null, null);
+		Player.Run(1f);
+		Transform ring = transfer.transform.Find("package");
+		Assert.Equal(6, ring.childCount);
+
+		Player.Tap(ring.GetChild(0).Find("purchaseBtn").gameObject);
+		Player.Run(1f);
+		Assert.Equal(new[] { 1000, 5 }, new[] { profile.Coins, profile.Gems });
+		Assert.Equal("1000", Text(transfer.transform.Find("CoinInfo"), "coinsLabel"));
+		Assert.Equal("- 5", Text(transfer, "transferGemEffect"));
+
+		Player.Tap(ring.GetChild(1).Find("purchaseBtn").gameObject);
+		Player.Run(1f);
+		MessagePopup warning = Top<MessagePopup>(PopupType.Message);
+		Assert.Equal("Not enough gems", Text(warning, "title"));
+		Assert.Equal(new[] { 1000, 5 }, new[] { profile.Coins, profile.Gems });
+		Player.Tap(warning.transform.Find("okButton").gameObject);
+		Player.Run(1f);
+		Assert.NotNull(Top<ShopPopup>(PopupType.Shop));
 	}
 
 	private static OptionPanel Options() {
@@ -230,5 +302,30 @@ public class ShellJobsTests : IDisposable {
 		Manager.CurrentStore = "ITunes";
 		Assert.Equal("v1.0.0 (I)", Manager.Version);
 		Manager.CurrentStore = "Google";
+	}
+
+	[Fact]
+	public void Purchase_OfflineRequestsNothing_ACancelOrAnotherStoresFailureShowsNothingAndGrantsNothing() {
+		ShopPackage package = Player.Create<ShopPackage>("Package");
+		package.SetupPackage("pack_gems_1");
+		Player.Tap(package.PurchaseBtn.gameObject);
+		Player.Run(1f);
+		Assert.Equal("Warning", Text(Top<MessagePopup>(PopupType.Message), "title"));
+		Assert.Empty(VirtualStore.Purchases);
+		Manager.PopupManager.HideLastPopup();
+		Player.Run(1f);
+
+		Manager.CurrentStore = "Amazon";
+		try {
+			Manager.M3Wrapper.PurchasePackage("pack_gems_1");
+			Player.Run(0.5f);
+			Manager.M3Wrapper.callback.OnPurchaseCancelled("pack_gems_1");
+			Player.Run(1f);
+			Assert.False(Manager.PopupManager.IsShowing);
+			Assert.Equal(new[] { "[Shop] Buy package Request ", "[Shop] Buy package Cancel", "[Shop] Buy package Fail" }, AppEvents.Reported.ConvertAll(e => e.Name));
+			Assert.Equal(10, profile.Gems);
+		} finally {
+			Manager.CurrentStore = "Google";
+		}
 	}
 }
