@@ -490,12 +490,12 @@ public class M3Wrapper : MonoBehaviour
 		
 		Debug.Log(">>>> onPurchaseSucceeded: " + itemName);
 		
-		// The ticket hides exactly the loading popup. Without a stored popup, every Message popup
-		// is force-hidden instead.
+		// The ticket hides exactly the loading popup. Without a stored popup, an open loading popup
+		// (type Small) is force-hidden instead.
 		if(loadingPopup != null)
 			Manager.PopupManager.HidePopup(loadingPopup.showTicket);
 		else
-			Manager.PopupManager.ForceHidePopup(PopupType.Message);
+			Manager.PopupManager.ForceHidePopup(PopupType.Small);
 		
 		Definition packageDefinition = Manager.PackageConfig.GetDefinitionByInternalKey(itemName);
 		
@@ -592,7 +592,7 @@ public class M3Wrapper : MonoBehaviour
 		if(loadingPopup != null)
 			Manager.PopupManager.HidePopup(loadingPopup.showTicket);
 		else
-			Manager.PopupManager.ForceHidePopup(PopupType.Message);
+			Manager.PopupManager.ForceHidePopup(PopupType.Small);
 		
 		int stageId = Manager.DungeonConfig.GetStageLevel(
 			Manager.UserProfileManager.GetSelectedProfile().CurrentDungeon, 
@@ -638,7 +638,7 @@ public class M3Wrapper : MonoBehaviour
 		if(loadingPopup != null)
 			Manager.PopupManager.HidePopup(loadingPopup.showTicket);
 		else
-			Manager.PopupManager.ForceHidePopup(PopupType.Message);
+			Manager.PopupManager.ForceHidePopup(PopupType.Small);
 		
 		int stageId = Manager.DungeonConfig.GetStageLevel(
 			Manager.UserProfileManager.GetSelectedProfile().CurrentDungeon, 

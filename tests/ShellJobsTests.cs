@@ -328,4 +328,19 @@ public class ShellJobsTests : IDisposable {
 			Manager.CurrentStore = "Google";
 		}
 	}
+
+	[Fact]
+	public void TheStoresAnswerAfterTheLoadingPopupWasClosedLeavesTheNextPopupOpen() {
+		Boot.LoadScene(Scene.UpgradeMenu);
+		Player.Create<UpgradePanel>("Upgrade");
+		Manager.M3Wrapper.PurchasePackage("pack_gems_1");
+		Player.Run(0.4f);
+		Player.PressKey(KeyCode.Escape);
+		Player.Run(0.4f);
+		Assert.Null(Top<MessagePopup>(PopupType.Small));
+		PopupController mine = Manager.PopupManager.ShowPopup(null, Boot.MessageDefinition("mine"));
+		Player.Run(1f);
+		Assert.Same(mine, Top<MessagePopup>(PopupType.Message));
+	}
+
 }
