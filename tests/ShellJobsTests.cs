@@ -33,6 +33,11 @@ public class ShellJobsTests : IDisposable {
 	private static void BuildPopups() {
 		MessagePopup small = Boot.Popup<MessagePopup>("SmallPopup");
 		Boot.Set(small, "popupType", PopupType.Small);
+		DailyRewardPopup daily = Boot.Popup<DailyRewardPopup>("DailyRewardPopup");
+		Boot.Set(daily, "dailyRewardContent", Player.Create<DailyRewardContent>("DayCell"));
+		BannerPopup banner = Boot.Popup<BannerPopup>("BannerPopup");
+		Boot.Set(banner, "popupType", (PopupType)15);
+		banner.transform.Find("okButton").gameObject.AddComponent<PopupConfirm>().popController = banner;
 		TransferPopup transfer = Boot.Popup<TransferPopup>("TransferPopup");
 		Boot.Set(transfer, "transferPackage", Player.Create<TransferPackage>("TransferPackage"));
 		Object.DestroyImmediate(transfer.transform.Find("coinInfo").gameObject);
@@ -50,7 +55,7 @@ public class ShellJobsTests : IDisposable {
 		SpecialPackageSlot slot = Player.Create<SpecialPackageSlot>("SpecialPackageSlot");
 		slot.transform.parent = shop.transform;
 		Boot.Set(shop, "spPackageSlot", slot);
-		Boot.PopupRoot(small, transfer, shop);
+		Boot.PopupRoot(small, daily, banner, transfer, shop);
 	}
 
 	private static T Top<T>(PopupType type) where T : PopupController {
@@ -75,6 +80,44 @@ public class ShellJobsTests : IDisposable {
 		Assert.Equal(new Vector3(240, 28, 0), popup.transform.Find("okButton").localPosition);
 		Assert.Equal(new Vector3(-242, 28, 0), popup.transform.Find("cancelButton").localPosition);
 		Assert.False(popup.transform.Find("closeButton").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void S7_DailyRewardShowsTheWeekAndGrantsTodaysGiftOnceADay() {
+		DailyRewardManager daily = Manager.DailyRewardManager;
+		Assert.True(daily.HasDailyReward());
+		daily.ShowDailyRewardPopup();
+		Player.Run(1f);
+		DailyRewardPopup popup = Top<DailyRewardPopup>(PopupType.DailyReward);
+		DailyRewardContent[] days = popup.transform.Find("dayContent").GetComponentsInChildren<DailyRewardContent>();
+		Assert.Equal(7, days.Length);
+		Assert.Equal("Day 1", Text(days[0], "awardDay"));
+		Assert.Equal(Color.white, days[0].transform.Find("awardImage").GetComponent<UISprite>().color);
+		Assert.Equal(600, profile.Coins);
+		Assert.False(daily.HasDailyReward());
+
+		Player.Tap(popup.transform.Find("closeButton").gameObject);
+		Player.Run(1f);
+		daily.ShowDailyRewardPopup();
+		Player.Run(1f);
+		Assert.Equal(600, profile.Coins);
+		Assert.Equal(1, daily.AwardGift);
+	}
+
+	[Fact]
+	public void S8_BannerOfTheLimitedOfferShowsAndItsConfirmRequestsThePurchase() {
+		Definition offer = (Definition)Manager.PackageConfig.GetPackageListByType(PackageConfiguration.PackageType.LimitedTime)[0];
+		Assert.True(int.Parse(offer.GetAttributeValue("retentionPeriod")) >= Manager.InstalledTimeSpan.TotalHours);
+		Definition def = new Definition("15");
+		def.AttributeMap = new Hashtable { { "bannerImgName", "icon_popup_BS" }, { "Message", "offer" }, { "CloseButtonVisible", "True" } };
+		BannerPopup banner = (BannerPopup)Manager.PopupManager.ShowPopup(r => {
+			if (r == PopupResponse.Confirm) Manager.M3Wrapper.PurchasePackage(offer.Key);
+		}, def);
+		Player.Run(1f);
+		Assert.Equal("icon_popup_BS", banner.transform.Find("image").GetComponent<UISprite>().spriteName);
+
+		Player.Tap(banner.transform.Find("okButton").gameObject);
+		Assert.Equal(new[] { "pack_special_1" }, VirtualStore.Purchases);
 	}
 
 	[Fact]
@@ -104,7 +147,6 @@ public class ShellJobsTests : IDisposable {
 		Assert.Equal("You got 10 gems!", Text(Top<MessagePopup>(PopupType.Message), "message"));
 		Assert.Null(Top<MessagePopup>(PopupType.Small));
 	}
-
 
 	[Fact]
 	public void S10_OfferCreditsAreGrantedOnceWithAPopup_ThenTheServerMessageShowsOnce() {
@@ -137,7 +179,6 @@ public class ShellJobsTests : IDisposable {
 		Assert.Equal(new[] { "adZone", "offers", "customersupport", "1stUpgradeHero" }, AppEvents.Reported.ConvertAll(e => e.Name));
 		Assert.False(Manager.M3Wrapper.HasOffers());
 	}
-
 
 	[Fact]
 	public void S12_TransferTradesGemsForCoins_TooFewGemsWarnsAndItsConfirmOpensTheShop() {
@@ -305,6 +346,23 @@ public class ShellJobsTests : IDisposable {
 	}
 
 	[Fact]
+	public void DailyReward_ComesRoundAfterTheSeventhDay_ARefusedPopupGrantsNothing() {
+		DailyRewardManager daily = Manager.DailyRewardManager;
+		PlayerPrefs.SetInt(DailyRewardManager.KEY_LAST_DAY, 7);
+		PlayerPrefs.SetString(DailyRewardManager.KEY_LAST_DATE, "2000-01-01");
+		Assert.Equal(1, daily.AwardGift);
+		Manager.PopupManager.ShowPopup(null, Boot.MessageDefinition("opening"));
+		daily.ShowDailyRewardPopup();
+		Assert.True(daily.HasDailyReward());
+		Assert.Equal(500, profile.Coins);
+
+		Player.Run(1f);
+		daily.ShowDailyRewardPopup();
+		Assert.Equal(600, profile.Coins);
+		Assert.Equal(1, daily.AwardGift);
+	}
+
+	[Fact]
 	public void Purchase_OfflineRequestsNothing_ACancelOrAnotherStoresFailureShowsNothingAndGrantsNothing() {
 		ShopPackage package = Player.Create<ShopPackage>("Package");
 		package.SetupPackage("pack_gems_1");
@@ -342,5 +400,4 @@ public class ShellJobsTests : IDisposable {
 		Player.Run(1f);
 		Assert.Same(mine, Top<MessagePopup>(PopupType.Message));
 	}
-
 }
