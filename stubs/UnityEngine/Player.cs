@@ -131,13 +131,18 @@ namespace UnityEngine
 		/// <summary>
 		/// Creates a root object with a T whose null serialized GameObject/Component fields are first filled with blank
 		/// child objects named after the fields (before Awake runs), and so on for the blank children's own components,
-		/// three levels deep; active unless asked otherwise.
+		/// three levels deep. setUp, when given, runs before the object wakes, as a scene's or prefab's other values and
+		/// components are there before Awake and OnEnable.
 		/// </summary>
-		public static T Create<T>(string name, bool active = true) where T : Component
+		public static T Create<T>(string name, Action<T> setUp = null) where T : Component { return Create<T>(name, setUp, true); }
+		/// <summary>The same, left inactive unless asked otherwise.</summary>
+		public static T Create<T>(string name, bool active) where T : Component { return Create<T>(name, null, active); }
+		static T Create<T>(string name, Action<T> setUp, bool active) where T : Component
 		{
 			GameObject go = new GameObject(name, true, false);
 			T c = go.AddComponent<T>();
 			Fill(c, 3);
+			if (setUp != null) setUp(c);
 			go.SetActive(active);
 			return c;
 		}
