@@ -155,3 +155,34 @@ static class SelectScene {
 		return new List<SelectTableCell>(MenuScene.Get<SelectTableController>(controller, "tableController").GetComponentsInChildren<SelectTableCell>());
 	}
 }
+
+static class MapScene {
+	/// <summary>
+	/// The map screen: the draggable map with its point and line prefabs, the reward, back and
+	/// continue buttons.
+	/// </summary>
+	public static MapPanel Build() {
+		MapPoint point = Player.Create<MapPoint>("MapPoint", false);
+		point.gameObject.AddComponent<BoxCollider>();
+		point.gameObject.AddComponent<UIButtonEventDispatcher>();
+		point.Icon.gameObject.AddComponent<TweenPosition>().enabled = false;
+		MapPanel map = Player.Create<MapPanel>("Map", false);
+		MenuScene.Replace(map, "pointPrefabs", Player.Prefab(point).gameObject);
+		MenuScene.Replace(map, "linePrefabs", Player.Prefab(Player.Create<UISprite>("MapLine", false)).gameObject);
+		MenuScene.Get<UIDraggablePanel>(map, "mapDraggablePanel").gameObject.AddComponent<UIPanel>();
+		map.gameObject.SetActive(true);
+		return map;
+	}
+
+	/// <summary>
+	/// Wins stages until the profile has reached this one.
+	/// </summary>
+	public static void Reach(UserProfile profile, int stage) {
+		while (profile.GetLastStage(1) < stage) {
+			profile.CurrentDungeon = 1;
+			profile.CurrentStage = profile.GetLastStage(1);
+			profile.Advance();
+		}
+		profile.SaveUserProfile();
+	}
+}

@@ -283,3 +283,91 @@ public class MenuPopupTests {
 		Assert.Equal(new[] { -175f, 175f }, new[] { items.GetChild(0).localPosition.x, items.GetChild(1).localPosition.x });
 	}
 }
+
+public class MapTests {
+	private MapPanel map;
+	private UserProfile profile;
+
+	public MapTests() {
+		Boot.Start();
+		profile = Manager.UserProfileManager.GetSelectedProfile();
+		Player.RegisterScene("Map", () => { MenuScene.MenuPopups(); map = MapScene.Build(); });
+		foreach (string scene in new string[] { "Upgrade", "SelectMenu", "Profile" }) Player.RegisterScene(scene, () => { });
+	}
+
+	private List<MapPoint> Points() {
+		return new List<MapPoint>(MenuScene.Get<GameObject>(map, "pointGroup").GetComponentsInChildren<MapPoint>());
+	}
+
+	[Fact]
+	public void MapDrawsAPointPerReachedStageWithTheBonusStageAndContinuesToUpgrade() {
+		MapScene.Reach(profile, 4);
+		Boot.LoadScene(Scene.MapSelection);
+
+		List<MapPoint> points = Points();
+		Assert.Equal(new[] { "1", "2", "3", "bonus_1", "4" }, points.ConvertAll(p => p.PointKey));
+		Assert.Equal("icon_current", points[4].Icon.spriteName);
+		Assert.Equal("icon_past", points[0].Icon.spriteName);
+		Assert.Equal(new Vector3(120f, -80f, 0f), points[3].transform.localPosition);
+		Assert.Equal(4, MenuScene.Get<GameObject>(map, "lineGroup").transform.childCount);
+		Assert.Equal(4, profile.CurrentStage);
+		Player.Run(3f);
+		Assert.Equal(4, profile.LastMapPoint);
+
+		Player.Tap(MenuScene.Get<UIButtonEventDispatcher>(map, "continueBtn").gameObject);
+		Assert.True(Player.RunUntil(() => Application.loadedLevelName == "Upgrade", 5f));
+		Assert.Empty(Player.Exceptions);
+	}
+
+	[Fact]
+	public void TheBonusPointLoadsItsPresetWithoutTouchingProgress_TheMapReloadsTheProfile() {
+		MapScene.Reach(profile, 4);
+		Boot.LoadScene(Scene.MapSelection);
+		Player.Tap(Points()[3].gameObject);
+		Assert.Equal(-10, profile.CurrentDungeon);
+		Assert.Equal("Hero2", profile.IngameHeroKey);
+		Assert.Equal(new List<string> { "G01", "G02" }, profile.SelectedArmy);
+		Assert.True(Player.RunUntil(() => Application.loadedLevelName == "SelectMenu", 5f));
+		Assert.Equal(1, PlayerPrefs.GetInt("Hero1.CurrentDungeon"));
+
+		Boot.LoadScene(Scene.MapSelection);
+		Assert.Equal(1, profile.CurrentDungeon);
+		Assert.Equal(4, profile.CurrentStage);
+		Assert.Equal("Hero1", profile.IngameHeroKey);
+		Assert.Empty(profile.SelectedArmy);
+	}
+
+	[Fact]
+	public void AtLevelFiveTheRatingPromptOpensTheStore_ARefusalHalvesItsChance() {
+		MapScene.Reach(profile, 5);
+		Boot.LoadScene(Scene.MapSelection);
+		Player.Run(3f);
+		PopupController prompt = Manager.PopupManager.GetPopupByType(PopupType.Message);
+		Assert.Equal(Localization.instance.Get("txt_askRatingMsg"), prompt.transform.Find("message").GetComponent<UISysFontLabel>().Text);
+		prompt.CancelPressed();
+		Assert.Equal(0.5f, Manager.UserProfileManager.RatingPopupPercentage);
+
+		profile.LastMapPoint = 0;
+		Manager.UserProfileManager.RatingPopupPercentage = 1f;
+		Boot.LoadScene(Scene.MapSelection);
+		Player.Run(3f);
+		Manager.PopupManager.GetPopupByType(PopupType.Message).ConfirmPressed();
+		Assert.Equal(0f, Manager.UserProfileManager.RatingPopupPercentage);
+		Assert.Equal("market://details?id=com.example.mapgame&reviewId=0", Player.OpenedUrls[0]);
+	}
+
+	[Fact]
+	public void TheRewardButtonShowsWhileADailyRewardIsDue() {
+		Boot.LoadScene(Scene.MapSelection);
+		GameObject reward = MenuScene.Get<UIButtonEventDispatcher>(map, "rewardButton").gameObject;
+		Assert.True(reward.activeSelf);
+		Player.RegisterScene("Map", () => { MenuScene.PopupRoot(MenuScene.Popup<DailyRewardPopup>(PopupType.DailyReward)); map = MapScene.Build(); });
+		Boot.LoadScene(Scene.MapSelection);
+		reward = MenuScene.Get<UIButtonEventDispatcher>(map, "rewardButton").gameObject;
+		Player.Tap(reward);
+		Player.Run(1f);
+		Assert.False(reward.activeSelf);
+		Player.ApplicationPause(false);
+		Assert.False(reward.activeSelf);
+	}
+}
