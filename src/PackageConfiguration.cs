@@ -14,29 +14,21 @@ public class PackageConfiguration : Configuration {
 	}
 
 	public ArrayList GetCoinPackageList() {
-		return GetPackageListByUnit(BuyUnit.Coins);
+		return GetPackageList("unitType", BuyUnit.Coins.ToString());
 	}
 
 	public ArrayList GetGemPackageList() {
-		return GetPackageListByUnit(BuyUnit.Gems);
+		return GetPackageList("unitType", BuyUnit.Gems.ToString());
 	}
 
 	public ArrayList GetPackageListByType(PackageType type) {
-		ArrayList list = new ArrayList();
-		foreach (Definition def in Definitions) {
-			if (def.GetAttributeValue("type") == type.ToString()) {
-				list.Add(def);
-			}
-		}
-		return list;
+		return GetPackageList("type", type.ToString());
 	}
 
-	private ArrayList GetPackageListByUnit(BuyUnit unit) {
+	private ArrayList GetPackageList(string attribute, string value) {
 		ArrayList list = new ArrayList();
-		foreach (Definition def in Definitions) {
-			if (def.GetAttributeValue("unitType") == unit.ToString()) {
-				list.Add(def);
-			}
+		foreach (string key in GetKeys(attribute, value)) {
+			list.Add(GetDefinitionByInternalKey(key));
 		}
 		return list;
 	}
