@@ -283,7 +283,7 @@ public class PackageHintsPopup : PopupController
 	//->ReleaseHandler of buyButton
 	public void onClickPurchase(GameObject sender)
 	{
-		Hide();
+		Manager.PopupManager.HidePopup(showTicket);
 	}
 	
 	public override void Hide()

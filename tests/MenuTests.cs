@@ -92,6 +92,15 @@ public class UpgradeTests {
 		PopupController hints = Manager.PopupManager.GetPopupByType((PopupType)18);
 		Assert.Equal("pack_coins_1", MenuScene.Get<string>(MenuScene.Get<ShopPackage>(hints, "shopPackage"), "packageKey"));
 		Assert.Equal("pack_coins_6", MenuScene.Get<string>(MenuScene.Get<ShopPackage>(hints, "randomPackage"), "packageKey"));
+
+		Player.InternetReachability = iPhoneNetworkReachability.ReachableViaWiFiNetwork;
+		Player.Press(MenuScene.Get<ShopPackage>(hints, "shopPackage").PurchaseBtn.gameObject, false);
+		Player.Run(2f);
+		Assert.True(hints == null);
+		Manager.PopupManager.GetPopupByType(PopupType.Message).ConfirmPressed();
+		Player.Run(1f);
+		Assert.False(Manager.PopupManager.IsShowing);
+		Assert.Equal(50, profile.Coins);
 	}
 
 	[Fact]
