@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Base of NGUI tweens. Play = Reset() then enabled = true. While enabled, each Update moves the factor by
-/// Time.deltaTime / duration (after <see cref="delay"/>) and applies the eased factor through OnUpdate.
+/// the frame's time / duration (after <see cref="delay"/>; real time unless ignoreTimeScale is cleared, so tweens
+/// play while the game is paused) and applies the eased factor through OnUpdate.
 /// Style.Once ends at the far end: applies it, disables itself, then sends callWhenFinished(this) to eventReceiver.
 /// Loop and PingPong never finish. A subclass may play backwards: set direction = -1 and tweenFactor = 1.
 /// </summary>
@@ -18,6 +19,7 @@ public abstract class UITweener : MonoBehaviour
     public float duration = 1f;
     public GameObject eventReceiver;
     public string callWhenFinished;
+    public bool ignoreTimeScale = true;
 
     /// <summary>Raw (un-eased) progress 0..1.</summary>
     protected float mFactor = 0f;
@@ -50,7 +52,7 @@ public abstract class UITweener : MonoBehaviour
 
     protected virtual void Update()
     {
-        float dt = Time.deltaTime;
+        float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
         if (!mStarted) { mStarted = true; mDelayLeft = delay; }
         if (mDelayLeft > 0f)
         {
