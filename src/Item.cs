@@ -11,4 +11,18 @@ public abstract class Item : MonoBehaviour {
 	/// Applies the effect for the event; true when it took effect.
 	/// </summary>
 	public abstract bool TriggerEffect(GameEventType eventType, Hashtable args);
+
+	/// <summary>
+	/// Removes this item once its effect is done with.
+	/// </summary>
+	public void DestroyItem() {
+		Destroy(this);
+	}
+
+	/// <summary>
+	/// The battle's unit manager, on "GameCore".
+	/// </summary>
+	protected UnitManager Units {
+		get { return GameObject.Find("GameCore").GetComponent<UnitManager>(); }
+	}
 }

@@ -42,7 +42,7 @@ public class PauseButton : MonoBehaviour
     {
 		Localization loc = Localization.instance;
 		Hashtable attributes = new Hashtable();
-		string pauseId = ((int)Popup.Pause).ToString();
+		string pauseId = ((int)PopupType.Pause).ToString();
 		Definition pauseDef = new Definition(pauseId);
         pauseDef.AttributeMap = attributes;
 
@@ -106,7 +106,7 @@ public class PauseButton : MonoBehaviour
 					    Localization loc = Localization.instance;
 					    Hashtable attributes = new Hashtable();
 					    attributes.Add("Title", loc.Get("txt_CPause"));
-					    string pauseId = ((int)Popup.Pause).ToString();
+					    string pauseId = ((int)PopupType.Pause).ToString();
 					    Definition pauseDef = new Definition(pauseId);
 					    pauseDef.AttributeMap = attributes;
 					    Manager.PopupManager.ShowPopup(PauseResponse, pauseDef);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LI.Hutong;
 using System;
 
 /// <summary>

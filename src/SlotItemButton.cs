@@ -1,4 +1,3 @@
-using LI.Hutong;
 using UnityEngine;
 
 /// <summary>

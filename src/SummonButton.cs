@@ -1,4 +1,3 @@
-using LI.Hutong;
 using UnityEngine;
 
 /// <summary>
@@ -94,6 +93,7 @@ public class SummonButton : MonoBehaviour
         else
         {
             filledButton.target.color = new Color(1.0f, 1.0f, 1.0f);
+            summonBG.color = new Color(1.0f, 1.0f, 1.0f);
             filledButton.fillTarget.fillAmount = 0;
         }
 

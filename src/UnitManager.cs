@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -63,7 +64,15 @@ public class UnitManager : MonoBehaviour {
 		foreach (Character mainUnit in new Character[] { summonedHero, homePortal }) {
 			mainUnit.isMainUnit = true;
 			mainUnit.unitDeadEvent += HandleUnitDead;
+			mainUnit.beforeDeadEvent += GetComponent<ReviveManager>().StartReviveProcess;
 		}
+	}
+
+	/// <summary>
+	/// The match's before-game items take effect once every manager is awake.
+	/// </summary>
+	void Start() {
+		GetComponent<ItemManager>().ItemEventListener(GameEventType.GameStart, this, new Hashtable());
 	}
 
 	/// <summary>

@@ -5,8 +5,9 @@ using UnityEngine;
 
 /// <summary>
 /// What the InGame scene holds, built through the host API: the timer, the stage background, the
-/// GameCore with its managers and the FSM of notes/ingame.md "FSM order" (controls of later issues
-/// left out), the HUD, the result popup, and unit prefabs that stand and shoot what enters their range.
+/// GameCore with its managers and the FSM of notes/ingame.md "FSM order", the HUD with the battle
+/// controls, the result, revive, pause and alert popups, and unit prefabs that stand and shoot what
+/// enters their range.
 /// Layers: bodies 8 (player) and 9 (enemy), range triggers 10 and 11; a range meets only the other
 /// side's bodies.
 /// </summary>
@@ -43,16 +44,20 @@ static class BattleScene {
 		Prefabs = new GameObject("Prefabs");
 		Prefabs.SetActive(false);
 		ResultPopupTemplate();
+		MPButton mpButton = Controls();
 
 		GameObject core = new GameObject("GameCore");
 		core.SetActive(false);
 		core.AddComponent<MPGenerator>();
 		core.AddComponent<DropItemsManager>();
+		core.AddComponent<ItemManager>();
+		core.AddComponent<ReviveManager>();
 		WaveResolver waves = core.AddComponent<WaveResolver>();
 		UnitManager units = core.AddComponent<UnitManager>();
 		units.unitPrefabs = new GameObject[] {
 			UnitPrefab<Hero>("Hero1", true, 4f), UnitPrefab<Hero>("Hero2", true, 4f), UnitPrefab<Character>("Base01", true, 0f),
-			UnitPrefab<Character>("E01", false, 4f), UnitPrefab<Character>("E02", false, 4f), UnitPrefab<Character>("E03", false, 4f)
+			UnitPrefab<Character>("E01", false, 4f), UnitPrefab<Character>("E02", false, 4f), UnitPrefab<Character>("E03", false, 4f),
+			UnitPrefab<Character>("G01", true, 4f), UnitPrefab<Character>("G02", true, 4f), UnitPrefab<Character>("A01", true, 4f)
 		};
 		Set(units.unitPrefabs[2].transform.Find("unit").GetComponent<Character>(), "unitType", UnitType.Tower);
 		units.playerSpawnPoint = new GameObject("PlayerSpawn").transform;
@@ -64,8 +69,9 @@ static class BattleScene {
 		LevelManager level = core.AddComponent<LevelManager>();
 		core.AddComponent<EnvManager>();
 		PlayMakerFSM fsm = core.AddComponent<PlayMakerFSM>();
-		fsm.AddState("Init", new InitGame { sendEvent = FsmEvent.GetFsmEvent("START") }).AddTransition("START", "Battle");
-		fsm.AddState("Battle").AddTransition("GameCore/GAME_END", "Result");
+		fsm.AddState("Init", new InitGame { sendEvent = FsmEvent.GetFsmEvent("START") }, new ItemSetup()).AddTransition("START", "Battle");
+		fsm.AddState("Battle", new SummonControl { gameObject = core }, new HeroControl { gameObject = core, mpButtonObject = mpButton.gameObject },
+			new ItemControl { itemMgrObject = core }).AddTransition("GameCore/GAME_END", "Result");
 		fsm.AddState("Result", new EndGameResult { spawnTimerObject = timer, mpGeneratorObject = core, sendEvent = FsmEvent.GetFsmEvent(LEAVE) })
 			.AddTransition(LEAVE, "Leave");
 		fsm.AddState("Leave");
@@ -147,7 +153,58 @@ static class BattleScene {
 		Set(popup, "dummyHero", new Transform[] { hurray.transform });
 		Set(popup, "bgGroup", new tk2dSprite[] { Child<tk2dSprite>(go, "Bg") });
 		Set(popup, "bgData", new tk2dSpriteCollectionData[] { Child<tk2dSpriteCollectionData>(go, "Win"), Child<tk2dSpriteCollectionData>(go, "Lost") });
-		root.AddComponent<PopupRoot>().preloadPopupList = new PopupController[] { popup };
+		RevivePopup revive = MenuScene.Popup<RevivePopup>(PopupType.Revive);
+		((UIImageButton)Get(revive, "okButton")).gameObject.AddComponent<PopupConfirm>().popController = revive;
+		((UIImageButton)Get(revive, "cancelButton")).gameObject.AddComponent<PopupCancel>().popController = revive;
+		root.AddComponent<PopupRoot>().preloadPopupList = new PopupController[] {
+			popup, revive, MenuScene.Popup<PausePopup>(PopupType.Pause), MenuScene.Popup<MessagePopup>(PopupType.Message)
+		};
+	}
+
+	/// <summary>
+	/// The HUD's controls, started before the GameCore FSM sets them up: five summon cards, two
+	/// assist-hero cards, three skill and three item buttons, the two move buttons, the MP bar and the
+	/// pause button. Each row's buttons wake together, so they share the row's cooldown group.
+	/// </summary>
+	static MPButton Controls() {
+		GameObject row = Row("SummonControl");
+		for (int i = 0; i < 5; i++) FilledButton<SummonButton>(row, "Summon" + i);
+		row.SetActive(true);
+		row = Row("AutoHeroControl");
+		for (int i = 0; i < 2; i++) Set(FilledButton<AutoHeroSummonButton>(row, "Assist" + i), "stickImage", new UISprite[0]);
+		row.SetActive(true);
+		row = Row("SkillControl");
+		for (int i = 0; i < 3; i++) FilledButton<SkillButton>(row, "Skill" + i).buttonIndex = i;
+		row.SetActive(true);
+		row = Row("ItemControl");
+		for (int i = 0; i < 3; i++) FilledButton<SlotItemButton>(row, "Item" + i).buttonIndex = i;
+		row.SetActive(true);
+		row = Row("MovementControl");
+		Child<HeroControlButton>(row, "Left").direction = Character.Direction.Left;
+		Child<HeroControlButton>(row, "Right").direction = Character.Direction.Right;
+		row.SetActive(true);
+		Player.Create<PauseButton>("PauseButton");
+		MPButton mp = Player.Create<MPButton>("MPButton", false);
+		((UISprite)Get(mp, "readyGlow")).gameObject.AddComponent<TweenAlpha>().enabled = false;
+		mp.gameObject.SetActive(true);
+		return mp;
+	}
+
+	static GameObject Row(string name) {
+		GameObject row = new GameObject(name);
+		row.SetActive(false);
+		return row;
+	}
+
+	static T FilledButton<T>(GameObject row, string name) where T : Component {
+		T button = Player.Create<T>(name, false);
+		button.transform.parent = row.transform;
+		UIFilledButton filled = button.gameObject.AddComponent<UIFilledButton>();
+		filled.target = Child<UISprite>(button.gameObject, "Icon");
+		filled.fillTarget = Child<UIFilledSprite>(button.gameObject, "Fill");
+		button.gameObject.AddComponent<BoxCollider>();
+		button.gameObject.SetActive(true);
+		return button;
 	}
 
 	public static T Child<T>(GameObject parent, string name) where T : Component {

@@ -58,6 +58,7 @@ public class BattleTests {
 		int coins = profile.Coins;
 		BattleScene.Enter();
 		BattleScene.GameCore.GetComponent<DropItemsManager>().CollectedCoins = 5;
+		profile.Gems = 0; // too few for a revive: the hero falls at once
 		BattleScene.Units.SummonedHero.DealDamage(1000f);
 		ResultPopup popup = RunToResult();
 		Assert.Equal("Fail", Label(popup, "resultTitleLabel"));

@@ -139,12 +139,11 @@ namespace HutongGames.PlayMaker.Actions
 
 		public bool UseSlotItem(string itemKey, Hashtable hashTable)
 		{
-			// Cooldown and quantity change only when ItemManager reports the use succeeded; the
-			// quantity never drops below zero.
+			// The cooldown starts only when ItemManager reports the use succeeded; ItemManager
+			// takes the item from the stock.
 			if(itemManager.UseSlotItem(itemKey, hashTable))
 			{
 				itemCoolDown = itemCoolDownLimit;
-				userProfile.InGameItemQty[itemKey] = Mathf.Max(0, userProfile.InGameItemQty[itemKey] - 1) ;
 				return true;
 			}
 
