@@ -25,6 +25,36 @@ static class BattleScene {
 		Player.Frame();
 	}
 
+	/// <summary>
+	/// The InGame scene with the tutorial's FSM object, for a player who has not passed it.
+	/// </summary>
+	public static void EnterTutorial() {
+		Player.RegisterScene("InGame", () => { Build(); Tutorial(); });
+		Application.LoadLevel("InGame");
+		Player.Frame();
+		Player.Frame();
+	}
+
+	/// <summary>
+	/// The tutorial branch of notes/ingame.md "FSM order" on an object with a TutorialObjectCollector,
+	/// started after the GameCore FSM: set-up, the dialog, a checking state the manager's check brings
+	/// back to the dialog, and the end.
+	/// </summary>
+	static void Tutorial() {
+		TutorialManager manager = Player.Prefab(Player.Create<TutorialManager>("TutorialUI", false));
+		GameObject tutorial = new GameObject("Tutorial");
+		tutorial.SetActive(false);
+		tutorial.AddComponent<TutorialObjectCollector>().mpGenerator = GameCore.GetComponent<MPGenerator>();
+		PlayMakerFSM fsm = tutorial.AddComponent<PlayMakerFSM>();
+		fsm.AddState("Setup", new TutorialSetup { tutorialManObj = manager.gameObject }, new InitGame { sendEvent = FsmEvent.GetFsmEvent("DIALOG") })
+			.AddTransition("DIALOG", "Dialog");
+		fsm.AddState("Dialog", new TutorialPopupControl { checkEvent = FsmEvent.GetFsmEvent("CHECK"), endTutorial = FsmEvent.GetFsmEvent("END") })
+			.AddTransition("CHECK", "Check").AddTransition("END", "End");
+		fsm.AddState("Check").AddTransition(TutorialManager.CHECKED_EVENT, "Dialog");
+		fsm.AddState("End");
+		tutorial.SetActive(true);
+	}
+
 	public static GameObject GameCore { get { return GameObject.Find("GameCore"); } }
 	public static UnitManager Units { get { return GameCore.GetComponent<UnitManager>(); } }
 	public static LevelManager Level { get { return GameCore.GetComponent<LevelManager>(); } }
@@ -156,8 +186,10 @@ static class BattleScene {
 		RevivePopup revive = MenuScene.Popup<RevivePopup>(PopupType.Revive);
 		((UIImageButton)Get(revive, "okButton")).gameObject.AddComponent<PopupConfirm>().popController = revive;
 		((UIImageButton)Get(revive, "cancelButton")).gameObject.AddComponent<PopupCancel>().popController = revive;
+		DialogPopup dialog = MenuScene.Popup<DialogPopup>((PopupType)4);
+		MenuScene.Set(dialog, "popupType", (PopupType)4);
 		root.AddComponent<PopupRoot>().preloadPopupList = new PopupController[] {
-			popup, revive, MenuScene.Popup<PausePopup>(PopupType.Pause), MenuScene.Popup<MessagePopup>(PopupType.Message)
+			popup, revive, MenuScene.Popup<PausePopup>(PopupType.Pause), MenuScene.Popup<MessagePopup>(PopupType.Message), dialog
 		};
 	}
 
