@@ -45,6 +45,17 @@ public class Hero : Character {
 		return gameObject;
 	}
 
+	/// <summary>
+	/// Walks the way the player holds it, staying in the map.
+	/// </summary>
+	void Update() {
+		if (MoveDirection != Direction.None && !IsDead) {
+			Vector3 position = unitTransform.parent.position;
+			position.x += (MoveDirection == Direction.Right ? MoveSpeed : -MoveSpeed) * Time.deltaTime;
+			unitTransform.parent.position = EnvManager.BoundVectorInMap(position, -1f, 0f);
+		}
+	}
+
 	protected override void HpChanged() {
 		if (updateHPDelegate != null && MaxHp > 0f) {
 			updateHPDelegate(Hp / MaxHp, false);

@@ -5,8 +5,9 @@ using UnityEngine;
 
 /// <summary>
 /// What the InGame scene holds, built through the host API: the timer, the stage background, the
-/// GameCore with its managers and the FSM of notes/ingame.md "FSM order" (controls of later issues
-/// left out), the HUD, the result popup, and unit prefabs that stand and shoot what enters their range.
+/// GameCore with its managers and the FSM of notes/ingame.md "FSM order", the HUD with the battle
+/// controls, the result, revive, pause and alert popups, and unit prefabs that stand and shoot what
+/// enters their range.
 /// Layers: bodies 8 (player) and 9 (enemy), range triggers 10 and 11; a range meets only the other
 /// side's bodies.
 /// </summary>
@@ -22,6 +23,36 @@ static class BattleScene {
 		Application.LoadLevel("InGame");
 		Player.Frame();
 		Player.Frame();
+	}
+
+	/// <summary>
+	/// The InGame scene with the tutorial's FSM object, for a player who has not passed it.
+	/// </summary>
+	public static void EnterTutorial() {
+		Player.RegisterScene("InGame", () => { Build(); Tutorial(); });
+		Application.LoadLevel("InGame");
+		Player.Frame();
+		Player.Frame();
+	}
+
+	/// <summary>
+	/// The tutorial branch of notes/ingame.md "FSM order" on an object with a TutorialObjectCollector,
+	/// started after the GameCore FSM: set-up, the dialog, a checking state the manager's check brings
+	/// back to the dialog, and the end.
+	/// </summary>
+	static void Tutorial() {
+		TutorialManager manager = Player.Prefab(Player.Create<TutorialManager>("TutorialUI", false));
+		GameObject tutorial = new GameObject("Tutorial");
+		tutorial.SetActive(false);
+		tutorial.AddComponent<TutorialObjectCollector>().mpGenerator = GameCore.GetComponent<MPGenerator>();
+		PlayMakerFSM fsm = tutorial.AddComponent<PlayMakerFSM>();
+		fsm.AddState("Setup", new TutorialSetup { tutorialManObj = manager.gameObject }, new InitGame { sendEvent = FsmEvent.GetFsmEvent("DIALOG") })
+			.AddTransition("DIALOG", "Dialog");
+		fsm.AddState("Dialog", new TutorialPopupControl { checkEvent = FsmEvent.GetFsmEvent("CHECK"), endTutorial = FsmEvent.GetFsmEvent("END") })
+			.AddTransition("CHECK", "Check").AddTransition("END", "End");
+		fsm.AddState("Check").AddTransition(TutorialManager.CHECKED_EVENT, "Dialog");
+		fsm.AddState("End");
+		tutorial.SetActive(true);
 	}
 
 	public static GameObject GameCore { get { return GameObject.Find("GameCore"); } }
@@ -43,17 +74,21 @@ static class BattleScene {
 		Prefabs = new GameObject("Prefabs");
 		Prefabs.SetActive(false);
 		ResultPopupTemplate();
+		MPButton mpButton = Controls();
 
 		GameObject core = new GameObject("GameCore");
 		core.SetActive(false);
 		core.AddComponent<MPGenerator>();
 		core.AddComponent<DropItemsManager>();
+		core.AddComponent<ItemManager>();
+		core.AddComponent<ReviveManager>();
 		WaveResolver waves = core.AddComponent<WaveResolver>();
 		UnitManager units = core.AddComponent<UnitManager>();
 		units.unitPrefabs = new GameObject[] {
 			UnitPrefab<Hero>("Hero1", UnitType.Hero, 4f), UnitPrefab<Hero>("Hero2", UnitType.Hero, 4f), UnitPrefab<Character>("Base01", UnitType.Tower, 0f),
 			UnitPrefab<Character>("E01", UnitType.EnemyUnit, 4f), UnitPrefab<Character>("E02", UnitType.EnemyUnit, 4f),
-			UnitPrefab<Character>("E03", UnitType.EnemyUnit, 4f)
+			UnitPrefab<Character>("E03", UnitType.EnemyUnit, 4f), UnitPrefab<Character>("G01", UnitType.PlayerUnit, 4f),
+			UnitPrefab<Character>("G02", UnitType.PlayerUnit, 4f), UnitPrefab<Character>("A01", UnitType.PlayerUnit, 4f)
 		};
 		units.playerSpawnPoint = new GameObject("PlayerSpawn").transform;
 		units.playerSpawnPoint.position = new Vector3(5f, 0f, 0f);
@@ -64,8 +99,9 @@ static class BattleScene {
 		LevelManager level = core.AddComponent<LevelManager>();
 		core.AddComponent<EnvManager>();
 		PlayMakerFSM fsm = core.AddComponent<PlayMakerFSM>();
-		fsm.AddState("Init", new InitGame { sendEvent = FsmEvent.GetFsmEvent("START") }).AddTransition("START", "Battle");
-		fsm.AddState("Battle").AddTransition("GameCore/GAME_END", "Result");
+		fsm.AddState("Init", new InitGame { sendEvent = FsmEvent.GetFsmEvent("START") }, new ItemSetup()).AddTransition("START", "Battle");
+		fsm.AddState("Battle", new SummonControl { gameObject = core }, new HeroControl { gameObject = core, mpButtonObject = mpButton.gameObject },
+			new ItemControl { itemMgrObject = core }).AddTransition("GameCore/GAME_END", "Result");
 		fsm.AddState("Result", new EndGameResult { spawnTimerObject = timer, mpGeneratorObject = core, sendEvent = FsmEvent.GetFsmEvent(LEAVE) })
 			.AddTransition(LEAVE, "Leave");
 		fsm.AddState("Leave");
@@ -148,7 +184,60 @@ static class BattleScene {
 		Set(popup, "dummyHero", new Transform[] { hurray.transform });
 		Set(popup, "bgGroup", new tk2dSprite[] { Child<tk2dSprite>(go, "Bg") });
 		Set(popup, "bgData", new tk2dSpriteCollectionData[] { Child<tk2dSpriteCollectionData>(go, "Win"), Child<tk2dSpriteCollectionData>(go, "Lost") });
-		root.AddComponent<PopupRoot>().preloadPopupList = new PopupController[] { popup };
+		RevivePopup revive = MenuScene.Popup<RevivePopup>(PopupType.Revive);
+		((UIImageButton)Get(revive, "okButton")).gameObject.AddComponent<PopupConfirm>().popController = revive;
+		((UIImageButton)Get(revive, "cancelButton")).gameObject.AddComponent<PopupCancel>().popController = revive;
+		DialogPopup dialog = MenuScene.Popup<DialogPopup>((PopupType)4);
+		MenuScene.Set(dialog, "popupType", (PopupType)4);
+		root.AddComponent<PopupRoot>().preloadPopupList = new PopupController[] {
+			popup, revive, MenuScene.Popup<PausePopup>(PopupType.Pause), MenuScene.Popup<MessagePopup>(PopupType.Message), dialog
+		};
+	}
+
+	/// <summary>
+	/// The HUD's controls, started before the GameCore FSM sets them up: five summon cards, two
+	/// assist-hero cards, three skill and three item buttons, the two move buttons, the MP bar and the
+	/// pause button. Each row's buttons wake together, so they share the row's cooldown group.
+	/// </summary>
+	static MPButton Controls() {
+		GameObject row = Row("SummonControl");
+		for (int i = 0; i < 5; i++) FilledButton<SummonButton>(row, "Summon" + i);
+		row.SetActive(true);
+		row = Row("AutoHeroControl");
+		for (int i = 0; i < 2; i++) Set(FilledButton<AutoHeroSummonButton>(row, "Assist" + i), "stickImage", new UISprite[0]);
+		row.SetActive(true);
+		row = Row("SkillControl");
+		for (int i = 0; i < 3; i++) FilledButton<SkillButton>(row, "Skill" + i).buttonIndex = i;
+		row.SetActive(true);
+		row = Row("ItemControl");
+		for (int i = 0; i < 3; i++) FilledButton<SlotItemButton>(row, "Item" + i).buttonIndex = i;
+		row.SetActive(true);
+		row = Row("MovementControl");
+		Child<HeroControlButton>(row, "Left").direction = Character.Direction.Left;
+		Child<HeroControlButton>(row, "Right").direction = Character.Direction.Right;
+		row.SetActive(true);
+		Player.Create<PauseButton>("PauseButton");
+		MPButton mp = Player.Create<MPButton>("MPButton", false);
+		((UISprite)Get(mp, "readyGlow")).gameObject.AddComponent<TweenAlpha>().enabled = false;
+		mp.gameObject.SetActive(true);
+		return mp;
+	}
+
+	static GameObject Row(string name) {
+		GameObject row = new GameObject(name);
+		row.SetActive(false);
+		return row;
+	}
+
+	static T FilledButton<T>(GameObject row, string name) where T : Component {
+		T button = Player.Create<T>(name, false);
+		button.transform.parent = row.transform;
+		UIFilledButton filled = button.gameObject.AddComponent<UIFilledButton>();
+		filled.target = Child<UISprite>(button.gameObject, "Icon");
+		filled.fillTarget = Child<UIFilledSprite>(button.gameObject, "Fill");
+		button.gameObject.AddComponent<BoxCollider>();
+		button.gameObject.SetActive(true);
+		return button;
 	}
 
 	public static T Child<T>(GameObject parent, string name) where T : Component {
