@@ -11,7 +11,7 @@ using UnityEngine;
 /// side's bodies.
 /// </summary>
 static class BattleScene {
-	public const int PLAYER_BODY = 8, ENEMY_BODY = 9, PLAYER_RANGE = 10, ENEMY_RANGE = 11;
+	public const int PLAYER_BODY = 8, ENEMY_BODY = 9, PLAYER_RANGE = 10, ENEMY_RANGE = 11, PLAYER_AMMO = 12, ENEMY_AMMO = 13;
 	public const string LEAVE = "LEAVE";
 
 	public static GameObject Prefabs;
@@ -34,6 +34,8 @@ static class BattleScene {
 				Physics.IgnoreLayerCollision(a, b, a >= PLAYER_BODY || b >= PLAYER_BODY);
 		Physics.IgnoreLayerCollision(PLAYER_RANGE, ENEMY_BODY, false);
 		Physics.IgnoreLayerCollision(ENEMY_RANGE, PLAYER_BODY, false);
+		Physics.IgnoreLayerCollision(PLAYER_AMMO, ENEMY_BODY, false);
+		Physics.IgnoreLayerCollision(ENEMY_AMMO, PLAYER_BODY, false);
 
 		GameObject timer = new GameObject("Timer");
 		timer.AddComponent<GameTimer>();
@@ -117,8 +119,12 @@ static class BattleScene {
 			trigger.isTrigger = true;
 			trigger.size = new Vector3(2f * range, 2f, 1f);
 			RangedAttack attack = unit.AddComponent<RangedAttack>();
-			Set(attack, "rangeTracker", trigger.gameObject.AddComponent<PhysicsEventDispatcher>());
+			PhysicsEventDispatcher tracker = trigger.gameObject.AddComponent<PhysicsEventDispatcher>();
+			Set(attack, "rangeTracker", tracker);
 			unit.AddComponent<exSpriteAnimation>().AddAnimation("Attack", 0.4f, WrapMode.ClampForever, 2).AddEvent(0.2f, "DoRangedDamage");
+			if (type == UnitType.Hero) {
+				Skills(unit, fsm, tracker);
+			}
 			fsm.AddState("Check", new CheckFakeHeroTarget {
 				rangedAttackEvent = FsmEvent.GetFsmEvent("ATTACK"), stepBackwardEvent = FsmEvent.GetFsmEvent("WAIT"),
 				goForwardEvent = FsmEvent.GetFsmEvent("WAIT")
@@ -130,6 +136,27 @@ static class BattleScene {
 		}
 		fsm.AddState("Death");
 		return wrapper;
+	}
+
+	/// <summary>
+	/// A hero's skills: a SpecialAttackPool of two SpecialAttacks that see what the range sees; the
+	/// special attack event sends the FSM to "Special Attack", which plays the "Special" clip (its events
+	/// are the skill's) and goes back to "Check".
+	/// </summary>
+	static void Skills(GameObject unit, PlayMakerFSM fsm, PhysicsEventDispatcher tracker) {
+		SpecialAttack[] specials = { unit.AddComponent<SpecialAttack>(), unit.AddComponent<SpecialAttack>() };
+		foreach (SpecialAttack special in specials) {
+			Set(special, "rangeTracker", tracker);
+			Set(special, "bulletPrefabs", new GameObject[0]);
+			Set(special, "startPositions", new Vector3[0]);
+		}
+		SpecialAttackPool pool = unit.AddComponent<SpecialAttackPool>();
+		pool.SpecialAttacks = specials;
+		Set(pool, "effectPrefabs", new GameObject[0]);
+		unit.GetComponent<exSpriteAnimation>().AddAnimation("Special", 1f, WrapMode.ClampForever, 2);
+		fsm.Fsm.AddGlobalTransition(Hero.SPECIAL_ATTACK_EVENT_NAME, "Special Attack");
+		fsm.AddState("Special Attack", new PlaySpriteAnimation { animName = "Special", finishEvent = FsmEvent.GetFsmEvent("DONE") })
+			.AddTransition("DONE", "Check");
 	}
 
 	/// <summary>

@@ -4,8 +4,67 @@ using UnityEngine;
 using Xunit;
 
 public class CombatTests {
+	private readonly UserProfile profile;
+
 	public CombatTests() {
 		Boot.Start();
+		profile = Manager.UserProfileManager.GetSelectedProfile();
+	}
+
+	private static Hero Hero { get { return BattleScene.Units.SummonedHero; } }
+
+	/// <summary>
+	/// A battle with the waves stopped and the hero's own FSM off, so only the test's shots hit.
+	/// </summary>
+	private static Character Field() {
+		BattleScene.Enter();
+		Player.Run(0.1f);
+		BattleScene.Units.StopWaveResolver();
+		Hero.Fsm.enabled = false;
+		Character enemy = BattleScene.Units.UnitCounter.EnemySpawnList.Values.Single();
+		enemy.UnitTransform.parent.position = new Vector3(8f, 0f, 0f);
+		return enemy;
+	}
+
+	private static Character Enemy(float x) {
+		return BattleScene.Units.UnitSpawn("E01", new Vector3(x, 0f, 0f), UnitOwner.Enemy).GetComponentInChildren<Character>();
+	}
+
+	/// <summary>
+	/// An ammo prefab as the player's attacks fire it: a rigidbody without gravity and a trigger on the
+	/// player's ammo layer.
+	/// </summary>
+	private static T Ammo<T>(string name, System.Action<T> setUp = null) where T : Ammo {
+		T ammo = Player.Create<T>(name, false);
+		ammo.gameObject.layer = BattleScene.PLAYER_AMMO;
+		ammo.gameObject.AddComponent<Rigidbody>().useGravity = false;
+		BoxCollider trigger = ammo.gameObject.AddComponent<BoxCollider>();
+		trigger.isTrigger = true;
+		trigger.size = new Vector3(0.4f, 0.4f, 1f);
+		if (setUp != null) setUp(ammo);
+		return Player.Prefab(ammo);
+	}
+
+	/// <summary>
+	/// The hero's ranged attack fires the prefab from one unit above its feet (the "FireShot" or
+	/// "FireTargetedShot" animation event); returns the flying copy.
+	/// </summary>
+	private static T Shoot<T>(T prefab, float power, string shot = "FireShot") where T : Ammo {
+		RangedAttack attack = Hero.GetComponent<RangedAttack>();
+		attack.bulletPrefabs = new GameObject[] { prefab.gameObject };
+		attack.startPositions = new Vector2[] { new Vector2(0f, 1f) };
+		attack.Power = power;
+		Hero.SendMessage(shot);
+		return Object.FindObjectsOfType<T>().Last();
+	}
+
+	/// <summary>
+	/// Gives the enemy's FSM a knocked-down state.
+	/// </summary>
+	private static Character Knockable(Character enemy) {
+		enemy.Fsm.Fsm.AddState("Down");
+		enemy.Fsm.Fsm.AddGlobalTransition(Unit.KNOCKDOWN_EVENT_NAME, "Down");
+		return enemy;
 	}
 
 	[Fact]
@@ -37,5 +96,70 @@ public class CombatTests {
 		BattleScene.Set(enemyAttack, "targets", new List<Unit> { hero });
 		enemy.SendMessage("DoRangedDamage");
 		Assert.Null(hero.GetComponent<BuffManager>());
+	}
+
+	[Fact]
+	public void ASkillHitsWithItsLevelDamageAndNoCrit_BuffsNoEnemyThroughTheHeroBuff_AndShowsItsEffect() {
+		profile.SelectedSP = new List<string> { "SP11" };
+		BattleScene.Enter();
+		Player.Run(0.1f);
+		Character enemy = Knockable(BattleScene.Units.UnitCounter.EnemySpawnList.Values.Single());
+		SpecialAttackPool pool = Hero.GetComponent<SpecialAttackPool>();
+		pool.SpecialAttacks[0].criticalRate = 1f;
+		pool.SpecialAttacks[0].BuffDataList = new List<BuffData> { new BuffData { id = "Slow", value = 1f, length = 5f } };
+		pool.SpecialAttacks[1].BuffDataList = new List<BuffData> { new BuffData { id = "Haste", value = 1f, length = 5f } };
+		GameObject effect = Player.Prefab(new GameObject("Effect").transform).gameObject;
+		effect.transform.position = new Vector3(1f, 2f, 0f);
+		BattleScene.Set(pool, "effectPrefabs", new GameObject[] { effect });
+		Hero.GetComponent<exSpriteAnimation>().GetAnimation("Special")
+			.AddEvent(0.2f, "TriggerSpecialAttackEffect", 0).AddEvent(0.4f, "DoSpecialMeleeDamage", 0).AddEvent(0.6f, "DoSpecialBuff", 1);
+		float hp = enemy.Hp;
+
+		Hero.DoHeroSPAttack(0, 2);
+		Assert.Equal("Special Attack", Hero.Fsm.ActiveStateName);
+		Player.Run(1f);
+		Assert.Equal(hp - 40f, enemy.Hp);
+		Assert.NotEqual("Down", enemy.Fsm.ActiveStateName);
+		Assert.Equal(1f, enemy.GetComponent<BuffManager>().GetValue("Slow"));
+		Assert.Equal(0f, enemy.GetComponent<BuffManager>().GetValue("Haste"));
+		GameObject shown = GameObject.Find("Effect(Clone)");
+		Assert.Equal(Hero.transform.position + new Vector3(1f, 2f, 0f), shown.transform.position);
+		Assert.Empty(Player.Exceptions);
+	}
+
+	[Fact]
+	public void AShotHitsTheFirstEnemyOnceAndGoes_APiercingShotHitsEachOnceToItsEnd_AMissileLeavesABlastOfItsPower() {
+		Character first = Field();
+		Character second = Enemy(9.5f);
+		Bullet bullet = Shoot(Ammo<Bullet>("Bullet"), 30f);
+		Assert.True(Player.RunUntil(() => bullet == null, 1f));
+		Assert.Equal(90f, first.Hp);
+		Assert.Equal(120f, second.Hp);
+
+		RollingBullet rolling = Shoot(Ammo<RollingBullet>("Rolling"), 20f);
+		Player.Run(0.25f);
+		Assert.Equal(70f, first.Hp);
+		Assert.True(rolling != null);
+		Player.Run(0.3f);
+		Assert.True(rolling == null);
+		Assert.Equal(100f, second.Hp);
+
+		TargetedBullet targeted = Shoot(Ammo<TargetedBullet>("Targeted"), 10f, "FireTargetedShot");
+		Assert.True(Player.RunUntil(() => targeted == null, 1f));
+		Assert.Equal(60f, first.Hp);
+
+		Blast blast = Ammo<Blast>("Blast", b => {
+			b.singleTarget = false;
+			b.damageTideOut = true;
+			b.distance = new Vector2(2f, 0f);
+		});
+		Missle missle = Shoot(Ammo<Missle>("Missle", m => m.explosion = blast.gameObject), 50f);
+		Assert.True(Player.RunUntil(() => missle == null, 1f));
+		// 50 from the missile and 10 of the blast's 50 leave 40 for the second.
+		Player.Run(0.6f);
+		Assert.True(first.IsDead);
+		Assert.Equal(60f, second.Hp);
+		Assert.Empty(Object.FindObjectsOfType<Blast>());
+		Assert.Empty(Player.Exceptions);
 	}
 }

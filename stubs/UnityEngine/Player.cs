@@ -198,6 +198,8 @@ namespace UnityEngine
 			StartPass();
 			while (fixedDelta > 0 && fixedTime + fixedDelta <= time + 1e-7)
 			{
+				// Objects made in the previous step (a trigger's spawn) start before this one.
+				StartPass();
 				fixedTime += fixedDelta;
 				inFixed = true;
 				try
