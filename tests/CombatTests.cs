@@ -59,6 +59,30 @@ public class CombatTests {
 	}
 
 	/// <summary>
+	/// Gives the animator a clip of three frames at 10 per second that plays once and fires the event on
+	/// its second frame.
+	/// </summary>
+	private static void Clip(tk2dSpriteAnimator animator, string eventInfo) {
+		tk2dSpriteAnimation library = animator.gameObject.AddComponent<tk2dSpriteAnimation>();
+		library.AddClip(new tk2dSpriteAnimationClip("Play", 10f, tk2dSpriteAnimationClip.WrapMode.Once, 3).SetEvent(1, eventInfo));
+		animator.Library = library;
+	}
+
+	/// <summary>
+	/// A meteor that lands on (x + 3, 0.5) from where it is fired and damages what is under it; its
+	/// explosion clip's "TriggerNext" removes it.
+	/// </summary>
+	private static Meteor LandingMeteor() {
+		return Ammo<Meteor>("Meteor", m => {
+			BattleScene.Set(m, "touchExplode", false);
+			tk2dSpriteAnimator explosion = (tk2dSpriteAnimator)BattleScene.Get(m, "explosion");
+			explosion.gameObject.SetActive(false);
+			Clip(explosion, "TriggerNext");
+			m.targetLocation = new Vector2(3f, 0.5f);
+		});
+	}
+
+	/// <summary>
 	/// Gives the enemy's FSM a knocked-down state.
 	/// </summary>
 	private static Character Knockable(Character enemy) {
@@ -160,6 +184,53 @@ public class CombatTests {
 		Assert.True(first.IsDead);
 		Assert.Equal(60f, second.Hp);
 		Assert.Empty(Object.FindObjectsOfType<Blast>());
+		Assert.Empty(Player.Exceptions);
+	}
+
+	[Fact]
+	public void ABombFallsBelowTheFloorAndExplodes_ADropMissileHitsAndLeavesItsBlast_AMeteorHitsWhatItLandsOn_AFissionBombDropsMeteors() {
+		Character enemy = Field();
+		Bomb bomb = Shoot(Ammo<Bomb>("Bomb", b => {
+			b.GetComponent<Rigidbody>().useGravity = true;
+			b.initialVelocity = new Vector2(1f, 0f);
+			b.explosionPrefab = Player.Prefab(new GameObject("BombExplosion").transform).gameObject;
+		}), 10f);
+		Assert.True(Player.RunUntil(() => bomb == null, 1f));
+		Assert.True(GameObject.Find("BombExplosion(Clone)").transform.position.y < 0f);
+		Assert.Equal(120f, enemy.Hp);
+
+		Blast blast = Ammo<Blast>("Blast", b => b.distance = Vector2.zero);
+		DropMissle drop = Shoot(Ammo<DropMissle>("Drop", d => {
+			d.explosion = blast.gameObject;
+			d.targetLocation = new Vector2(4f, 0f);
+		}), 15f);
+		Assert.True(Player.RunUntil(() => drop == null, 1.1f));
+		Player.Run(0.6f);
+		Assert.Equal(90f, enemy.Hp);
+
+		Meteor meteor = Shoot(LandingMeteor(), 20f);
+		Player.Run(0.9f);
+		Assert.Equal(90f, enemy.Hp);
+		Player.Run(0.2f);
+		Assert.Equal(70f, enemy.Hp);
+		Assert.True(Player.RunUntil(() => meteor == null, 0.3f));
+
+		FissionBomb fission = Shoot(Ammo<FissionBomb>("Fission", f => {
+			BattleScene.Set(f, "dropCount", 2);
+			BattleScene.Set(f, "bullets", LandingMeteor().gameObject);
+			Clip((tk2dSpriteAnimator)BattleScene.Get(f, "spriteAnimation"), "TriggerNext");
+			tk2dSpriteAnimator side = (tk2dSpriteAnimator)BattleScene.Get(f, "sideAnimation");
+			tk2dTweenAlpha fade = side.gameObject.AddComponent<tk2dTweenAlpha>();
+			fade.enabled = false;
+			fade.eventReceiver = f.gameObject;
+			fade.callWhenFinished = "FinishFadeOut";
+		}), 5f);
+		Player.Run(0.2f);
+		Assert.Single(Object.FindObjectsOfType<Meteor>());
+		Player.Run(0.3f);
+		Assert.Equal(new float[] { 5f, 5f }, Object.FindObjectsOfType<Meteor>().Select(m => m.AttackPower));
+		Assert.True(Player.RunUntil(() => fission == null, 3f));
+		Assert.Empty(Object.FindObjectsOfType<Meteor>());
 		Assert.Empty(Player.Exceptions);
 	}
 }
