@@ -22,8 +22,12 @@ public class Unit : MonoBehaviour {
 	[SerializeField]
 	private GameObject bleedEffect;
 
-	protected PlayMakerFSM fsm;
+	/// <summary>
+	/// Prefab data, so it is known in Awake (SummoningSpell reads it there).
+	/// </summary>
+	[SerializeField]
 	protected UnitOwner unitOwner;
+	protected PlayMakerFSM fsm;
 	protected Transform unitTransform;
 	protected float maxKnockbackDistance;
 	private BoxCollider bodyCollider;

@@ -108,7 +108,9 @@ static class BattleScene {
 		BoxCollider body = unit.AddComponent<BoxCollider>();
 		body.size = new Vector3(1f, 2f, 1f);
 		body.center = new Vector3(0f, 1f, 0f);
-		Set(unit.AddComponent<T>(), "unitType", type);
+		T character = unit.AddComponent<T>();
+		Set(character, "unitType", type);
+		Set(character, "unitOwner", player ? UnitOwner.Player : UnitOwner.Enemy);
 		PlayMakerFSM fsm = unit.AddComponent<PlayMakerFSM>();
 		fsm.Fsm.AddGlobalTransition(Unit.DEATH_EVENT_NAME, "Death");
 		if (range > 0f) {

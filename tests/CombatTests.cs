@@ -233,4 +233,47 @@ public class CombatTests {
 		Assert.Empty(Object.FindObjectsOfType<Meteor>());
 		Assert.Empty(Player.Exceptions);
 	}
+
+	[Fact]
+	public void AnEnemySummonerAtItsMarkerCallsItsReinforcementsAtItsPlace_AndTheKillTargetGrows() {
+		const int MARKER = 14, TRACKER = 15;
+		BattleScene.Enter();
+		BattleScene.Units.StopWaveResolver();
+		Physics.IgnoreLayerCollision(MARKER, TRACKER, false);
+		GameObject unit = System.Array.Find(BattleScene.Units.unitPrefabs, p => p.name == "E03").transform.Find("unit").gameObject;
+		BoxCollider reach = BattleScene.Child<BoxCollider>(unit.transform.Find("Colliders").gameObject, "MarkerTracker");
+		reach.gameObject.layer = TRACKER;
+		reach.isTrigger = true;
+		SummoningSpell spell = unit.AddComponent<SummoningSpell>();
+		BattleScene.Set(spell, "markerTracker", reach.gameObject.AddComponent<PhysicsEventDispatcher>());
+		BattleScene.Set(spell, "markerId", 2);
+		BattleScene.Set(spell, "summonKeys", new List<string> { "E01", "E02" });
+		Marker marker = BattleScene.Child<Marker>(new GameObject("Markers"), "Marker");
+		BattleScene.Set(marker, "id", 2);
+		marker.gameObject.layer = MARKER;
+		marker.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		marker.gameObject.AddComponent<BoxCollider>();
+		marker.transform.position = new Vector3(12f, 0f, 0f);
+
+		Character summoner = BattleScene.Units.UnitSpawn("E03", new Vector3(14f, 0f, 0f), UnitOwner.Enemy).GetComponentInChildren<Character>();
+		spell = summoner.GetComponent<SummoningSpell>();
+		Player.Run(0.1f);
+		Assert.False(spell.ReachedMarker);
+		summoner.UnitTransform.parent.position = new Vector3(12.5f, 0f, 0f);
+		Player.Run(0.1f);
+		Assert.True(spell.ReachedMarker);
+		int total = (int)BattleScene.Get(BattleScene.Units.ProgressBar, "stageEnemies");
+		int enemies = BattleScene.Units.UnitCounter.EnemySpawnList.Count;
+
+		summoner.SendMessage("Summon");
+		summoner.UnitTransform.parent.position = new Vector3(13f, 0f, 0f);
+		Player.Run(0.35f);
+		Assert.Equal(enemies + 1, BattleScene.Units.UnitCounter.EnemySpawnList.Count);
+		Player.Run(0.3f);
+		List<Character> called = BattleScene.Units.UnitCounter.EnemySpawnList.Values.Skip(enemies).ToList();
+		Assert.Equal(new string[] { "E01", "E02" }, called.Select(c => c.SummonKey));
+		Assert.All(called, c => Assert.Equal(12.5f, c.UnitTransform.parent.position.x));
+		Assert.Equal(total + 2, (int)BattleScene.Get(BattleScene.Units.ProgressBar, "stageEnemies"));
+		Assert.Empty(Player.Exceptions);
+	}
 }
