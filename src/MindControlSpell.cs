@@ -352,14 +352,16 @@ public class MindControlSpell : Ammo
 	/// <param name="sender">Sender.</param>
 	public void UnitDead(object sender)
 	{
-		// Re-enables the locked skill button at config "spIndex", then destroys the spell.
+		// Re-enables the locked skill button at config "spIndex", then destroys the spell unless its
+		// clip already did.
 		if(SpecialKeyConfig.ContainsKey(KEY_SPECIAL_ATTACK_KEY[3]))
 		{
 			SkillButton lockButton = heroControl.GetSkillButtonByIndex(int.Parse((SpecialKeyConfig["spIndex"])));
 			lockButton.DisableButton(true);
 			lockButton.isLock = false;
 			lockButton.FilledButton.TriggerButton(true);
-			Explode();
+			if(this != null)
+				Explode();
 		}
 	}
 	#endregion -------- customize function end --------

@@ -109,6 +109,9 @@ public class UnitManager : MonoBehaviour {
 		character.SummonName = def.Key + "_" + (++spawnCount);
 		character.UnitOwner = owner;
 		character.InverseDirection = owner == UnitOwner.Enemy;
+		// Nothing is carried yet; a lethal repulse and mind control clear these.
+		character.ItemList = new Dictionary<string, float>();
+		character.BasicItemDict = new Dictionary<string, Dictionary<string, string>>();
 		int level = 1;
 		if (owner == UnitOwner.Player) {
 			Configuration config = Manager.EnvUnitConfig.GetDefinitionByInternalKey(def.Key) != null ? (Configuration)Manager.EnvUnitConfig : Manager.ArmyUnitConfig;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Xunit;
 
@@ -274,6 +275,58 @@ public class CombatTests {
 		Assert.Equal(new string[] { "E01", "E02" }, called.Select(c => c.SummonKey));
 		Assert.All(called, c => Assert.Equal(12.5f, c.UnitTransform.parent.position.x));
 		Assert.Equal(total + 2, (int)BattleScene.Get(BattleScene.Units.ProgressBar, "stageEnemies"));
+		Assert.Empty(Player.Exceptions);
+	}
+
+	[Fact]
+	public void MindControlTurnsAWeakEnemyIntoAPoolUnit_RefundsItsMP_AndKeepsTheSkillLockedUntilThatUnitDies() {
+		profile.SelectedSP = new List<string> { "SP13" };
+		profile.SPLevel["SP13"] = Manager.SpConfig.GetSpecificLevel("SP13", 1);
+		Character enemy = Field();
+		UnitManager units = BattleScene.Units;
+		units.unitPrefabs = units.unitPrefabs.Concat(new string[] { "G01", "G02" }.Select(key => BattleScene.UnitPrefab<Character>(key, UnitType.PlayerUnit, 4f))).ToArray();
+		// The battle state's controls: the skill button, the movement buttons and the MP button.
+		SkillButton button = BattleScene.Child<UIFilledButton>(new GameObject("SkillControl"), "Skill").gameObject.AddComponent<SkillButton>();
+		button.FilledButton = button.GetComponent<UIFilledButton>();
+		button.FilledButton.target = BattleScene.Child<UISprite>(button.gameObject, "Icon");
+		button.FilledButton.fillTarget = BattleScene.Child<UIFilledSprite>(button.gameObject, "Fill");
+		button.SetupButton(Hero.SpDef[0], 0);
+		new GameObject("MovementControl");
+		HeroControl control = new HeroControl { mpButtonObject = Player.Create<MPButton>("MPButton", false).gameObject };
+		PlayMakerFSM core = BattleScene.GameCore.GetComponent<PlayMakerFSM>();
+		core.AddState("Control", control);
+		core.Fsm.AddGlobalTransition("CONTROL", "Control");
+		core.SendEvent("CONTROL");
+
+		MindControlSpell spell = Ammo<MindControlSpell>("MindControl", m => {
+			tk2dAnimatedSprite clip = (tk2dAnimatedSprite)BattleScene.Get(m, "defaultAnimation");
+			clip.anim = clip.gameObject.AddComponent<tk2dSpriteAnimation>();
+			clip.anim.AddClip(new tk2dSpriteAnimationClip("Cast", 10f, tk2dSpriteAnimationClip.WrapMode.Once, 4).SetEvent(2, "DoDamage"));
+		});
+		SpecialAttack special = Hero.GetComponent<SpecialAttackPool>().SpecialAttacks[0];
+		BattleScene.Set(special, "bulletPrefabs", new GameObject[] { spell.gameObject });
+		BattleScene.Set(special, "startPositions", new Vector3[] { new Vector3(3f, 1f, 0f) });
+		Hero.Fsm.enabled = true;
+		Hero.GetComponent<exSpriteAnimation>().GetAnimation("Special").AddEvent(0.1f, "FireSpecialShot", 0);
+		enemy.Hp = 25f;
+		BattleScene.GameCore.GetComponent<MPGenerator>().enabled = false;
+		MPGenerator.PlayerMP = 0f;
+
+		control.StartSPAttack(0);
+		Assert.True(button.isLock);
+		Player.Run(1f);
+		Assert.True(enemy.IsDead);
+		Character ally = units.UnitCounter.PlayerSpawnList.Values.Single();
+		Assert.Contains(ally.SummonKey, new string[] { "G01", "G02" });
+		Assert.Equal(180f, ally.MaxHp);
+		Assert.Equal(8f, ally.UnitTransform.parent.position.x);
+		Assert.Equal(float.Parse(Manager.ArmyUnitConfig.GetDefinitionByInternalKey(ally.SummonKey).GetAttributeValue("requireMP")), MPGenerator.PlayerMP);
+		Player.Run(15f);
+		Assert.True(button.isLock);
+
+		ally.DealDamage(1000f);
+		Player.Run(0.1f);
+		Assert.False(button.isLock);
 		Assert.Empty(Player.Exceptions);
 	}
 }
