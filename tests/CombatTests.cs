@@ -329,4 +329,49 @@ public class CombatTests {
 		Assert.False(button.isLock);
 		Assert.Empty(Player.Exceptions);
 	}
+
+	[Fact]
+	public void ABurningZoneHitsOnEachDamageFrame_AToxicGasHitsOverItsLife_ATideSpendsItsPoolOnWhatItMeets_AndEachGoes() {
+		Character first = Field();
+		Character second = Enemy(9.5f);
+		Combustion fire = Shoot(Ammo<Combustion>("Fire", c => {
+			c.distance = Vector2.zero;
+			c.GetComponent<BoxCollider>().size = new Vector3(8f, 2f, 1f);
+			tk2dAnimatedSprite clip = c.gameObject.AddComponent<tk2dAnimatedSprite>();
+			clip.anim = c.gameObject.AddComponent<tk2dSpriteAnimation>();
+			clip.anim.AddClip(new tk2dSpriteAnimationClip("Burn", 10f, tk2dSpriteAnimationClip.WrapMode.Once, 4).SetEvent(1, "DoDamage").SetEvent(3, "DoDamage"));
+		}), 5f);
+		Assert.True(Player.RunUntil(() => fire == null, 1f));
+		Assert.Equal(110f, first.Hp);
+		Assert.Equal(120f, second.Hp);
+
+		ToxicGas gas = Ammo<ToxicGas>("Gas", g => {
+			BoxCollider cloud = g.GetComponent<BoxCollider>();
+			cloud.size = new Vector3(8f, 2f, 1f);
+			cloud.enabled = false;
+			BattleScene.Set(g, "bulletLifeTime", 1f);
+			tk2dSpriteAnimator puff = (tk2dSpriteAnimator)BattleScene.Get(g, "gas");
+			puff.gameObject.AddComponent<tk2dSprite>();
+			Clip(puff, "TriggerNext");
+			puff.Library.clips[0].wrapMode = tk2dSpriteAnimationClip.WrapMode.Loop;
+		});
+		ToxicBomb bomb = Shoot(Ammo<ToxicBomb>("Toxic", b => {
+			BattleScene.Set(b, "bullet", gas.gameObject);
+			BattleScene.Set(b, "targetDistance", new Vector3[] { new Vector3(1f, 0f, 0f) });
+		}), 2f);
+		Player.Run(1.2f);
+		Assert.True(bomb == null);
+		Assert.Equal(110f, first.Hp);
+		Player.Run(2f);
+		Assert.Empty(Object.FindObjectsOfType<ToxicGas>());
+		Assert.InRange(first.Hp, 96f, 104f);
+		Assert.Equal(0f, first.Hp % 2f);
+
+		float left = second.Hp - (150f - first.Hp);
+		Tide tide = Shoot(Ammo<Tide>("Tide", t => t.distance = new Vector2(10f, 0f)), 150f);
+		Assert.True(Player.RunUntil(() => tide == null, 1.2f));
+		Assert.True(first.IsDead);
+		Assert.Equal(left, second.Hp);
+		Assert.Empty(Player.Exceptions);
+	}
 }
