@@ -374,4 +374,32 @@ public class CombatTests {
 		Assert.Equal(left, second.Hp);
 		Assert.Empty(Player.Exceptions);
 	}
+
+	[Fact]
+	public void AFissionBulletSplitsIntoShotsOfItsPower_ABlowoutShootsPiercingShotsAtWhatItHoldsUntilItShrinksAway() {
+		Character enemy = Field();
+		FissionBullet fission = Shoot(Ammo<FissionBullet>("Fission", f => {
+			f.bullets = new GameObject[] { Ammo<Bullet>("Bullet").gameObject, Ammo<Bullet>("Bullet").gameObject };
+			f.bulletPositions = new Vector2[] { new Vector2(0f, 0.5f), new Vector2(0f, -0.5f) };
+		}), 10f);
+		Player.Run(0.1f);
+		fission.SendMessage("Fission");
+		Player.Run(0.5f);
+		Assert.Equal(100f, enemy.Hp);
+		Assert.Empty(Object.FindObjectsOfType<Bullet>());
+
+		Blowout blowout = Shoot(Ammo<Blowout>("Blowout", b => {
+			b.distance = new Vector2(1f, 0f);
+			b.GetComponent<BoxCollider>().size = new Vector3(8f, 2f, 1f);
+			BattleScene.Set(b, "bulletLifeTime", 1f);
+			BattleScene.Set(b, "shootingFreq", 0.4f);
+			BattleScene.Set(b, "childBullet", Ammo<RollingBullet>("Rolling").gameObject);
+		}), 5f);
+		Assert.True(Player.RunUntil(() => blowout == null, 3f));
+		Player.Run(0.6f);
+		// Shots at 0.4, 0.8 and 1.2 s after it stops, while it lives and shrinks.
+		Assert.Equal(100f - 3 * 5f, enemy.Hp);
+		Assert.Empty(Object.FindObjectsOfType<RollingBullet>());
+		Assert.Empty(Player.Exceptions);
+	}
 }
