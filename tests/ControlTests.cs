@@ -105,10 +105,6 @@ public class ControlTests {
 		profile.SetLevel(Manager.SpConfig, "SP12", 2);
 		BattleScene.Enter();
 		Hero hero = BattleScene.Units.SummonedHero;
-		SpecialAttackPool pool = hero.gameObject.AddComponent<SpecialAttackPool>();
-		pool.SpecialAttacks = new SpecialAttack[] { hero.gameObject.AddComponent<SpecialAttack>(), hero.gameObject.AddComponent<SpecialAttack>() };
-		hero.Fsm.Fsm.AddState("Special Attack");
-		hero.Fsm.Fsm.AddGlobalTransition(Hero.SPECIAL_ATTACK_EVENT_NAME, "Special Attack");
 		SkillButton skill = Button<SkillButton>("Skill0");
 		Assert.False(Button<SkillButton>("Skill1").gameObject.activeSelf);
 
@@ -118,7 +114,7 @@ public class ControlTests {
 		Player.Run(12.1f);
 		Player.Tap(skill.gameObject);
 		Assert.Equal("Special Attack", hero.Fsm.ActiveStateName);
-		Assert.Equal(1, pool.pendingSpecialAttack);
+		Assert.Equal(1, hero.GetComponent<SpecialAttackPool>().pendingSpecialAttack);
 		Assert.Equal(12f, skill.heroControl.SpCoolDownTimer[0]);
 		Assert.True(skill.FilledButton.filling);
 	}
