@@ -394,4 +394,71 @@ public class CombatTests {
 		Assert.Empty(Object.FindObjectsOfType<RollingBullet>());
 		Assert.Empty(Player.Exceptions);
 	}
+
+	[Fact]
+	public void AnIceFenceHitsWhatItHoldsOnceItCharges_ALoopingFirePushesBackWhatItHoldsAtTheSkillsChance_AndEachGoes() {
+		profile.SelectedSP = new List<string> { "SP12" };
+		Character first = Knockable(Field());
+		Character second = Knockable(Enemy(12f));
+		GameObject arc = Player.Prefab(new GameObject("Arc").AddComponent<exSpriteAnimation>()).gameObject;
+		IceFence fence = Shoot(Ammo<IceFence>("Fence", f => {
+			BoxCollider zone = f.GetComponent<BoxCollider>();
+			zone.center = new Vector3(3f, 0f, 0f);
+			zone.size = new Vector3(2f, 2f, 1f);
+			exSpriteAnimation ice = f.gameObject.AddComponent<exSpriteAnimation>();
+			ice.AddAnimation("Appear", 0.4f, WrapMode.Once, 4).AddEvent(0.4f, "Charge");
+			ice.AddAnimation("Charge", 0.4f, WrapMode.Once, 4).AddEvent(0.2f, "DoIceDamage").AddEvent(0.4f, "Explode");
+			ice.AddAnimation("Explode", 0.2f, WrapMode.Once).AddEvent(0.2f, "SelfDestroy");
+			f.iceAnimations = new exSpriteAnimation[] { ice };
+			f.electricArcPrefabs = new GameObject[] { arc };
+			Transform anchor = new GameObject("Anchor").transform;
+			anchor.parent = f.transform;
+			f.electricArcTransforms = new Transform[] { anchor };
+			f.hitEffects = new GameObject[] { Player.Prefab(new GameObject("Hit").transform).gameObject };
+		}), 25f);
+		Assert.True(Player.RunUntil(() => GameObject.Find("Arc(Clone)") != null, 0.5f));
+		Assert.Equal(fence.electricArcTransforms[0], GameObject.Find("Arc(Clone)").transform.parent);
+		Assert.Equal(120f, first.Hp);
+		Assert.True(Player.RunUntil(() => fence == null, 0.7f));
+		Assert.Equal(95f, first.Hp);
+		Assert.Equal(120f, second.Hp);
+		Assert.Null(GameObject.Find("Arc(Clone)"));
+		Assert.InRange(GameObject.Find("Hit(Clone)").transform.position.y, 0.5f, 1.5f);
+
+		// Out of the hero's reach; 20 Hp is below the skill's 30, so the push flies it off.
+		first.UnitTransform.parent.position = new Vector3(10f, 0f, 0f);
+		first.Hp = 20f;
+		LoopCombustion fire = Ammo<LoopCombustion>("Fire", c => {
+			c.distance = Vector2.zero;
+			c.GetComponent<BoxCollider>().size = new Vector3(8f, 2f, 1f);
+			c.repulseEnemy = true;
+			c.loopTime = 2;
+			c.loopAnimationClipName = "Loop";
+			c.endAnimationClipName = "End";
+			tk2dAnimatedSprite clip = c.gameObject.AddComponent<tk2dAnimatedSprite>();
+			clip.anim = c.gameObject.AddComponent<tk2dSpriteAnimation>();
+			clip.anim.AddClip(new tk2dSpriteAnimationClip("Start", 10f, tk2dSpriteAnimationClip.WrapMode.Once, 2));
+			clip.anim.AddClip(new tk2dSpriteAnimationClip("Loop", 10f, tk2dSpriteAnimationClip.WrapMode.Once, 3).SetEvent(1, "DoDamage"));
+			clip.anim.AddClip(new tk2dSpriteAnimationClip("End", 10f, tk2dSpriteAnimationClip.WrapMode.Once, 2));
+		});
+		SpecialAttack special = Hero.GetComponent<SpecialAttackPool>().SpecialAttacks[0];
+		BattleScene.Set(special, "bulletPrefabs", new GameObject[] { fire.gameObject });
+		BattleScene.Set(special, "startPositions", new Vector3[] { new Vector3(6f, 1f, 0f) });
+		Hero.Fsm.enabled = true;
+		Hero.GetComponent<exSpriteAnimation>().GetAnimation("Special").AddEvent(0.1f, "FireSpecialShot", 0);
+		Hero.DoHeroSPAttack(0, 1);
+		Player.Run(0.2f);
+		fire = Object.FindObjectsOfType<LoopCombustion>().Single();
+		Player.Run(0.5f);
+		Assert.Equal("Down", second.Fsm.ActiveStateName);
+		Assert.True(first.UnitTransform.parent.position.y > 0f);
+		// Start, two loops and the end: 0.2 + 0.6 + 0.2 s.
+		Assert.True(fire != null);
+		Assert.True(Player.RunUntil(() => fire == null, 0.6f));
+		Player.Run(1f);
+		Assert.Equal("Death", first.Fsm.ActiveStateName);
+		Assert.Equal(20f, first.Hp);
+		Assert.Equal(120f, second.Hp);
+		Assert.Empty(Player.Exceptions);
+	}
 }
