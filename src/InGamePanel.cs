@@ -313,7 +313,7 @@ public class InGamePanel : MonoBehaviour{
 			if(messageSequence != null){
 				// Text keys are offset past the steps already queued, so the stage name shows at
 				// the first appended step and "Fight" three steps later.
-				l = messageSequence.Count+1;
+				l = messageSequence.Count;
 
 				//add animation for displaying message.
 				for (int i=0; i < defaultAnimationSequence.Length; i++){

@@ -147,7 +147,13 @@ public class BattleTests {
 		Player.Frame();
 		Assert.Equal("2", ((UISysFontLabel)BattleScene.Get(progress, "killRemain")).Text);
 		Player.Run(5f);
-		Assert.Equal(Localization.instance.Get("txt_WaveWarning"), ((UISysFontLabel)BattleScene.Get(panel, "messageLabel")).Text);
+		UISysFontLabel message = (UISysFontLabel)BattleScene.Get(panel, "messageLabel");
+		Assert.Equal(Localization.instance.Get("txt_WaveWarning"), message.Text);
+
+		// The stage banner, as the scene starts it, is queued after the warning and ends on "Fight".
+		panel.SendMessage("StartInGameEffect");
+		Assert.True(Player.RunUntil(() => message.Text == "Stage 1", 5f));
+		Assert.True(Player.RunUntil(() => message.Text == Localization.instance.Get("txt_Fight"), 5f));
 	}
 
 	[Fact]
