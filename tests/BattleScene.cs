@@ -217,7 +217,7 @@ static class BattleScene {
 		((UIImageButton)Get(revive, "okButton")).gameObject.AddComponent<PopupConfirm>().popController = revive;
 		((UIImageButton)Get(revive, "cancelButton")).gameObject.AddComponent<PopupCancel>().popController = revive;
 		DialogPopup dialog = MenuScene.Popup<DialogPopup>((PopupType)4);
-		MenuScene.Set(dialog, "popupType", (PopupType)4);
+		Boot.Set(dialog, "popupType", (PopupType)4);
 		root.AddComponent<PopupRoot>().preloadPopupList = new PopupController[] {
 			popup, revive, MenuScene.Popup<PausePopup>(PopupType.Pause), MenuScene.Popup<MessagePopup>(PopupType.Message), dialog
 		};
@@ -275,22 +275,11 @@ static class BattleScene {
 		return child.AddComponent<T>();
 	}
 
-	/// <summary>
-	/// Sets a serialized field the scene data would hold.
-	/// </summary>
 	public static void Set(object target, string field, object value) {
-		Field(target, field).SetValue(target, value);
+		Boot.Set(target, field, value);
 	}
 
 	public static object Get(object target, string field) {
-		return Field(target, field).GetValue(target);
-	}
-
-	static FieldInfo Field(object target, string field) {
-		for (System.Type t = target.GetType(); t != null; t = t.BaseType) {
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f != null) return f;
-		}
-		return null;
+		return Boot.Get<object>(target, field);
 	}
 }

@@ -7,34 +7,13 @@ using UnityEngine;
 /// What the menu scenes hold, built through the host API: popup prefabs and the upgrade tabs.
 /// </summary>
 static class MenuScene {
-	public static void Set(object target, string field, object value) {
-		for (Type t = target.GetType(); t != null; t = t.BaseType) {
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) {
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new ArgumentException(field);
-	}
-
 	/// <summary>
 	/// Sets a field that Player.Create filled with a blank child, and removes that child.
 	/// </summary>
 	public static void Replace(Component target, string field, object value) {
-		UnityEngine.Object blank = Get<UnityEngine.Object>(target, field);
-		Set(target, field, value);
+		UnityEngine.Object blank = Boot.Get<UnityEngine.Object>(target, field);
+		Boot.Set(target, field, value);
 		UnityEngine.Object.DestroyImmediate(blank is Component ? ((Component)blank).gameObject : blank);
-	}
-
-	public static T Get<T>(object target, string field) {
-		for (Type t = target.GetType(); t != null; t = t.BaseType) {
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) {
-				return (T)f.GetValue(target);
-			}
-		}
-		throw new ArgumentException(field);
 	}
 
 	/// <summary>
@@ -49,7 +28,7 @@ static class MenuScene {
 			if (child != null && button == "okButton") child.gameObject.AddComponent<PopupConfirm>().popController = popup;
 			if (child != null && button == "closeButton") child.gameObject.AddComponent<PopupCancel>().popController = popup;
 		}
-		if (popup.GetType().GetField("popupType", BindingFlags.Instance | BindingFlags.NonPublic) != null) Set(popup, "popupType", type);
+		if (popup.GetType().GetField("popupType", BindingFlags.Instance | BindingFlags.NonPublic) != null) Boot.Set(popup, "popupType", type);
 		return Player.Prefab(popup);
 	}
 
@@ -98,9 +77,9 @@ static class MenuScene {
 		T tab = Player.Create<T>(typeof(T).Name, false);
 		tab.gameObject.AddComponent<UIButton>();
 		tab.transform.parent = host.transform;
-		Set(tab, "tabHost", host);
+		Boot.Set(tab, "tabHost", host);
 		for (int i = 0; i < prefabs.Length; i += 2) {
-			Set(tab, (string)prefabs[i], prefabs[i + 1]);
+			Boot.Set(tab, (string)prefabs[i], prefabs[i + 1]);
 		}
 		tab.gameObject.SetActive(true);
 		return tab;
@@ -131,28 +110,28 @@ static class SelectScene {
 	/// </summary>
 	public static SelectionController Build() {
 		Slot slot = Player.Create<Slot>("Slot", false);
-		MenuScene.Get<GameObject>(slot, "slotButton").AddComponent<UIButtonEventDispatcher>();
+		Boot.Get<GameObject>(slot, "slotButton").AddComponent<UIButtonEventDispatcher>();
 		SlotController slots = Player.Create<SlotController>("Slots", false);
 		MenuScene.Replace(slots, "slotPrefab", Player.Prefab(slot));
 		slots.gameObject.SetActive(true);
 		SelectionController controller = Player.Create<SelectionController>("Selection", false);
 		MenuScene.Replace(controller, "slotController", slots);
 		foreach (string table in new string[] { "scrollTableController", "slideTableController" }) {
-			SelectTableController tables = MenuScene.Get<SelectTableController>(controller, table);
+			SelectTableController tables = Boot.Get<SelectTableController>(controller, table);
 			tables.gameObject.AddComponent<UIPanel>();
 			MenuScene.Replace(tables, "cellPrefab", Prefab<SelectTableCell>("Cell"));
 		}
 		SelectionMenu menu = Player.Create<SelectionMenu>("Menu", false);
 		Transform random = new GameObject("Random").transform;
 		random.parent = menu.transform;
-		MenuScene.Get<UISprite>(menu, "randonIcon").transform.parent = random;
+		Boot.Get<UISprite>(menu, "randonIcon").transform.parent = random;
 		menu.gameObject.SetActive(true);
 		controller.gameObject.SetActive(true);
 		return controller;
 	}
 
 	public static List<SelectTableCell> Cells(SelectionController controller) {
-		return new List<SelectTableCell>(MenuScene.Get<SelectTableController>(controller, "tableController").GetComponentsInChildren<SelectTableCell>());
+		return new List<SelectTableCell>(Boot.Get<SelectTableController>(controller, "tableController").GetComponentsInChildren<SelectTableCell>());
 	}
 }
 
@@ -169,7 +148,7 @@ static class MapScene {
 		MapPanel map = Player.Create<MapPanel>("Map", false);
 		MenuScene.Replace(map, "pointPrefabs", Player.Prefab(point).gameObject);
 		MenuScene.Replace(map, "linePrefabs", Player.Prefab(Player.Create<UISprite>("MapLine", false)).gameObject);
-		MenuScene.Get<UIDraggablePanel>(map, "mapDraggablePanel").gameObject.AddComponent<UIPanel>();
+		Boot.Get<UIDraggablePanel>(map, "mapDraggablePanel").gameObject.AddComponent<UIPanel>();
 		map.gameObject.SetActive(true);
 		return map;
 	}

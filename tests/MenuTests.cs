@@ -14,7 +14,7 @@ public class UpgradeTests {
 	}
 
 	private static string Label(UpgradeButton row, string field) {
-		return MenuScene.Get<UISysFontLabel>(row, field).Text;
+		return Boot.Get<UISysFontLabel>(row, field).Text;
 	}
 
 	private PopupController Confirm(UpgradeButton row) {
@@ -90,11 +90,11 @@ public class UpgradeTests {
 		Assert.Equal(50, profile.Coins);
 		Assert.Equal(1, profile.HeroLevel);
 		PopupController hints = Manager.PopupManager.GetPopupByType((PopupType)18);
-		Assert.Equal("pack_coins_1", MenuScene.Get<string>(MenuScene.Get<ShopPackage>(hints, "shopPackage"), "packageKey"));
-		Assert.Equal("pack_coins_6", MenuScene.Get<string>(MenuScene.Get<ShopPackage>(hints, "randomPackage"), "packageKey"));
+		Assert.Equal("pack_coins_1", Boot.Get<string>(Boot.Get<ShopPackage>(hints, "shopPackage"), "packageKey"));
+		Assert.Equal("pack_coins_6", Boot.Get<string>(Boot.Get<ShopPackage>(hints, "randomPackage"), "packageKey"));
 
 		Player.InternetReachability = iPhoneNetworkReachability.ReachableViaWiFiNetwork;
-		Player.Press(MenuScene.Get<ShopPackage>(hints, "shopPackage").PurchaseBtn.gameObject, false);
+		Player.Press(Boot.Get<ShopPackage>(hints, "shopPackage").PurchaseBtn.gameObject, false);
 		Player.Run(2f);
 		Assert.True(hints == null);
 		Manager.PopupManager.GetPopupByType(PopupType.Message).ConfirmPressed();
@@ -137,14 +137,14 @@ public class ShopTests {
 		shop.SetupPackage(BuyUnit.Gems);
 		Player.Run(1.5f);
 
-		Transform ring = MenuScene.Get<Transform>(shop, "package");
+		Transform ring = Boot.Get<Transform>(shop, "package");
 		Assert.Equal(6, ring.childCount);
 		Assert.Equal(new Vector3(0f, 200f, 1f), ring.GetChild(0).localPosition);
-		Assert.Equal("pack_gems_2", MenuScene.Get<string>(ring.GetChild(1).GetComponent<ShopPackage>(), "packageKey"));
+		Assert.Equal("pack_gems_2", Boot.Get<string>(ring.GetChild(1).GetComponent<ShopPackage>(), "packageKey"));
 		Assert.Equal(-116f, ring.parent.localPosition.x);
-		SpecialPackageSlot slot = MenuScene.Get<SpecialPackageSlot>(shop, "spPackageSlot");
-		Assert.StartsWith("23:59:5", MenuScene.Get<UISysFontLabel>(slot, "timeLeft").Text);
-		Assert.False(MenuScene.Get<UISprite>(shop, "freeCoinsBtn").enabled);
+		SpecialPackageSlot slot = Boot.Get<SpecialPackageSlot>(shop, "spPackageSlot");
+		Assert.StartsWith("23:59:5", Boot.Get<UISysFontLabel>(slot, "timeLeft").Text);
+		Assert.False(Boot.Get<UISprite>(shop, "freeCoinsBtn").enabled);
 
 		shop.FreeGemPressed();
 		Assert.Contains(Muneris.AppEvent.AppEvents.Reported, r => r.Name == "offers");
@@ -166,7 +166,7 @@ public class SelectionTests {
 	}
 
 	private void Next() {
-		Player.Tap(MenuScene.Get<UIButtonEventDispatcher>(controller, "nextButtonDispatcher").gameObject);
+		Player.Tap(Boot.Get<UIButtonEventDispatcher>(controller, "nextButtonDispatcher").gameObject);
 		Player.Frame();
 	}
 
@@ -196,13 +196,13 @@ public class SelectionTests {
 	public void ASlotClickedEmptyFreesItsCell_BackSavesAndLeavesFromTheFirstTab() {
 		profile.SelectedArmy = new List<string> { "G01" };
 		Boot.LoadScene(Scene.SelectionMenu);
-		Slot first = MenuScene.Get<SlotController>(controller, "slotController").slotList[0];
+		Slot first = Boot.Get<SlotController>(controller, "slotController").slotList[0];
 		Assert.Equal("G01", first.Def.Key);
-		Player.Tap(MenuScene.Get<GameObject>(first, "slotButton"));
+		Player.Tap(Boot.Get<GameObject>(first, "slotButton"));
 		Assert.Null(first.Def);
 		Assert.False(SelectScene.Cells(controller)[0].selectInSlot);
 
-		Player.Tap(MenuScene.Get<UIButtonEventDispatcher>(controller, "backButtonDispatcher").gameObject);
+		Player.Tap(Boot.Get<UIButtonEventDispatcher>(controller, "backButtonDispatcher").gameObject);
 		Assert.Equal("", PlayerPrefs.GetString("Hero1.SelectedArmy"));
 		Assert.True(Player.RunUntil(() => Application.loadedLevelName == "Upgrade", 5f));
 	}
@@ -214,8 +214,8 @@ public class SelectionTests {
 		profile.LoadPresetUserProfile(-10, 1);
 		Boot.LoadScene(Scene.SelectionMenu);
 
-		Assert.Equal("icon_A02", MenuScene.Get<UISprite>(Object.FindObjectOfType<SelectionMenu>(), "heroIcon").spriteName);
-		List<Slot> slots = MenuScene.Get<SlotController>(controller, "slotController").slotList;
+		Assert.Equal("icon_A02", Boot.Get<UISprite>(Object.FindObjectOfType<SelectionMenu>(), "heroIcon").spriteName);
+		List<Slot> slots = Boot.Get<SlotController>(controller, "slotController").slotList;
 		Assert.Equal(new[] { "G01", "G02" }, slots.ConvertAll(s => s.Def.Key));
 		Assert.False(slots[0].clickable);
 		Next();
@@ -275,7 +275,7 @@ public class MenuPopupTests {
 		new GameObject("icon").AddComponent<UISprite>().transform.parent = item.transform;
 		new GameObject("qty").AddComponent<UILabel>().transform.parent = item.transform;
 		MenuScene.Replace(reward, "itemPrefab", Player.Prefab(item.transform).gameObject);
-		MenuScene.Set(reward, "popupType", (PopupType)20);
+		Boot.Set(reward, "popupType", (PopupType)20);
 		reward.gameObject.AddComponent<UIPanel>();
 		Player.Prefab(reward);
 		Player.RegisterScene("Map", () => MenuScene.PopupRoot(reward));
@@ -285,8 +285,8 @@ public class MenuPopupTests {
 		def.AttributeMap.Add("Title", "Day 3");
 		def.AttributeMap.Add("RewardedItem", "icon_gold,100;icon_gem,5;");
 		PopupController popup = Manager.PopupManager.ShowPopup(null, def);
-		Transform items = MenuScene.Get<Transform>(popup, "itemPanel");
-		Assert.Equal("Day 3", MenuScene.Get<UILabel>(popup, "title").text);
+		Transform items = Boot.Get<Transform>(popup, "itemPanel");
+		Assert.Equal("Day 3", Boot.Get<UILabel>(popup, "title").text);
 		Assert.Equal(2, items.childCount);
 		Assert.Equal("x 5", items.GetChild(1).GetComponentInChildren<UILabel>().text);
 		Assert.Equal(new[] { -175f, 175f }, new[] { items.GetChild(0).localPosition.x, items.GetChild(1).localPosition.x });
@@ -305,7 +305,7 @@ public class MapTests {
 	}
 
 	private List<MapPoint> Points() {
-		return new List<MapPoint>(MenuScene.Get<GameObject>(map, "pointGroup").GetComponentsInChildren<MapPoint>());
+		return new List<MapPoint>(Boot.Get<GameObject>(map, "pointGroup").GetComponentsInChildren<MapPoint>());
 	}
 
 	[Fact]
@@ -318,12 +318,12 @@ public class MapTests {
 		Assert.Equal("icon_current", points[4].Icon.spriteName);
 		Assert.Equal("icon_past", points[0].Icon.spriteName);
 		Assert.Equal(new Vector3(120f, -80f, 0f), points[3].transform.localPosition);
-		Assert.Equal(4, MenuScene.Get<GameObject>(map, "lineGroup").transform.childCount);
+		Assert.Equal(4, Boot.Get<GameObject>(map, "lineGroup").transform.childCount);
 		Assert.Equal(4, profile.CurrentStage);
 		Player.Run(3f);
 		Assert.Equal(4, profile.LastMapPoint);
 
-		Player.Tap(MenuScene.Get<UIButtonEventDispatcher>(map, "continueBtn").gameObject);
+		Player.Tap(Boot.Get<UIButtonEventDispatcher>(map, "continueBtn").gameObject);
 		Assert.True(Player.RunUntil(() => Application.loadedLevelName == "Upgrade", 5f));
 		Assert.Empty(Player.Exceptions);
 	}
@@ -368,11 +368,11 @@ public class MapTests {
 	[Fact]
 	public void TheRewardButtonShowsWhileADailyRewardIsDue() {
 		Boot.LoadScene(Scene.MapSelection);
-		GameObject reward = MenuScene.Get<UIButtonEventDispatcher>(map, "rewardButton").gameObject;
+		GameObject reward = Boot.Get<UIButtonEventDispatcher>(map, "rewardButton").gameObject;
 		Assert.True(reward.activeSelf);
 		Player.RegisterScene("Map", () => { MenuScene.PopupRoot(MenuScene.Popup<DailyRewardPopup>(PopupType.DailyReward)); map = MapScene.Build(); });
 		Boot.LoadScene(Scene.MapSelection);
-		reward = MenuScene.Get<UIButtonEventDispatcher>(map, "rewardButton").gameObject;
+		reward = Boot.Get<UIButtonEventDispatcher>(map, "rewardButton").gameObject;
 		Player.Tap(reward);
 		Player.Run(1f);
 		Assert.False(reward.activeSelf);
