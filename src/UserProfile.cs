@@ -61,8 +61,8 @@ public class UserProfile {
 		}
 		allSupportLevel = ReadLevels("AllSupportLevel", Manager.GameConfig, Manager.GameConfig.GetKeys("unitType", "Support"), 1);
 
-		inGameItemQty = ReadCounts("InGameItemQty", Manager.ItemConfig.GetKeys("itemType", "InGame"));
-		beforeGameItemQty = ReadCounts("BeforeGameItemQty", Manager.ItemConfig.GetKeys("itemType", "BeforeGame"));
+		inGameItemQty = ReadCounts("InGameItemQty", Manager.ItemConfig.GetKeys("itemType", "InGame"), 0);
+		beforeGameItemQty = ReadCounts("BeforeGameItemQty", Manager.ItemConfig.GetKeys("itemType", "BeforeGame"), 0);
 		SelectedArmy = ReadList("SelectedArmy");
 		SelectedSP = ReadList("SelectedSP");
 		ActivatedItem = ReadList("ActivatedItem");
@@ -366,19 +366,11 @@ public class UserProfile {
 	}
 
 	/// <summary>
-	/// Saved "key:level" pairs over the given keys at their starting level.
+	/// Saved "key:level" pairs over the given keys at their starting level, as level rows.
 	/// </summary>
 	private Dictionary<string, ObjectLevelDefinition> ReadLevels(string name, Configuration config, List<string> keys, int startLevel) {
-		Dictionary<string, int> levels = new Dictionary<string, int>();
-		foreach (string key in keys) {
-			levels[key] = startLevel;
-		}
-		foreach (string pair in ReadList(name)) {
-			string[] parts = pair.Split(':');
-			levels[parts[0]] = int.Parse(parts[1]);
-		}
 		Dictionary<string, ObjectLevelDefinition> map = new Dictionary<string, ObjectLevelDefinition>();
-		foreach (KeyValuePair<string, int> level in levels) {
+		foreach (KeyValuePair<string, int> level in ReadCounts(name, keys, startLevel)) {
 			map[level.Key] = config.GetSpecificLevel(level.Key, level.Value) ?? new ObjectLevelDefinition(level.Value.ToString());
 		}
 		return map;
@@ -388,19 +380,22 @@ public class UserProfile {
 	/// Writes a level map; envUnits picks the environment units or the others out of the army map.
 	/// </summary>
 	private void WriteLevels(string name, Dictionary<string, ObjectLevelDefinition> map, bool? envUnits) {
-		List<string> pairs = new List<string>();
+		Dictionary<string, int> levels = new Dictionary<string, int>();
 		foreach (KeyValuePair<string, ObjectLevelDefinition> level in map) {
 			if (envUnits == null || envUnits.Value == (Manager.EnvUnitConfig.GetDefinitionByInternalKey(level.Key) != null)) {
-				pairs.Add(level.Key + ":" + level.Value.LevelNum);
+				levels[level.Key] = int.Parse(level.Value.LevelNum);
 			}
 		}
-		PlayerPrefs.SetString(PrefKey(name), string.Join(",", pairs.ToArray()));
+		WriteCounts(name, levels);
 	}
 
-	private Dictionary<string, int> ReadCounts(string name, List<string> keys) {
+	/// <summary>
+	/// Saved "key:n" pairs over the given keys, which start at startValue.
+	/// </summary>
+	private Dictionary<string, int> ReadCounts(string name, List<string> keys, int startValue) {
 		Dictionary<string, int> counts = new Dictionary<string, int>();
 		foreach (string key in keys) {
-			counts[key] = 0;
+			counts[key] = startValue;
 		}
 		foreach (string pair in ReadList(name)) {
 			string[] parts = pair.Split(':');
