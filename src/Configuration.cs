@@ -13,14 +13,18 @@ public class Configuration : MonoBehaviour {
 
 	public DefinitionParser DefParser {
 		get {
-			if (defParser == null) {
-				defParser = new DefinitionParser(configFile.text);
-				definitionMap = new Dictionary<string, Definition>();
-				foreach (Definition def in defParser.Definitions) {
-					definitionMap[def.Key] = def;
-				}
-			}
+			Load();
 			return defParser;
+		}
+	}
+
+	private void Load() {
+		if (defParser == null) {
+			defParser = new DefinitionParser(configFile.text);
+			definitionMap = new Dictionary<string, Definition>();
+			foreach (Definition def in defParser.Definitions) {
+				definitionMap[def.Key] = def;
+			}
 		}
 	}
 
@@ -33,7 +37,8 @@ public class Configuration : MonoBehaviour {
 
 	public Definition GetDefinitionByInternalKey(string key) {
 		Definition def;
-		if (key != null && DefParser != null && definitionMap.TryGetValue(key, out def)) {
+		Load();
+		if (key != null && definitionMap.TryGetValue(key, out def)) {
 			return def;
 		}
 		return null;
