@@ -24,9 +24,7 @@ public class DungeonUnlockPopup : MessagePopup {
 		if (isReady && isShowing) {
 			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
 			BuyUnit unit = (BuyUnit)System.Enum.Parse(typeof(BuyUnit), dungeonDef.GetAttributeValue("buyUnit"));
-			int price = int.Parse(dungeonDef.GetAttributeValue("unlockPrice"));
-			if ((unit == BuyUnit.Gems ? profile.Gems : profile.Coins) >= price) {
-				Manager.UpgradeManager.Purchase(unit, price);
+			if (Manager.UpgradeManager.Spend(unit, int.Parse(dungeonDef.GetAttributeValue("unlockPrice")))) {
 				profile.UnlockDungeon(dungeonDef.Id);
 				profile.SaveUserProfile();
 			}

@@ -95,7 +95,10 @@ public class UpgradeManager : UnityEngine.MonoBehaviour {
 		return NextUnlockLevel(type, def) > Manager.DungeonConfig.GetStageLevel(lastDungeon, profile.GetLastStage(lastDungeon));
 	}
 
-	private bool Spend(BuyUnit unit, int price) {
+	/// <summary>
+	/// Takes the price when the profile can afford it; false and nothing taken otherwise.
+	/// </summary>
+	public bool Spend(BuyUnit unit, int price) {
 		UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
 		if ((unit == BuyUnit.Gems ? profile.Gems : profile.Coins) < price) {
 			return false;
