@@ -250,18 +250,18 @@ public class MenuPopupTests {
 		icon.ChangeIcon(true, false);
 		Assert.True(icon.lockImage.enabled);
 
-		Player.Tap(icon.gameObject);
-		Player.Run(0.5f);
-		Manager.PopupManager.GetPopupByType((PopupType)9).ConfirmPressed();
-		Player.Run(0.5f);
+		System.Action buy = () => {
+			Player.Tap(icon.gameObject);
+			Player.Run(0.5f);
+			Manager.PopupManager.GetPopupByType((PopupType)9).ConfirmPressed();
+			Player.Run(0.5f);
+		};
+		buy();
 		Assert.True(icon.lockImage.enabled);
 		Assert.Equal(10, profile.Gems);
 
 		profile.Gems = 60;
-		Player.Tap(icon.gameObject);
-		Player.Run(0.5f);
-		Manager.PopupManager.GetPopupByType((PopupType)9).ConfirmPressed();
-		Player.Run(0.5f);
+		buy();
 		Assert.False(icon.lockImage.enabled);
 		Assert.Equal(10, profile.Gems);
 		Assert.True(profile.IsDungeonUnlocked(2));
