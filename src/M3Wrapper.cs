@@ -510,10 +510,10 @@ public class M3Wrapper : MonoBehaviour
 		float paidMoneyTotal = (paidMoneyTotalStr == null ? 0 : float.Parse(paidMoneyTotalStr));
 		
 		string price = packageDefinition.GetAttributeValue("price");
-		// Substring(3) drops the first three characters of the price before parsing, so "USD1.99"
-		// adds 1.99. A price of three characters or fewer, or a non-numeric remainder, makes this
-		// throw.
-		paidMoneyTotal += float.Parse(price.Substring(3));
+		// Substring(3) drops the currency of a price in money, so "USD1.99" adds 1.99. A coin
+		// package's price is its gem count, which adds nothing.
+		if(buyType != BuyUnit.Coins)
+			paidMoneyTotal += float.Parse(price.Substring(3));
 		
 		Manager.UserProfileManager.AddKeyPairConfig("PaidMoneyTotal", paidMoneyTotal.ToString());
 		

@@ -146,6 +146,22 @@ public class ShellJobsTests : IDisposable {
 		Assert.Equal(20, profile.Gems);
 		Assert.Equal("You got 10 gems!", Text(Top<MessagePopup>(PopupType.Message), "message"));
 		Assert.Null(Top<MessagePopup>(PopupType.Small));
+		Assert.Equal("0.99", Manager.UserProfileManager.GetKeyPairConfig("PaidMoneyTotal"));
+	}
+
+	[Fact]
+	public void S9_ACoinPackageWhosePriceIsAGemCountGrantsItsCoinsAndAddsNoMoneyPaid() {
+		Player.InternetReachability = iPhoneNetworkReachability.ReachableViaWiFiNetwork;
+		ShopPopup shop = (ShopPopup)Manager.PopupManager.ShowPopup(PopupType.Shop, null, null, null);
+		shop.SetupPackage(BuyUnit.Coins);
+		Player.Run(1f);
+		Player.Tap(shop.transform.Find("package").GetChild(0).GetComponent<ShopPackage>().PurchaseBtn.gameObject);
+		Player.Run(0.5f);
+		VirtualStore.DeliverTestPurchase("pack_coins_1");
+		Player.Run(1f);
+		Assert.Equal(1000, profile.Coins);
+		Assert.Equal("You got 500 coins!", Text(Top<MessagePopup>(PopupType.Message), "message"));
+		Assert.Equal("0", Manager.UserProfileManager.GetKeyPairConfig("PaidMoneyTotal"));
 	}
 
 	[Fact]
