@@ -54,6 +54,20 @@ public class BattleTests {
 	}
 
 	[Fact]
+	public void AWonStageEarnsTheMapAchievementsItReachedOnce_ALaterStagesWaits() {
+		int coins = profile.Coins, gems = profile.Gems;
+		BattleScene.Enter();
+		BattleScene.Level.ProcessGameEnd(PlayerWinLose.Win);
+		RunToResult().FinishSlide();
+		Assert.Equal(gems + 5, PlayerPrefs.GetInt("Hero1.Gems"));
+		Assert.Equal("1", Manager.UserProfileManager.GetKeyPairConfig("Hero1.ach_map_1"));
+		Assert.Null(Manager.UserProfileManager.GetKeyPairConfig("Hero1.ach_map_2"));
+
+		Manager.AchManager.ProcessMapAchievemnt();
+		Assert.Equal(new[] { coins + 60, gems + 5 }, new[] { profile.Coins, profile.Gems });
+	}
+
+	[Fact]
 	public void ALostStageSavesOnlyThePickedCoinsAndShowsAHint() {
 		int coins = profile.Coins;
 		BattleScene.Enter();
