@@ -59,9 +59,6 @@ namespace Muneris.VirtualStore
                 cb.OnPurchaseSucceeded(productId);
         }
 
-        /// <summary>Purchases still waiting for their unpaid answer.</summary>
-        public static int PendingCount { get { return mPending.Count; } }
-
         internal static void Tick(float dt)
         {
             List<Pending> due = new List<Pending>();

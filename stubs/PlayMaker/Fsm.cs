@@ -95,7 +95,6 @@ namespace HutongGames.PlayMaker
 			get { return (object)owner != null ? owner : (FsmComponent != null ? FsmComponent.gameObject : null); }
 			set { owner = value; }
 		}
-		public FsmState[] States { get { return states.ToArray(); } }
 		public FsmState ActiveState { get; private set; }
 		public string ActiveStateName { get { return ActiveState != null ? ActiveState.Name : ""; } }
 		public bool Started { get; private set; }
@@ -135,10 +134,6 @@ namespace HutongGames.PlayMaker
 		}
 
 		public FsmBool GetFsmBool(string name) { return GetVariable<FsmBool>(name); }
-		public FsmInt GetFsmInt(string name) { return GetVariable<FsmInt>(name); }
-		public FsmFloat GetFsmFloat(string name) { return GetVariable<FsmFloat>(name); }
-		public FsmString GetFsmString(string name) { return GetVariable<FsmString>(name); }
-		public FsmGameObject GetFsmGameObject(string name) { return GetVariable<FsmGameObject>(name); }
 
 		/// <summary>The owner when UseOwner (or when no target was configured), else the specified object.</summary>
 		public GameObject GetOwnerDefaultTarget(FsmOwnerDefault ownerDefault)

@@ -42,13 +42,6 @@ public class PlayMakerFSM : MonoBehaviour
 	/// <summary>Builder shortcut for Fsm.AddState.</summary>
 	public FsmState AddState(string name, params FsmStateAction[] actions) { return Fsm.AddState(name, actions); }
 
-	public static PlayMakerFSM FindFsmOnGameObject(GameObject go, string fsmName)
-	{
-		foreach (PlayMakerFSM f in go.GetComponents<PlayMakerFSM>())
-			if (f.FsmName == fsmName) return f;
-		return null;
-	}
-
 	void Awake() { if (fsm == null && fsmId != 0) Resolve(); }
 	void Start() { Fsm.Start(); }
 	void Update() { if (enabled) Fsm.Update(); }

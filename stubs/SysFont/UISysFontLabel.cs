@@ -13,11 +13,9 @@ public class UISysFontLabel : UIWidget
     private int mFontSize = 20;
     private int mMaxWidthPixels = 2048;
     private SysFont.Alignment mAlignment = SysFont.Alignment.Left;
-    private bool mIsBold;
 
     public string Text { get { return mText; } set { mText = value ?? ""; } }
     public int FontSize { get { return mFontSize; } set { mFontSize = value; } }
     public int MaxWidthPixels { get { return mMaxWidthPixels; } set { mMaxWidthPixels = value; } }
     public SysFont.Alignment Alignment { get { return mAlignment; } set { mAlignment = value; } }
-    public bool IsBold { get { return mIsBold; } set { mIsBold = value; } }
 }

@@ -45,8 +45,6 @@ namespace UnityEngine
 		public T GetStatic<T>(string fieldName) { return default(T); }
 		public void Set<T>(string fieldName, T value) { }
 		public void SetStatic<T>(string fieldName, T value) { }
-		public IntPtr GetRawObject() { return IntPtr.Zero; }
-		public IntPtr GetRawClass() { return IntPtr.Zero; }
 		public void Dispose() { }
 
 		object Answer(string method, object[] args, bool isStatic)
@@ -82,11 +80,5 @@ namespace UnityEngine
 	public class AndroidJavaClass : AndroidJavaObject
 	{
 		public AndroidJavaClass(string className) : base(className, true) { }
-	}
-
-	public static class AndroidJNI
-	{
-		public static void AttachCurrentThread() { }
-		public static void DetachCurrentThread() { }
 	}
 }

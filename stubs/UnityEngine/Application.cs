@@ -27,8 +27,6 @@ namespace UnityEngine
 
 		public static string loadedLevelName { get { return Player.loadedLevelName; } }
 		public static int loadedLevel { get { return Player.loadedLevel; } }
-		public static int levelCount { get { return Player.SceneCount; } }
-		public static bool isLoadingLevel { get { return Player.pendingLevel != null; } }
 		/// <summary>Takes effect at the end of the frame.</summary>
 		public static void LoadLevel(string name) { Player.RequestLevel(name, null); }
 		public static void LoadLevel(int index)
@@ -49,14 +47,10 @@ namespace UnityEngine
 		/// <summary>Ends the player after the current frame (Player.HasQuit).</summary>
 		public static void Quit() { Player.quitRequested = true; }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return Player.Platform == RuntimePlatform.Android || Player.Platform == RuntimePlatform.IPhonePlayer; } }
 		public static RuntimePlatform platform { get { return Player.Platform; } }
 		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; }
-		public static string unityVersion { get { return "4.3.4f1"; } }
 		public static NetworkReachability internetReachability { get { return (NetworkReachability)(int)Player.InternetReachability; } }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static void OpenURL(string url)
 		{
 			Player.OpenedUrls.Add(url);
@@ -70,33 +64,23 @@ namespace UnityEngine
 				return m_dataPath;
 			}
 		}
-		public static string temporaryCachePath { get { return persistentDataPath; } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 	}
-
-	public enum SystemLanguage { English = 10, Unknown = 42 }
 
 	public static class Time
 	{
 		public static float time { get { return (float)(Player.inFixed ? Player.fixedTime : Player.time); } }
 		public static float deltaTime { get { return Player.inFixed ? Player.fixedDelta : Player.deltaTime; } }
 		public static float unscaledDeltaTime { get { return Player.unscaledDelta; } }
-		public static float unscaledTime { get { return (float)Player.realtime; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float fixedTime { get { return (float)Player.fixedTime; } }
 		public static float fixedDeltaTime { get { return Player.fixedDelta; } set { Player.fixedDelta = value; } }
-		public static float maximumDeltaTime { get; set; }
 		public static float timeScale { get { return Player.timeScale; } set { Player.timeScale = Math.Max(0f, value); } }
 		/// <summary>Simulated unscaled seconds since Player.Reset.</summary>
 		public static float realtimeSinceStartup { get { return (float)Player.realtime; } }
-		public static float timeSinceLevelLoad { get { return (float)(Player.time - Player.levelLoadTime); } }
 		public static int frameCount { get { return Player.frameCount; } }
-		public static int renderedFrameCount { get { return Player.frameCount; } }
 	}
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
 		public static void Log(object message) { Player.Write(Text(message)); }
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Player.Write("Warning: " + Text(message)); }
@@ -112,8 +96,6 @@ namespace UnityEngine
 		public static void LogException(Exception e, Object context) { LogException(e); }
 		public static void DrawLine(Vector3 a, Vector3 b) { }
 		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d) { }
-		public static void Break() { }
 		static string Text(object m)
 		{
 			string s = m == null ? "Null" : m is IFormattable ? ((IFormattable)m).ToString(null, CultureInfo.InvariantCulture) : m.ToString();
@@ -125,14 +107,7 @@ namespace UnityEngine
 	{
 		public static int width { get { return Player.ScreenWidth; } }
 		public static int height { get { return Player.ScreenHeight; } }
-		public static float dpi { get { return 160f; } }
-		public static bool fullScreen { get; set; }
-		public static int sleepTimeout { get; set; }
-		public static ScreenOrientation orientation { get; set; }
-		public static void SetResolution(int w, int h, bool full) { Player.ScreenWidth = w; Player.ScreenHeight = h; }
 	}
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-	public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
 
 	/// <summary>Kept in one file (Player.PrefsPath; one "type key value" line per entry, escaped), written on every change.</summary>
 	public static class PlayerPrefs
@@ -200,7 +175,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue) { object v; return D.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 		public static bool HasKey(string key) { return D.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (D.Remove(key)) Save(); }
-		public static void DeleteAll() { D.Clear(); Save(); }
 	}
 
 	// ---- attributes

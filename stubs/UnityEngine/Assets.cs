@@ -26,16 +26,13 @@ namespace UnityEngine
 	}
 
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
 	public enum TextureWrapMode { Repeat, Clamp }
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; }
 		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; }
 	}
 
 	public class Texture2D : Texture
@@ -44,19 +41,14 @@ namespace UnityEngine
 		public Texture2D() { }
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.width = width; this.height = height; this.format = format; }
-		public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
-		public void SetPixel(int x, int y, Color c) { }
-		public Color GetPixel(int x, int y) { return Color.clear; }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
-		public byte[] EncodeToPNG() { return new byte[0]; }
 	}
 
 	public class Shader : Object
 	{
 		/// <summary>Always answers a shader of that name.</summary>
 		public static Shader Find(string name) { Shader s = new Shader(); s.name = name; return s; }
-		public bool isSupported { get { return true; } }
 	}
 
 	public class Material : Object
@@ -72,18 +64,12 @@ namespace UnityEngine
 		public Material(string contents) { }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Vector2 mainTextureOffset { get; set; }
-		public Vector2 mainTextureScale { get; set; }
-		public int renderQueue { get; set; }
 		public void SetTexture(string prop, Texture t) { props[prop] = t; }
 		public Texture GetTexture(string prop) { object v; return props.TryGetValue(prop, out v) ? (Texture)v : null; }
 		public void SetColor(string prop, Color c) { props[prop] = c; }
 		public Color GetColor(string prop) { object v; return props.TryGetValue(prop, out v) ? (Color)v : Color.white; }
 		public void SetFloat(string prop, float f) { props[prop] = f; }
 		public float GetFloat(string prop) { object v; return props.TryGetValue(prop, out v) ? (float)v : 0f; }
-		public void SetVector(string prop, Vector4 v) { props[prop] = v; }
-		public bool HasProperty(string prop) { return true; }
-		public void CopyPropertiesFromMaterial(Material m) { foreach (KeyValuePair<string, object> e in m.props) props[e.Key] = e.Value; }
 	}
 
 	public class AudioClip : Object
@@ -93,7 +79,6 @@ namespace UnityEngine
 		public int samples { get; private set; }
 		public int channels { get; private set; }
 		public int frequency { get; private set; }
-		public bool isReadyToPlay { get { return true; } }
 		/// <summary>A silent clip of lengthSamples / frequency seconds.</summary>
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool threeD, bool stream)
 		{
@@ -151,7 +136,6 @@ namespace UnityEngine
 			return r.ToArray();
 		}
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(true); }
-		public static void UnloadAsset(Object asset) { }
 
 		static string FindFile(string path)
 		{
@@ -213,17 +197,12 @@ namespace UnityEngine
 		public byte[] bytes { get { return new byte[0]; } }
 		public Texture2D texture { get { return null; } }
 		public AudioClip audioClip { get { return null; } }
-		public Dictionary<string, string> responseHeaders { get { return new Dictionary<string, string>(); } }
-		public void LoadImageIntoTexture(Texture2D tex) { }
 		public void Dispose() { }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
 	}
 
 	public sealed class WWWForm
 	{
 		public void AddField(string fieldName, string value) { }
 		public void AddField(string fieldName, int i) { }
-		public void AddBinaryData(string fieldName, byte[] contents) { }
 	}
 }

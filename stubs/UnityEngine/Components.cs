@@ -7,16 +7,12 @@ namespace UnityEngine
 {
 	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public class Camera : Behaviour
 	{
 		public bool orthographic = true;
 		public float orthographicSize = 1f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
-		public int cullingMask = -1;
 		public Color backgroundColor = Color.black;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public float aspect { get { return (float)Screen.width / Math.Max(1, Screen.height); } }
 		public float pixelWidth { get { return Screen.width * rect.width; } }
@@ -40,7 +36,6 @@ namespace UnityEngine
 		}
 		public static Camera mainCamera { get { return main; } }
 		public static Camera current { get { return main; } }
-		public static Camera[] allCameras { get { return Player.cameras.FindAll(c => c.isActiveAndEnabled).ToArray(); } }
 
 		// orthographic mapping: the view spans 2*orthographicSize vertically around the camera position
 		public Vector3 WorldToViewportPoint(Vector3 p)
@@ -57,11 +52,8 @@ namespace UnityEngine
 			Vector3 l = new Vector3((v.x - 0.5f) * 2 * w, (v.y - 0.5f) * 2 * h, v.z);
 			return transform.TransformPoint(new Vector3(s.x == 0 ? 0 : l.x / s.x, s.y == 0 ? 0 : l.y / s.y, s.z == 0 ? 0 : l.z / s.z));
 		}
-		public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
-		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewportPoint(p)); }
 		public Vector3 ViewportToScreenPoint(Vector3 v) { Rect r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
 		public Vector3 ScreenToViewportPoint(Vector3 p) { Rect r = pixelRect; return new Vector3((p.x - r.x) / r.width, (p.y - r.y) / r.height, p.z); }
-		public void Render() { }
 	}
 
 	public class Renderer : Component
@@ -70,9 +62,6 @@ namespace UnityEngine
 		[SerializeField] Material[] m_Materials = new Material[0];
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isVisible { get { return m_Enabled && m_gameObject.Live; } }
-		public bool castShadows { get; set; }
-		public bool receiveShadows { get; set; }
-		public int sortingOrder { get; set; }
 		public Material sharedMaterial
 		{
 			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
@@ -90,14 +79,12 @@ namespace UnityEngine
 			set { sharedMaterial = value; }
 		}
 		public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = value ?? new Material[0]; } }
-		public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
-	public class MeshRenderer : Renderer { }
 
 	public class AnimationClip : Object
 	{
-		public float length, frameRate = 60f;
+		public float length;
 		public WrapMode wrapMode;
 	}
 
@@ -110,7 +97,6 @@ namespace UnityEngine
 		public WrapMode wrapMode;
 		public int layer;
 		public float length { get { return clip == null ? 0f : clip.length; } }
-		public float normalizedTime { get { return length > 0 ? time / length : 0f; } set { time = value * length; } }
 	}
 
 	/// <summary>Legacy animation: records what is played; a state plays for its clip's length (scaled time).</summary>
@@ -134,7 +120,6 @@ namespace UnityEngine
 			states.Add(s);
 		}
 		public void RemoveClip(string name) { states.RemoveAll(s => s.name == name); }
-		public int GetClipCount() { return states.Count; }
 		public bool Play() { return Play(clip == null ? (states.Count > 0 ? states[0].name : "") : clip.name); }
 		public bool Play(PlayMode mode) { return Play(); }
 		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
@@ -149,7 +134,6 @@ namespace UnityEngine
 		}
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public AnimationState PlayQueued(string animation) { Play(animation); return playing; }
 		public void Stop() { if (playing != null) playing.enabled = false; playing = null; }
 		public void Stop(string name) { if (playing != null && playing.name == name) Stop(); }
 		public void Rewind() { startedAt = Player.time; }
@@ -182,7 +166,6 @@ namespace UnityEngine
 		public bool isPlaying { get { return startedAt >= 0 && !paused && clip != null && (loop || Player.realtime - startedAt < clip.length); } }
 		public void Play() { startedAt = Player.realtime; paused = false; }
 		public void Play(ulong delay) { Play(); }
-		public void PlayDelayed(float delay) { Play(); }
 		public void Stop() { startedAt = -1; paused = false; }
 		public void Pause() { paused = true; }
 		public void PlayOneShot(AudioClip c) { }

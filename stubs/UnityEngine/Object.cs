@@ -18,7 +18,6 @@ namespace UnityEngine
 			get { Component c = this as Component; return c != null && c.m_gameObject != null ? c.m_gameObject.name : m_name; }
 			set { Component c = this as Component; if (c != null && c.m_gameObject != null) c.m_gameObject.name = value; else m_name = value ?? ""; }
 		}
-		public HideFlags hideFlags { get; set; }
 		public int GetInstanceID() { return m_id; }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
@@ -126,8 +125,6 @@ namespace UnityEngine
 			return go;
 		}
 	}
-
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
 
 	/// <summary>Copies the fields Unity serializes, remapping references into the cloned tree.</summary>
 	static class Serialization

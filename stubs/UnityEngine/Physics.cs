@@ -42,23 +42,6 @@ namespace UnityEngine
 		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(m_Center), Abs(Vector3.Scale(m_Size, transform.lossyScale))); } }
 	}
 
-	public class SphereCollider : Collider
-	{
-		[SerializeField] Vector3 m_Center;
-		[SerializeField] float m_Radius = 0.5f;
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public float radius { get { return m_Radius; } set { m_Radius = value; } }
-		public override Bounds bounds
-		{
-			get
-			{
-				Vector3 s = Abs(transform.lossyScale);
-				float d = 2 * m_Radius * Math.Max(s.x, Math.Max(s.y, s.z));
-				return new Bounds(transform.TransformPoint(m_Center), new Vector3(d, d, d));
-			}
-		}
-	}
-
 	public class CapsuleCollider : Collider
 	{
 		public Vector3 center;
@@ -83,22 +66,15 @@ namespace UnityEngine
 		[SerializeField] bool m_IsKinematic;
 		[SerializeField] float m_Mass = 1f;
 		[SerializeField] float m_Drag;
-		Vector3 m_velocity, m_angular;
+		Vector3 m_velocity;
 		bool sleeping;
 		public Vector3 velocity { get { return m_velocity; } set { m_velocity = value; if (value != Vector3.zero) sleeping = false; } }
-		public Vector3 angularVelocity { get { return m_angular; } set { m_angular = value; } }
 		public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
 		public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
-		public float mass { get { return m_Mass; } set { m_Mass = value; } }
 		public float drag { get { return m_Drag; } set { m_Drag = value; } }
-		public bool freezeRotation { get; set; }
-		public RigidbodyConstraints constraints { get; set; }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public void Sleep() { sleeping = true; m_velocity = Vector3.zero; m_angular = Vector3.zero; }
+		public void Sleep() { sleeping = true; m_velocity = Vector3.zero; }
 		public void WakeUp() { sleeping = false; }
-		public bool IsSleeping() { return sleeping; }
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion r) { transform.rotation = r; }
 		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
 		public void AddForce(Vector3 f, ForceMode mode)
 		{
@@ -114,7 +90,6 @@ namespace UnityEngine
 			if (m_velocity != Vector3.zero) transform.position += m_velocity * dt;
 		}
 	}
-	[Flags] public enum RigidbodyConstraints { None = 0, FreezePositionZ = 8, FreezeRotation = 112, FreezeAll = 126 }
 
 	public struct LayerMask
 	{
@@ -130,7 +105,6 @@ namespace UnityEngine
 		}
 		public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
 		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
-		public static int GetMask(params string[] layerNames) { int m = 0; foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
 	}
 
 	public static class Physics
@@ -148,7 +122,6 @@ namespace UnityEngine
 		}
 		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignoreLayers) { ignore[layer1, layer2] = ignore[layer2, layer1] = ignoreLayers; }
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignore[layer1, layer2]; }
 
 		static bool Overlap(Bounds a, Bounds b)
 		{
@@ -212,10 +185,5 @@ namespace UnityEngine
 
 		public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return false; }
-		public static Collider[] OverlapSphere(Vector3 position, float radius)
-		{
-			Bounds q = new Bounds(position, new Vector3(2 * radius, 2 * radius, 2 * radius));
-			return Player.colliders.FindAll(c => c.Working && Overlap(c.bounds, q)).ToArray();
-		}
 	}
 }

@@ -37,7 +37,7 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
-		internal static double time, fixedTime, realtime, levelLoadTime;
+		internal static double time, fixedTime, realtime;
 		internal static float deltaTime, unscaledDelta, timeScale = 1f, fixedDelta = 0.02f;
 		internal static int frameCount;
 		internal static bool inFixed, quitRequested;
@@ -54,7 +54,7 @@ namespace UnityEngine
 			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); behaviours.Clear(); colliders.Clear(); bodies.Clear(); cameras.Clear();
 			destroyQueue.Clear(); coroutines.Clear(); invokes.Clear(); scenes.Clear();
-			time = fixedTime = realtime = levelLoadTime = 0; deltaTime = unscaledDelta = 0; timeScale = 1; fixedDelta = 0.02f; frameCount = 0;
+			time = fixedTime = realtime = 0; deltaTime = unscaledDelta = 0; timeScale = 1; fixedDelta = 0.02f; frameCount = 0;
 			inFixed = quitRequested = false; HasQuit = false;
 			loadedLevelName = ""; loadedLevel = 0; pendingLevel = null; pendingOp = null;
 			Log.Clear(); OpenedUrls.Clear(); Exceptions.Clear(); AndroidJavaObject.Calls.Clear();
@@ -80,14 +80,12 @@ namespace UnityEngine
 			return i;
 		}
 		internal static string SceneName(int index) { return index >= 0 && index < scenes.Count ? scenes[index].Key : null; }
-		internal static int SceneCount { get { return scenes.Count; } }
 
 		/// <summary>Loads the first scene now (no OnLevelWasLoaded, as in Unity).</summary>
 		public static void LoadFirstScene(string name)
 		{
 			loadedLevel = SceneIndex(name);
 			loadedLevelName = name;
-			levelLoadTime = time;
 			Action build = scenes[loadedLevel].Value;
 			if (build != null) build();
 		}
@@ -179,9 +177,6 @@ namespace UnityEngine
 			foreach (Component c in go.components) Unregister(c);
 			foreach (Transform t in go.transform.children) ToTemplate(t.gameObject);
 		}
-
-		/// <summary>Names a layer for LayerMask.NameToLayer/LayerToName (built-in names are preset; user layers are 8..31).</summary>
-		public static void SetLayerName(int layer, string name) { LayerMask.names[layer] = name; }
 
 		/// <summary>Live scene objects (not destroyed), in creation order.</summary>
 		public static GameObject[] AllObjects() { return objects.FindAll(g => !g.destroyed).ToArray(); }
@@ -382,7 +377,6 @@ namespace UnityEngine
 			int level = SceneIndex(name);
 			loadedLevel = level;
 			loadedLevelName = name;
-			levelLoadTime = time;
 			Action build = scenes[level].Value;
 			if (build != null)
 			{

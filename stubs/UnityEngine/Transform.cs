@@ -51,9 +51,6 @@ namespace UnityEngine
 		}
 		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
-		public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
 		static Vector3 Div(Vector3 a, Vector3 s) { return new Vector3(s.x == 0 ? 0 : a.x / s.x, s.y == 0 ? 0 : a.y / s.y, s.z == 0 ? 0 : a.z / s.z); }
 
 		public void Translate(Vector3 t) { Translate(t, Space.Self); }
@@ -65,11 +62,6 @@ namespace UnityEngine
 		{
 			Quaternion q = Quaternion.Euler(euler);
 			if (space == Space.Self) m_rot = m_rot * q; else rotation = q * rotation;
-		}
-		public void LookAt(Vector3 target)
-		{
-			Vector3 d = target - position;
-			rotation = Quaternion.Euler(0, 0, Mathf.Atan2(d.y, d.x) * Mathf.Rad2Deg);
 		}
 
 		// --- hierarchy
@@ -103,10 +95,6 @@ namespace UnityEngine
 		public Transform GetChild(int index) { return children[index]; }
 		public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.children.IndexOf(this); }
 		public void SetSiblingIndex(int i) { if (m_parent == null) return; List<Transform> l = m_parent.children; l.Remove(this); l.Insert(Math.Max(0, Math.Min(i, l.Count)), this); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.parent = null; }
 		/// <summary>Direct child by name (inactive ones too); "a/b" walks a path.</summary>
 		public Transform Find(string name)
 		{
@@ -121,7 +109,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string name) { return Find(name); }
 		/// <summary>Enumerates a snapshot of the direct children.</summary>
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}

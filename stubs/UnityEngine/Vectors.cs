@@ -67,7 +67,6 @@ namespace UnityEngine
 		public void Set(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-		public static float Magnitude(Vector3 a) { return a.magnitude; }
 		public static Vector3 Normalize(Vector3 a) { return a.normalized; }
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
@@ -80,8 +79,6 @@ namespace UnityEngine
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
 		public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
-		public static Vector3 ClampMagnitude(Vector3 v, float m) { return v.sqrMagnitude > m * m ? v.normalized * m : v; }
-		public static Vector3 Project(Vector3 v, Vector3 n) { float d = Dot(n, n); return d < 1e-12f ? zero : n * (Dot(v, n) / d); }
 		public static float Angle(Vector3 a, Vector3 b)
 		{
 			float d = a.magnitude * b.magnitude;
@@ -161,7 +158,6 @@ namespace UnityEngine
 			Quaternion q = new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t);
 			float m = (float)Math.Sqrt(Dot(q, q)); return m < 1e-9f ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return Lerp(a, b, t); }
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
 			return new Quaternion(a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y, a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
@@ -186,17 +182,11 @@ namespace UnityEngine
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 		public static Color red { get { return new Color(1, 0, 0, 1); } }
-		public static Color green { get { return new Color(0, 1, 0, 1); } }
-		public static Color blue { get { return new Color(0, 0, 1, 1); } }
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
 		public static Color black { get { return new Color(0, 0, 0, 1); } }
-		public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f, 1); } }
-		public static Color cyan { get { return new Color(0, 1, 1, 1); } }
-		public static Color magenta { get { return new Color(1, 0, 1, 1); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
 		public static Color grey { get { return gray; } }
 		public static Color clear { get { return new Color(0, 0, 0, 0); } }
-		public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
 		public static Color Lerp(Color x, Color y, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -232,7 +222,6 @@ namespace UnityEngine
 	{
 		float m_x, m_y, m_w, m_h;
 		public Rect(float x, float y, float width, float height) { m_x = x; m_y = y; m_w = width; m_h = height; }
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
 		public float x { get { return m_x; } set { m_x = value; } }
 		public float y { get { return m_y; } set { m_y = value; } }
 		public float width { get { return m_w; } set { m_w = value; } }
@@ -248,7 +237,6 @@ namespace UnityEngine
 		public Vector2 max { get { return new Vector2(xMax, yMax); } }
 		public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
 		public bool Contains(Vector3 p) { return Contains((Vector2)p); }
-		public bool Overlaps(Rect o) { return o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax; }
 		public static bool operator ==(Rect a, Rect b) { return a.m_x == b.m_x && a.m_y == b.m_y && a.m_w == b.m_w && a.m_h == b.m_h; }
 		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Rect && this == (Rect)o; }
@@ -264,11 +252,6 @@ namespace UnityEngine
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
 		public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
-		public bool Intersects(Bounds o)
-		{
-			Vector3 a = min, b = max, c = o.min, d = o.max;
-			return a.x <= d.x && c.x <= b.x && a.y <= d.y && c.y <= b.y && a.z <= d.z && c.z <= b.z;
-		}
 		public void Encapsulate(Vector3 p) { Vector3 a = Vector3.Min(min, p), b = Vector3.Max(max, p); center = (a + b) * 0.5f; extents = (b - a) * 0.5f; }
 		public void Encapsulate(Bounds o) { Encapsulate(o.min); Encapsulate(o.max); }
 		public override string ToString() { return "Center: " + center + ", Extents: " + extents; }

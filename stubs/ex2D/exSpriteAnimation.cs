@@ -87,8 +87,6 @@ public class exSpriteAnimation : MonoBehaviour
 		return null;
 	}
 
-	public exSpriteAnimState GetCurrentAnimation() { return current; }
-
 	public void Play(string name) { Play(name, 0); }
 
 	/// <summary>Starts the clip at the start of frame `frame`; events before that point are not sent.</summary>

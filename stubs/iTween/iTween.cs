@@ -51,7 +51,6 @@ public class iTween : MonoBehaviour
 	}
 
 	public static void MoveTo(GameObject target, Hashtable args) { Launch(target, args, "move", "to"); }
-	public static void MoveBy(GameObject target, Hashtable args) { Launch(target, args, "move", "by"); }
 	public static void ScaleBy(GameObject target, Hashtable args) { Launch(target, args, "scale", "by"); }
 	public static void ValueTo(GameObject target, Hashtable args) { Launch(target, args, "value", "to"); }
 	public static void ShakePosition(GameObject target, Hashtable args) { Launch(target, args, "shake", "position"); }

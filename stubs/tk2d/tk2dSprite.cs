@@ -26,11 +26,6 @@ public class tk2dBaseSprite : MonoBehaviour
 	public Color color { get { return _color; } set { _color = value; } }
 	public Vector3 scale { get { return _scale; } set { _scale = value; } }
 
-	public string CurrentSpriteName
-	{
-		get { return Collection != null && spriteId >= 0 && spriteId < Collection.spriteNames.Count ? Collection.spriteNames[spriteId] : null; }
-	}
-
 	/// <summary>Looks the name up in the current collection (0 when unknown or when there is no collection).</summary>
 	public int GetSpriteIdByName(string name) { return Collection != null ? Collection.GetSpriteIdByName(name) : 0; }
 

@@ -4,7 +4,6 @@ using UnityEngine;
 [System.Serializable]
 public class tk2dSpriteAnimationFrame
 {
-	public tk2dSpriteCollectionData spriteCollection;
 	public int spriteId;
 	/// <summary>The frame fires its event (animationEventDelegate / AnimationEventTriggered) when this is true.</summary>
 	public bool triggerEvent;

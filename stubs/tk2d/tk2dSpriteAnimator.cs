@@ -17,10 +17,8 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	readonly tk2dClipPlayer player = new tk2dClipPlayer();
 
 	public tk2dSpriteAnimation Library { get { return library; } set { library = value; } }
-	public int DefaultClipId { get { return defaultClipId; } set { defaultClipId = value; } }
 	public tk2dSpriteAnimationClip DefaultClip { get { return library != null ? library.GetClipById(defaultClipId) : null; } }
 	public tk2dSpriteAnimationClip CurrentClip { get { return player.clip; } }
-	public int CurrentFrame { get { return player.frame; } }
 	public bool Playing { get { return player.playing; } }
 	public float ClipTimeSeconds { get { return player.clip != null ? player.clip.Duration : 0f; } }
 	public tk2dBaseSprite Sprite { get { return GetComponent<tk2dBaseSprite>(); } }
