@@ -162,6 +162,7 @@ public class ShellJobsTests : IDisposable {
 		Assert.Equal(1000, profile.Coins);
 		Assert.Equal("You got 500 coins!", Text(Top<MessagePopup>(PopupType.Message), "message"));
 		Assert.Equal("0", Manager.UserProfileManager.GetKeyPairConfig("PaidMoneyTotal"));
+		Assert.Equal("500", Manager.UserProfileManager.GetKeyPairConfig("PaidMoneyEARNCoinsTotal"));
 	}
 
 	[Fact]
