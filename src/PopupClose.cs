@@ -5,9 +5,8 @@ public class PopupClose : MonoBehaviour {
 	public PopupController popController;
 		
 
-	public void Onclick()
+	public void OnClick()
 	{
-		// The lower-case "Onclick" name does not match NGUI's OnClick message.
 		popController.ClosePressed();
 	}
 }

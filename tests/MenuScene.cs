@@ -17,7 +17,7 @@ static class MenuScene {
 	}
 
 	/// <summary>
-	/// A popup prefab whose OK, Cancel and Close buttons answer through PopupConfirm/PopupCancel.
+	/// A popup prefab whose OK and Close buttons answer through PopupConfirm/PopupClose.
 	/// </summary>
 	public static T Popup<T>(PopupType type) where T : PopupController {
 		T popup = Player.Create<T>(typeof(T).Name, false);
@@ -26,7 +26,7 @@ static class MenuScene {
 		foreach (string button in new string[] { "okButton", "closeButton" }) {
 			Transform child = popup.transform.Find(button);
 			if (child != null && button == "okButton") child.gameObject.AddComponent<PopupConfirm>().popController = popup;
-			if (child != null && button == "closeButton") child.gameObject.AddComponent<PopupCancel>().popController = popup;
+			if (child != null && button == "closeButton") child.gameObject.AddComponent<PopupClose>().popController = popup;
 		}
 		if (popup.GetType().GetField("popupType", BindingFlags.Instance | BindingFlags.NonPublic) != null) Boot.Set(popup, "popupType", type);
 		return Player.Prefab(popup);
