@@ -6,7 +6,6 @@ public class PopupCancel : MonoBehaviour {
 
 	public void OnClick()
 	{
-		// Forwards an NGUI click to the close handler on the owning popup.
-		popController.ClosePressed();	
+		popController.CancelPressed();	
 	}
 }

@@ -186,12 +186,22 @@ public class PopupTests {
 	}
 
 	[Fact]
-	public void ButtonsAreIgnoredBeforeTheShowEnds_CloseAnswersClose() {
+	public void ButtonsAreIgnoredBeforeTheShowEnds_CloseAnswersClose_CancelAnswersCancel() {
 		PopupController popup = Manager.PopupManager.ShowPopup(r => responses.Add(r), Boot.MessageDefinition("Hello"));
 		popup.ConfirmPressed();
 		Player.Run(1f);
 		Player.Tap(popup.transform.Find("closeButton").gameObject);
 		Player.Run(1f);
 		Assert.Equal(new[] { PopupResponse.FinishShow, PopupResponse.Close, PopupResponse.FinishHide }, responses);
+
+		Definition def = Boot.MessageDefinition("Sure?");
+		def.AttributeMap.Add("CancelButtonLabel", " ");
+		def.AttributeMap.Add("CloseButtonVisible", "false");
+		popup = Manager.PopupManager.ShowPopup(r => responses.Add(r), def);
+		Player.Run(1f);
+		Player.Tap(popup.transform.Find("cancelButton").gameObject);
+		Player.Run(1f);
+		Assert.Equal(PopupResponse.Cancel, responses[4]);
+		Assert.Equal(PopupResponse.FinishHide, responses[5]);
 	}
 }
