@@ -184,17 +184,20 @@ public class MessagePopup : PopupController
 				string[] txtPos = pDef.GetAttributeValue("ImagePosition").Split(',');
 				if(txtPos.Length == 2)
 				{
-					// ImagePosition moves the background to the same x,y behind the image;
-					// ImageBGPosition, applied after it, can then offset the background on its
-					// own.
+					// ImagePosition moves the background, if the prefab has one, to the same x,y
+					// behind the image; ImageBGPosition, applied after it, can then offset the
+					// background on its own.
 					image.transform.localPosition = 
 							new Vector3(float.Parse(txtPos[0]),float.Parse(txtPos[1]),WINDOW_MESSAGE_POSITION_Z);
-					imageBG.transform.localPosition = 
-							new Vector3(float.Parse(txtPos[0]),float.Parse(txtPos[1]),WINDOW_MESSAGE_BACKGROUND_Z);
+					if(imageBG)
+					{
+						imageBG.transform.localPosition = 
+								new Vector3(float.Parse(txtPos[0]),float.Parse(txtPos[1]),WINDOW_MESSAGE_BACKGROUND_Z);
+					}
 				}
 			}
 			
-			if(pDef.AttributeMap["ImageBGPosition"] != null)
+			if(imageBG && pDef.AttributeMap["ImageBGPosition"] != null)
 			{
 				string[] txtPos = pDef.GetAttributeValue("ImageBGPosition").Split(',');
 				if(txtPos.Length == 2)

@@ -80,6 +80,14 @@ public class ShellJobsTests : IDisposable {
 		Assert.Equal(new Vector3(240, 28, 0), popup.transform.Find("okButton").localPosition);
 		Assert.Equal(new Vector3(-242, 28, 0), popup.transform.Find("cancelButton").localPosition);
 		Assert.False(popup.transform.Find("closeButton").gameObject.activeSelf);
+
+		MessagePopup bare = Boot.Popup<MessagePopup>("NoImageBackground");
+		MenuScene.Replace(bare, "imageBG", null);
+		def.AttributeMap.Add("ImagePosition", "4,65");
+		def.AttributeMap.Add("ImageBGPosition", "0,65");
+		bare.SetupPopUp(null, def);
+		Assert.Equal(new Vector3(4, 65, -3), bare.transform.Find("image").localPosition);
+		Assert.True(bare.IsReady);
 	}
 
 	[Fact]
