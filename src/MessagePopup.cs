@@ -295,7 +295,10 @@ public class MessagePopup : PopupController
 				
 				// A Cancel label lays the two buttons out side by side at fixed coordinates,
 				// replacing any OKButtonPosition given before.
-				okButton.transform.localPosition = new Vector3(240f,28f,WINDOW_PARENT_POSITION_Z);
+				if(okButton != null)
+				{
+					okButton.transform.localPosition = new Vector3(240f,28f,WINDOW_PARENT_POSITION_Z);
+				}
 				cancelButton.transform.localPosition = new Vector3(-242f,28f,WINDOW_PARENT_POSITION_Z);
 			}
 			

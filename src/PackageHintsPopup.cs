@@ -167,7 +167,10 @@ public class PackageHintsPopup : PopupController
 				cancelButton.target.enabled = true;
 				cancelButton.gameObject.active = true;
 				
-				okButton.transform.localPosition = new Vector3(240f,28f,WINDOW_PARENT_POSITION_Z);
+				if(okButton != null)
+				{
+					okButton.transform.localPosition = new Vector3(240f,28f,WINDOW_PARENT_POSITION_Z);
+				}
 				cancelButton.transform.localPosition = new Vector3(-242f,28f,WINDOW_PARENT_POSITION_Z);
 			}
 			

@@ -148,13 +148,15 @@ public class RewardPopup : PopupController {
 			}
 		}
 		if( cancelButton != null ) {
-			// A cancel label switches to the two-button layout, OK at x 120 and cancel at x -120;
-			// okButton is used here without its own null check.
+			// A cancel label switches to the two-button layout, OK (if the prefab has one) at x 120
+			// and cancel at x -120.
 			if( pDef.AttributeMap[ "CancelButtonLabel" ] != null ) {
 				cancelButton.target.enabled = true;
 				cancelButton.gameObject.active = true;
 				cancelButtonLabel.text = pDef.GetAttributeValue( "CancelButtonLabel" );
-				okButton.transform.localPosition = new Vector3( 120.0f, 0, 0 );
+				if( okButton != null ) {
+					okButton.transform.localPosition = new Vector3( 120.0f, 0, 0 );
+				}
 				cancelButton.transform.localPosition = new Vector3( -120.0f, 0, 0 );
 			}
 			if( pDef.AttributeMap[ "CancelButtonVisible" ] != null ) {

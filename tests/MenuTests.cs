@@ -275,6 +275,7 @@ public class MenuPopupTests {
 		new GameObject("icon").AddComponent<UISprite>().transform.parent = item.transform;
 		new GameObject("qty").AddComponent<UILabel>().transform.parent = item.transform;
 		MenuScene.Replace(reward, "itemPrefab", Player.Prefab(item.transform).gameObject);
+		MenuScene.Replace(reward, "okButton", null);
 		Boot.Set(reward, "popupType", (PopupType)20);
 		reward.gameObject.AddComponent<UIPanel>();
 		Player.Prefab(reward);
@@ -284,9 +285,11 @@ public class MenuPopupTests {
 		Definition def = new Definition("20");
 		def.AttributeMap.Add("Title", "Day 3");
 		def.AttributeMap.Add("RewardedItem", "icon_gold,100;icon_gem,5;");
+		def.AttributeMap.Add("CancelButtonLabel", "Later");
 		PopupController popup = Manager.PopupManager.ShowPopup(null, def);
 		Transform items = Boot.Get<Transform>(popup, "itemPanel");
 		Assert.Equal("Day 3", Boot.Get<UILabel>(popup, "title").text);
+		Assert.Equal("Later", Boot.Get<UILabel>(popup, "cancelButtonLabel").text);
 		Assert.Equal(2, items.childCount);
 		Assert.Equal("x 5", items.GetChild(1).GetComponentInChildren<UILabel>().text);
 		Assert.Equal(new[] { -175f, 175f }, new[] { items.GetChild(0).localPosition.x, items.GetChild(1).localPosition.x });
