@@ -50,8 +50,8 @@ public class OptionPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Handlers are added on every enable and never removed here, so enabling the panel again adds
-    /// another subscription to each button.
+    /// Each handler is removed before it is added, so enabling the panel again keeps one
+    /// subscription per button.
     /// </summary>
     private void OnEnable()
     {
@@ -59,18 +59,21 @@ public class OptionPanel : MonoBehaviour
         UIButtonEventDispatcher backDisp = backButton.GetComponent<UIButtonEventDispatcher>();
         if (null != backDisp)
         {
+            backDisp.ClickHandler -= HandleBackButtonClick;
             backDisp.ClickHandler += HandleBackButtonClick;
         }
 
         UIButtonEventDispatcher tutorialDisp = tutorialButton.GetComponent<UIButtonEventDispatcher>();
         if (null != tutorialDisp)
         {
+            tutorialDisp.ClickHandler -= HandleTutorialButtonClick;
             tutorialDisp.ClickHandler += HandleTutorialButtonClick;
         }
 
         UIButtonEventDispatcher csDisp = csButton.GetComponent<UIButtonEventDispatcher>();
         if (null != csDisp)
         {
+            csDisp.ClickHandler -= HandleCSButtonClick;
             csDisp.ClickHandler += HandleCSButtonClick;
         }
 

@@ -249,6 +249,10 @@ public class ShellJobsTests : IDisposable {
 		Manager.Audio.PlayBackgroundMusic(AudioClip.Create("music", 44100, 1, 44100, false, false));
 		OptionPanel panel = Options();
 		Assert.Equal("v1.0.3 (G)", Text(panel, "versionLabel"));
+		panel.gameObject.SetActive(false);
+		panel.gameObject.SetActive(true);
+		Player.Tap(panel.transform.Find("csButton").gameObject);
+		Assert.Single(AppEvents.Reported, e => e.Name == "customersupport");
 		panel.SendMessage("BGMdecrease");
 		panel.SendMessage("SFXdecrease");
 		panel.SendMessage("SFXdecrease");
