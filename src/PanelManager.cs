@@ -96,11 +96,10 @@ public class PanelManager: MonoBehaviour
 
         if (panelSequence.Count > 0)
         {
-            Vector3 pos = panelGroup[panelSequence[panelSequence.Count - 1]].transform.position;
-            // The revealed panel gets world z equal to the remaining count, unlike ShowPanel,
-            // which sets local z to -5 * count.
-            pos.z = panelSequence.Count;
-            panelGroup[panelSequence[panelSequence.Count - 1]].transform.position = pos;
+            Vector3 pos = panelGroup[panelSequence[panelSequence.Count - 1]].transform.localPosition;
+            // The revealed panel gets local z = -5 * remaining count, as ShowPanel gave it.
+            pos.z = -panelDiff*panelSequence.Count;
+            panelGroup[panelSequence[panelSequence.Count - 1]].transform.localPosition = pos;
             panelGroup[panelSequence[panelSequence.Count - 1]].Show();
 
             pos = screenPlaneClone.transform.position;

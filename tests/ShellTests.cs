@@ -120,8 +120,8 @@ public class PanelTests {
 
 		panels.CloseLastPanel();
 		Assert.False(b.gameObject.activeSelf);
-		Assert.Equal(1f, a.transform.position.z);
-		Assert.Equal(1.5f, panels.ScreenPlaneClone.transform.position.z);
+		Assert.Equal(-5f, a.transform.localPosition.z);
+		Assert.Equal(-4.5f, panels.ScreenPlaneClone.transform.position.z);
 		panels.CloseLastPanel();
 		Assert.False(panels.ScreenPlaneClone.activeSelf);
 	}
