@@ -112,6 +112,7 @@ public class PopupController : MonoBehaviour
     public virtual void Hide()
     {
         Debug.Log("Hide");
+        isReady = false;
     }
 
     /// <summary>
