@@ -218,17 +218,17 @@ public class PackageHintsPopup : PopupController
 				var quantity = int.Parse(package.GetAttributeValue("quantity"));
 				var diff = quantity - notEnoughAmount;
 				
-				// Only packages strictly larger than the shortfall qualify: with a shortfall of
-				// 100 and quantities 50, 100, 120 and 500, the one with 120 wins, while 100 is
-				// skipped because its diff is 0. On equal diffs the first in the list is kept.
-				if(diff > 0 && diff < residual)
+				// The smallest package that covers the shortfall wins: with a shortfall of 100 and
+				// quantities 50, 100, 120 and 500, the one with 100 wins. On equal diffs the first
+				// in the list is kept.
+				if(diff >= 0 && diff < residual)
 				{
 					residual = diff;
 					exactPackage = package;
 				}
 			}
 			
-			// If no package exceeds the shortfall, the shopPackage slot is left as it is in the
+			// If no package covers the shortfall, the shopPackage slot is left as it is in the
 			// prefab.
 			if(exactPackage != null)
 			{
