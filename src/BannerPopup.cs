@@ -194,6 +194,8 @@ public class BannerPopup : PopupController
         screenPlane.gameObject.active = false;
         base.FinishHide();
 
+        if (mMat != null) Destroy(mMat);
+        if (mTex != null) Destroy(mTex);
         Destroy(this.gameObject);
     }
 
