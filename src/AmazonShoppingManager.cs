@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class AmazonShoppingManager : MonoBehaviour
@@ -15,12 +16,12 @@ public class AmazonShoppingManager : MonoBehaviour
 	{
 		Debug.Log("OnPurchaseResponse: " + value);
         if(PurchaseResponseHandler != null) {
-			// The value is a comma-separated list of numbers; float.Parse uses the current culture
-			// and throws on an empty or malformed item.
+			// The value is a comma-separated list of numbers with '.' decimals, read the same in
+			// every culture; an empty or malformed item throws.
 			string[] values = value.Split(',');
 			List<float> values2 = new List<float> ();
 			foreach(string item in values){
-				values2.Add(float.Parse(item));
+				values2.Add(float.Parse(item, CultureInfo.InvariantCulture));
 			}
 			PurchaseResponseHandler(values2);
 		}

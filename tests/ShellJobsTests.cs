@@ -322,6 +322,7 @@ public class ShellJobsTests : IDisposable {
 	[Fact]
 	public void S17_AmazonShoppingGrantsOnlyOnAPurchaseResponse_GameCircleSignsNobodyIn() {
 		Manager.CurrentStore = "Amazon";
+		CultureInfo culture = CultureInfo.CurrentCulture;
 		try {
 			Boot.LoadScene(Scene.UpgradeMenu);
 			UpgradePanel panel = Player.Create<UpgradePanel>("Upgrade");
@@ -341,8 +342,13 @@ public class ShellJobsTests : IDisposable {
 			Player.Run(1f);
 			Assert.Equal(16, profile.Gems);
 			Assert.Equal("You received 6 gems!", Text(Top<MessagePopup>(PopupType.Message), "message"));
+
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			amazon.OnPurchaseResponse("75.5");
+			Assert.Equal(19, profile.Gems);
 		} finally {
 			Manager.CurrentStore = "Google";
+			CultureInfo.CurrentCulture = culture;
 		}
 	}
 
