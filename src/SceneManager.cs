@@ -120,8 +120,8 @@ public class SceneManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// When isLoading is set, this first opens the Loading scene; otherwise it loads nextScene
-	/// asynchronously.
+	/// When isLoading is set, this first opens the Loading scene; otherwise it loads the given
+	/// scene asynchronously.
 	/// </summary>
 	public IEnumerator LoadingScene( Scene scene)
 	{
@@ -134,7 +134,7 @@ public class SceneManager : MonoBehaviour {
         
         else
         {
-            async = UnityEngine.Application.LoadLevelAsync(sceneName[nextScene]);
+            async = UnityEngine.Application.LoadLevelAsync(sceneName[scene]);
 		}
         
         loadStart = UnityEngine.Time.time;

@@ -55,6 +55,9 @@ public class SceneTests {
 		Manager.SceneManager.OnClickBack();
 		Assert.True(Player.RunUntil(() => Application.loadedLevelName == "Map", 5f));
 		Assert.Equal(Scene.UpgradeMenu, Manager.SceneManager.LastScene);
+
+		Manager.SceneManager.LoadScene(Scene.UserProfile, true);
+		Assert.True(Player.RunUntil(() => Application.loadedLevelName == "Profile", 5f));
 	}
 
 	[Fact]
