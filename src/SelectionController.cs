@@ -144,8 +144,7 @@ public class SelectionController : MonoBehaviour {
     }
 
     tableController.AddCells(currentTab, defList, HandlerCellClicked);
-    // The tab lock is passed to the slots every time, but Slot.LockSlot ignores false. Slots are
-    // only ever locked, never unlocked, by this call.
+    // The tab lock is passed to the slots every time, so they are locked or unlocked with it.
     slotController.LockAllCells(isTabLocked);
     if (isTabLocked) {
       tableController.LockAllCells();

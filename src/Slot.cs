@@ -80,11 +80,6 @@ public class Slot : MonoBehaviour {
   }
 
   public void LockSlot(bool isLock) {
-    // An unlock request returns here, so a locked slot stays locked and the else branch below is
-    // never reached.
-    if (!isLock) {
-      return;
-    }
     clickable = !isLock;
 
     if (isLock) {

@@ -218,6 +218,8 @@ public class SelectionTests {
 		List<Slot> slots = Boot.Get<SlotController>(controller, "slotController").slotList;
 		Assert.Equal(new[] { "G01", "G02" }, slots.ConvertAll(s => s.Def.Key));
 		Assert.False(slots[0].clickable);
+		Boot.Get<SlotController>(controller, "slotController").LockAllCells(false);
+		Assert.True(slots[0].clickable);
 		Next();
 		Assert.Equal("", PlayerPrefs.GetString("Hero1.SelectedArmy"));
 		Assert.Equal(1, PlayerPrefs.GetInt("Hero1.CurrentDungeon"));
