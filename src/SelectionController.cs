@@ -107,11 +107,12 @@ public class SelectionController : MonoBehaviour {
   private void LockAllSelectedCell() {
     foreach (var slot in slotController.slotList) {
       if (slot.Def != null) {
-        // This assumes every slot def has a matching cell in the current table. A def with no cell
-        // would make the next line throw.
+        // A slot def the current table does not offer has no cell to lock.
         var cell = tableController.FindCellWithDef(slot.Def);
-        cell.selectInSlot = true;
-        cell.LockCell(true);
+        if (cell != null) {
+          cell.selectInSlot = true;
+          cell.LockCell(true);
+        }
       }
     }
   }

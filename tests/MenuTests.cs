@@ -205,6 +205,10 @@ public class SelectionTests {
 		Player.Tap(Boot.Get<UIButtonEventDispatcher>(controller, "backButtonDispatcher").gameObject);
 		Assert.Equal("", PlayerPrefs.GetString("Hero1.SelectedArmy"));
 		Assert.True(Player.RunUntil(() => Application.loadedLevelName == "Upgrade", 5f));
+
+		profile.SelectedArmy = new List<string> { "G03" };
+		Boot.LoadScene(Scene.SelectionMenu);
+		Assert.Empty(Player.Exceptions);
 	}
 
 	[Fact]
