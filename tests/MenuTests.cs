@@ -219,6 +219,12 @@ public class SelectionTests {
 		Boot.LoadScene(Scene.SelectionMenu);
 
 		Assert.Equal("icon_A02", Boot.Get<UISprite>(Object.FindObjectOfType<SelectionMenu>(), "heroIcon").spriteName);
+		((Definition)Manager.LevelConfig.GetLevel(-10, 1).Definition.ChildObjectMap["preset_type"]).AttributeMap["hero"] = "RandomSelect";
+		Boot.LoadScene(Scene.SelectionMenu);
+		SelectionMenu menu = Object.FindObjectOfType<SelectionMenu>();
+		Player.Tap(Boot.Get<UIButtonEventDispatcher>(menu, "nextButtonDispatcher").gameObject);
+		Player.Run(1f);
+		Assert.Equal("icon_A02", Boot.Get<UISprite>(menu, "heroIcon").spriteName);
 		List<Slot> slots = Boot.Get<SlotController>(controller, "slotController").slotList;
 		Assert.Equal(new[] { "G01", "G02" }, slots.ConvertAll(s => s.Def.Key));
 		Assert.False(slots[0].clickable);
