@@ -20,8 +20,8 @@ public class UpgradeHero : UITabController
 	private List<UpgradeButton> upgradeButtonList;
 
 	/// <summary>
-	/// Built in Start rather than Awake, so ShowPanel can run before the list exists; the show path
-	/// checks for null, the hide path does not.
+	/// Built in Start rather than Awake, so ShowPanel can run before the list exists; both paths
+	/// check for null.
 	/// </summary>
 	public void Start()
 	{
@@ -89,7 +89,7 @@ public class UpgradeHero : UITabController
 				}
 			}
 		}
-		else
+		else if (this.upgradeButtonList != null)
 		{
 			for (int j = 0; j < this.upgradeButtonList.Count; j++)
 			{

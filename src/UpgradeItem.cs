@@ -114,7 +114,7 @@ public class UpgradeItem : UITabController
                 upgradeButtonList[i].RefreshButton();
             }
         }
-        else //Hide Unit upgrade buttons
+        else if(upgradeButtonList != null) //Hide Unit upgrade buttons
         {
             for(int i = 0; i < upgradeButtonList.Count; i++)
             {

@@ -45,6 +45,12 @@ public class UpgradeTests {
 		profile.HeroLevel = 5;
 		Boot.LoadScene(Scene.UpgradeMenu);
 		Assert.Equal("Max", Label(MenuScene.RowOf(tabs, PurchaseType.Hero, "Hero1"), "buyAmountLabel"));
+
+		UITabHost early = MenuScene.UpgradeTabs();
+		early.SelectTab(early.tabs[1]);
+		Player.Run(0.1f);
+		Assert.False(early.tabs[0].panel.activeSelf);
+		Assert.Empty(Player.Exceptions);
 	}
 
 	[Fact]
