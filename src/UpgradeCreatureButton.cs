@@ -34,6 +34,10 @@ public class UpgradeCreatureButton : UpgradeButton
 		}
 		else
 		{
+			this.healthIcon.enabled = true;
+			this.healthText.enabled = true;
+			this.atkIcon.enabled = true;
+			this.atkText.enabled = true;
 			if (this.def.AttributeMap["upgradeIcon"] != null)
 			{
 				this.atkIcon.spriteName = this.def.GetAttributeValue("upgradeIcon");

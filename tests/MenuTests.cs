@@ -45,6 +45,10 @@ public class UpgradeTests {
 		profile.HeroLevel = 5;
 		Boot.LoadScene(Scene.UpgradeMenu);
 		Assert.Equal("Max", Label(MenuScene.RowOf(tabs, PurchaseType.Hero, "Hero1"), "buyAmountLabel"));
+		tabs.SelectTab(tabs.tabs[1]);
+		MapScene.Reach(profile, 2);
+		tabs.RefreshCurrentTab();
+		Assert.True(Boot.Get<UISprite>(MenuScene.RowOf(tabs, PurchaseType.Unit, "G02"), "healthIcon").enabled);
 
 		UITabHost early = MenuScene.UpgradeTabs();
 		early.SelectTab(early.tabs[1]);
