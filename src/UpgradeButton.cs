@@ -174,6 +174,8 @@ public class UpgradeButton : MonoBehaviour
 		else
 		{
 			this.unlockMsg.enabled = false;
+			this.levelLabel.enabled = true;
+			this.buttonLabel.enabled = true;
 			// "New" marks an entry whose unlock level equals the current stage level, except at
 			// stage level 1, where every starting entry would qualify.
 			if (stageLevel != 1 && this.def.AttributeMap["unlockLevel"] != null && int.Parse(this.def.GetAttributeValue("unlockLevel")) == stageLevel)
