@@ -131,14 +131,13 @@ public class UpgradeCreatureButton : UpgradeButton
 			}
 			UISprite uISprite = null;
 			UISysFontLabel uISysFontLabel = null;
-			// These are Unity object truth tests on the component references, not on enabled; the
-			// stat left alone is centred at x -40 (icon) and 20 (text).
-			if (!this.atkIcon)
+			// When one stat is hidden, the stat left alone is centred at x -40 (icon) and 20 (text).
+			if (!this.atkIcon.enabled)
 			{
 				uISprite = this.healthIcon;
 				uISysFontLabel = this.healthText;
 			}
-			else if (!this.healthIcon)
+			else if (!this.healthIcon.enabled)
 			{
 				uISprite = this.atkIcon;
 				uISysFontLabel = this.atkText;
