@@ -102,7 +102,7 @@ public class Manager : MonoBehaviour {
 	private static TutorialConfiguration tutorialConfig;
 	private static UpgradeManager upgradeManager;
 
-	private int lastTouchLevel;
+	private int lastTouchLevel = -1;
 	private bool showLevels;
 
 	/// <summary>
