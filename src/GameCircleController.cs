@@ -23,6 +23,12 @@ public class GameCircleController : MonoBehaviour
             Destroy(this.gameObject);
     }
 
+    void OnDestroy()
+    {
+        GameCircleManager.serviceReadyEvent -= ServiceReadyHandler;
+        GameCircleManager.serviceNotReadyEvent -= ServiceNotReadyHandler;
+    }
+
     void ServiceReadyHandler()
     {
 
