@@ -349,7 +349,7 @@ public class M3Wrapper : MonoBehaviour
 	public void LoadAdvBanner()
 	{
 		Debug.Log("Load Banner....");
-		string cargoFile = string.Empty;
+		string cargoFile = Muneris.Muneris.Instance.GetCargo().ToString();
 
 		
 		// The list is replaced on every call, so earlier entries never carry over.
