@@ -34,6 +34,10 @@ public class UpgradeCreatureButton : UpgradeButton
 		}
 		else
 		{
+			this.healthIcon.enabled = true;
+			this.healthText.enabled = true;
+			this.atkIcon.enabled = true;
+			this.atkText.enabled = true;
 			if (this.def.AttributeMap["upgradeIcon"] != null)
 			{
 				this.atkIcon.spriteName = this.def.GetAttributeValue("upgradeIcon");
@@ -127,14 +131,13 @@ public class UpgradeCreatureButton : UpgradeButton
 			}
 			UISprite uISprite = null;
 			UISysFontLabel uISysFontLabel = null;
-			// These are Unity object truth tests on the component references, not on enabled; the
-			// stat left alone is centred at x -40 (icon) and 20 (text).
-			if (!this.atkIcon)
+			// When one stat is hidden, the stat left alone is centred at x -40 (icon) and 20 (text).
+			if (!this.atkIcon.enabled)
 			{
 				uISprite = this.healthIcon;
 				uISysFontLabel = this.healthText;
 			}
-			else if (!this.healthIcon)
+			else if (!this.healthIcon.enabled)
 			{
 				uISprite = this.atkIcon;
 				uISysFontLabel = this.atkText;

@@ -45,6 +45,16 @@ public class UpgradeTests {
 		profile.HeroLevel = 5;
 		Boot.LoadScene(Scene.UpgradeMenu);
 		Assert.Equal("Max", Label(MenuScene.RowOf(tabs, PurchaseType.Hero, "Hero1"), "buyAmountLabel"));
+		tabs.SelectTab(tabs.tabs[1]);
+		MapScene.Reach(profile, 2);
+		tabs.RefreshCurrentTab();
+		Assert.True(Boot.Get<UISprite>(MenuScene.RowOf(tabs, PurchaseType.Unit, "G02"), "healthIcon").enabled);
+
+		UITabHost early = MenuScene.UpgradeTabs();
+		early.SelectTab(early.tabs[1]);
+		Player.Run(0.1f);
+		Assert.False(early.tabs[0].panel.activeSelf);
+		Assert.Empty(Player.Exceptions);
 	}
 
 	[Fact]
@@ -205,6 +215,10 @@ public class SelectionTests {
 		Player.Tap(Boot.Get<UIButtonEventDispatcher>(controller, "backButtonDispatcher").gameObject);
 		Assert.Equal("", PlayerPrefs.GetString("Hero1.SelectedArmy"));
 		Assert.True(Player.RunUntil(() => Application.loadedLevelName == "Upgrade", 5f));
+
+		profile.SelectedArmy = new List<string> { "G03" };
+		Boot.LoadScene(Scene.SelectionMenu);
+		Assert.Empty(Player.Exceptions);
 	}
 
 	[Fact]
@@ -215,9 +229,17 @@ public class SelectionTests {
 		Boot.LoadScene(Scene.SelectionMenu);
 
 		Assert.Equal("icon_A02", Boot.Get<UISprite>(Object.FindObjectOfType<SelectionMenu>(), "heroIcon").spriteName);
+		((Definition)Manager.LevelConfig.GetLevel(-10, 1).Definition.ChildObjectMap["preset_type"]).AttributeMap["hero"] = "RandomSelect";
+		Boot.LoadScene(Scene.SelectionMenu);
+		SelectionMenu menu = Object.FindObjectOfType<SelectionMenu>();
+		Player.Tap(Boot.Get<UIButtonEventDispatcher>(menu, "nextButtonDispatcher").gameObject);
+		Player.Run(1f);
+		Assert.Equal("icon_A02", Boot.Get<UISprite>(menu, "heroIcon").spriteName);
 		List<Slot> slots = Boot.Get<SlotController>(controller, "slotController").slotList;
 		Assert.Equal(new[] { "G01", "G02" }, slots.ConvertAll(s => s.Def.Key));
 		Assert.False(slots[0].clickable);
+		Boot.Get<SlotController>(controller, "slotController").LockAllCells(false);
+		Assert.True(slots[0].clickable);
 		Next();
 		Assert.Equal("", PlayerPrefs.GetString("Hero1.SelectedArmy"));
 		Assert.Equal(1, PlayerPrefs.GetInt("Hero1.CurrentDungeon"));
