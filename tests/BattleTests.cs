@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
@@ -88,16 +89,22 @@ public class BattleTests {
 		profile.Advance();
 		int coins = profile.Coins;
 		BattleScene.Enter();
-		BattleScene.Level.ProcessGameEnd(PlayerWinLose.Win);
-		ResultPopup popup = RunToResult();
-		Assert.Equal("x 30", Label(popup, "totalCoinsLabel"));
-		popup.FinishSlide();
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // the factor "0.5" reads alike there
+		try {
+			BattleScene.Level.ProcessGameEnd(PlayerWinLose.Win);
+			ResultPopup popup = RunToResult();
+			Assert.Equal("x 30", Label(popup, "totalCoinsLabel"));
+			popup.FinishSlide();
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
 		Assert.Equal(coins + 30, profile.Coins);
 		Assert.Equal(2, profile.GetLastStage(1));
 	}
 
 	[Fact]
-	public void ABonusStageTimeUpWithEnemiesLeftIsADrawWhoseAwardIsShownNotPaid() {
+	public void ABonusStageTimeUpWithEnemiesLeftIsADrawThatPaysTheAwardItShows() {
 		profile.LoadPresetUserProfile(-10, 1);
 		int coins = profile.Coins;
 		BattleScene.Enter();
@@ -108,7 +115,7 @@ public class BattleTests {
 		Assert.Equal("Draw", Label(popup, "resultTitleLabel"));
 		Assert.Equal("x 25", Label(popup, "totalCoinsLabel"));
 		popup.FinishSlide();
-		Assert.Equal(coins, profile.Coins);
+		Assert.Equal(coins + 25, profile.Coins);
 	}
 
 	[Fact]

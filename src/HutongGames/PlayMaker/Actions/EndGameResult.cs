@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using HutongGames.PlayMaker;
 using UnityEngine;
 
@@ -35,7 +36,7 @@ namespace HutongGames.PlayMaker.Actions
 
         /// <summary>
         /// Kept as fields because OnEnter computes them and ResultPopupHandler adds them to the
-        /// profile later, on a win.
+        /// profile later: both on a win, the coins alone on a draw.
         /// </summary>
         private int awardCoins;
         private int awardGems;
@@ -84,12 +85,12 @@ namespace HutongGames.PlayMaker.Actions
                 // factor is 1.
                 float coinsAwardFactor = 
                      userProfile.IsReplay() 
-                    ? float.Parse((string) gameDef.AttributeMap["coinsAwardReplayFactor"])
+                    ? float.Parse((string) gameDef.AttributeMap["coinsAwardReplayFactor"], CultureInfo.InvariantCulture)
                     : 1.0f;
 
                 float gemsAwardFactor = 
                     userProfile.IsReplay() 
-                    ? float.Parse((string) gameDef.AttributeMap["gemsAwardReplayFactor"])
+                    ? float.Parse((string) gameDef.AttributeMap["gemsAwardReplayFactor"], CultureInfo.InvariantCulture)
                     : 1.0f;
                 
                 Definition levelDef = null;
@@ -219,6 +220,9 @@ namespace HutongGames.PlayMaker.Actions
                     else
                     {
                         Manager.Audio.SoundControl.PlaySFX(1, false);
+                        // A draw pays the coin award its popup shows.
+                        if (levelManager.playerWinLose == PlayerWinLose.Draw)
+                            Manager.UserProfileManager.GetSelectedProfile().Coins += awardCoins;
                     }
 
                     // Picked-up coins are saved on a loss as well as on a win.
