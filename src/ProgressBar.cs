@@ -63,9 +63,9 @@ public class ProgressBar : MonoBehaviour
     public void AddStageEnemies(int count)
     {
         stageEnemies += count;
-        // Spreads the bar length still left over the new total, so steps already taken stay where
-        // they are.
-        stepSize = (1.0f / stageEnemies) * (waveBar.transform.localScale.x - killedCounter * stepSize);
+        // Spreads the length the marker has still to go (one step per enemy left) over the enemies
+        // now left, so steps already taken stay where they are and the last kill ends at the end.
+        stepSize = stepSize * (stageEnemies - count - killedCounter) / (stageEnemies - killedCounter);
     }
 
     public void UnitDead(object sender)

@@ -164,9 +164,14 @@ public class BattleTests {
 		Assert.True(((UISprite[])BattleScene.Get(life, "lifeAlertSprite"))[0].enabled);
 
 		ProgressBar progress = BattleScene.Units.ProgressBar;
+		float barEnd = ((UISprite)BattleScene.Get(progress, "waveBar")).transform.localScale.x;
 		BattleScene.Units.UnitCounter.EnemySpawnList.Values.Single().DealDamage(1000f);
 		Player.Frame();
 		Assert.Equal("2", ((UISysFontLabel)BattleScene.Get(progress, "killRemain")).Text);
+		// An enemy summoned after that kill: the marker still ends at the bar's end on the last kill.
+		progress.AddStageEnemies(1);
+		for (int i = 0; i < 3; i++) progress.UnitDead(null);
+		Assert.Equal(barEnd, ((UISprite)BattleScene.Get(progress, "wavePoint")).transform.localPosition.x, 3);
 		Player.Run(5f);
 		UISysFontLabel message = (UISysFontLabel)BattleScene.Get(panel, "messageLabel");
 		Assert.Equal(Localization.instance.Get("txt_WaveWarning"), message.Text);
