@@ -212,7 +212,7 @@ public class InGamePanel : MonoBehaviour{
 	// Update is called once per frame
 	void Update () {
 		// Clamped at zero so the label never shows a negative time once the limit is passed.
-		if(levelManager.PlayerWinLose == PlayerWinLose.Normal){
+		if(timeLeftLabel != null && levelManager.PlayerWinLose == PlayerWinLose.Normal){
 			timeLeftLabel.Text = FormatTime(Mathf.Max(0f, gameTimer.TimeLimit - gameTimer.GetTimeBaseOnSecond()));
 		}
 	}

@@ -180,6 +180,10 @@ public class BattleTests {
 		panel.SendMessage("StartInGameEffect");
 		Assert.True(Player.RunUntil(() => message.Text == "Stage 1", 5f));
 		Assert.True(Player.RunUntil(() => message.Text == Localization.instance.Get("txt_Fight"), 5f));
+
+		BattleScene.Set(panel, "timeLeftLabel", null); // a HUD without the time label
+		Player.Frame();
+		Assert.Empty(Player.Exceptions);
 	}
 
 	[Fact]
