@@ -199,7 +199,8 @@ public class InGamePanel : MonoBehaviour{
 			//set message effect.
 			effectID = 0;
 			InitTweenEffect();
-			messageSequence = new List<int>(fadeAnimationSequence);
+			// The exit step is left for FadingEffectCallback to queue once the start is no longer pending.
+			messageSequence = new List<int>(fadeAnimationSequence).GetRange(0, fadeAnimationSequence.Length - 1);
 			messageTextSequence = new Dictionary<string, string>();
 			messageSequenceScale = new Dictionary<string, Vector3>();
 			
@@ -527,10 +528,10 @@ public class InGamePanel : MonoBehaviour{
 			messageLabel.transform.localScale = messageSequenceScale[key];
 		}
 		
-		// The position tween is restarted on every step, so its callback drives the chain even for
-		// color-only steps.
+		// The position tween is restarted on every step, so its callback drives the chain, except on
+		// the fades at centre, which their color tween alone ends.
 		messageLabelStep++;	
 		msgLabelTweenPos.Reset();
-		msgLabelTweenPos.enabled = true;
+		msgLabelTweenPos.enabled = animationStep != TWEEN_FADE_OUT_AT_CENTER && animationStep != TWEEN_FADE_IN_AT_CENTER;
 	}
 }
