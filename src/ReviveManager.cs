@@ -67,10 +67,10 @@ public class ReviveManager : MonoBehaviour
         }
 
         // Check do i have enough Gems
-        if (userProfile.Gems < potionPrice)
+        if (userProfile.Gems < potionPrice && !(userProfile.InGameItemQty.ContainsKey(reviveItemKey) && userProfile.InGameItemQty[reviveItemKey] > 0))
         {
-            // The gem check runs before the potion count, so a player who owns potions but has
-            // fewer gems than the price still gets no popup.
+            // Only a player who owns no potion needs the gems to buy one; without them there is
+            // no popup.
             targetUnit.ProcessRevive(false);
             isReviving = false;
             return;

@@ -325,10 +325,10 @@ public class RevivePopup : PopupController
     /// </summary>
     public void CompleteCountDown()
     {
-        Hide();
-        // The flag is set after Hide, which is safe because the tween calls FinishHide on a later
-        // frame; with no tween, FinishHide runs inside Hide and Timesup is lost.
+        // The flag is set before Hide, since with no tween FinishHide runs inside Hide and sends
+        // Timesup only when the flag is already set.
         isCompleteCountDown = true;
+        Hide();
         pauseStartTime = 0;
     }
     #endregion

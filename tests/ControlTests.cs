@@ -271,6 +271,7 @@ public class ControlTests {
 	[Fact]
 	public void TheReviveOfferTimesOutAfterTenSecondsAndTheHeroFalls_AHeroWithTooFewGemsFallsAtOnce() {
 		profile.InGameItemQty["RI01"] = 1;
+		profile.Gems = 0; // an owned potion is spent without gems
 		BattleScene.Enter();
 		Hero hero = BattleScene.Units.SummonedHero;
 		FallAndAskRevive(hero);
@@ -281,7 +282,13 @@ public class ControlTests {
 		Assert.Equal(1, profile.InGameItemQty["RI01"]);
 		Assert.Equal(1f, Time.timeScale);
 
+		BattleScene.Enter(); // a popup without its show and hide tween times out alike
+		BattleScene.Set(FallAndAskRevive(BattleScene.Units.SummonedHero), "animationObject", null);
+		Player.Run(11f);
+		Assert.True(BattleScene.Units.SummonedHero.IsDead);
+
 		BattleScene.Enter();
+		profile.InGameItemQty["RI01"] = 0;
 		profile.Gems = 4;
 		BattleScene.Units.SummonedHero.DealDamage(100000f);
 		Player.Frame();
