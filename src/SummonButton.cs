@@ -201,7 +201,7 @@ public class SummonButton : MonoBehaviour
     /// </summary>
     public GameObject SummonUnit()
     {
-        if (enabled && !isEmpty && summonControl != null)
+        if (enabled && !disabled && !isEmpty && summonControl != null)
         {
             GameObject ally = summonControl.PressedSummonButton(summonIndex, coolDownTimerIndex);
             if (ally != null && summonHandler != null)

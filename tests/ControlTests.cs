@@ -40,6 +40,10 @@ public class ControlTests {
 		GiveMP(100f);
 		Assert.False(card.Disabled);
 		Assert.Equal(Color.white, ((UISprite)BattleScene.Get(card, "summonBG")).color);
+		card.DisableButton(true);
+		Player.Tap(card.gameObject);
+		Assert.Equal(0, Summoned);
+		GiveMP(100f);
 		float mp = MPGenerator.PlayerMP;
 		Player.Tap(card.gameObject);
 		Assert.Equal(1, Summoned);
