@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Cooldown button for one hero skill; sorts by buttonIndex.
@@ -69,7 +70,7 @@ public class SkillButton : MonoBehaviour, IComparable<SkillButton>
         // Parses the raw AttributeMap entry, so a value that is not a float throws here.
         if ( spDef.GetAttributeValue("attackCoolDown") != null )
         {
-            filledButton.FillDuration = float.Parse(spDef.AttributeMap["attackCoolDown"] as string);
+            filledButton.FillDuration = float.Parse(spDef.AttributeMap["attackCoolDown"] as string, CultureInfo.InvariantCulture);
         }
         else
         {

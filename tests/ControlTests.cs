@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -121,6 +122,18 @@ public class ControlTests {
 		Assert.Equal(1, hero.GetComponent<SpecialAttackPool>().pendingSpecialAttack);
 		Assert.Equal(12f, skill.heroControl.SpCoolDownTimer[0]);
 		Assert.True(skill.FilledButton.filling);
+
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a cooldown of "2.5" reads alike there
+		try {
+			Manager.SpConfig.GetDefinitionByInternalKey("SP12").AttributeMap["attackCoolDown"] = "2.5";
+			BattleScene.Enter();
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
+		skill = Button<SkillButton>("Skill0");
+		Assert.Equal(2.5f, skill.FilledButton.FillDuration);
+		Assert.InRange(skill.heroControl.SpCoolDownTimer[0], 2f, 2.5f);
 	}
 
 	[Fact]
