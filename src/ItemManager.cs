@@ -190,7 +190,7 @@ public class ItemManager : MonoBehaviour
             itemClassName = (string)itemDef.AttributeMap["itemClass"];
         }
 
-        // A component is added on every press, even when TriggerEffect then fails, and stock is
+        // A component is added on every press and removed again when TriggerEffect fails; stock is
         // decremented only on success.
         item = (Item)itemParentObject.AddComponent(System.Type.GetType(itemClassName));
         item.ItemDef = itemDef;
@@ -200,6 +200,7 @@ public class ItemManager : MonoBehaviour
             slotItemQty[itemDef.Key]--;
             return true;
         }
+        item.DestroyItem();
         return false;
     }
 

@@ -42,6 +42,7 @@ public class PauseButton : MonoBehaviour
     {
 		Localization loc = Localization.instance;
 		Hashtable attributes = new Hashtable();
+		attributes.Add("Title", loc.Get("txt_CPause"));
 		string pauseId = ((int)PopupType.Pause).ToString();
 		Definition pauseDef = new Definition(pauseId);
         pauseDef.AttributeMap = attributes;
