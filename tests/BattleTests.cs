@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
@@ -88,16 +89,22 @@ public class BattleTests {
 		profile.Advance();
 		int coins = profile.Coins;
 		BattleScene.Enter();
-		BattleScene.Level.ProcessGameEnd(PlayerWinLose.Win);
-		ResultPopup popup = RunToResult();
-		Assert.Equal("x 30", Label(popup, "totalCoinsLabel"));
-		popup.FinishSlide();
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // the factor "0.5" reads alike there
+		try {
+			BattleScene.Level.ProcessGameEnd(PlayerWinLose.Win);
+			ResultPopup popup = RunToResult();
+			Assert.Equal("x 30", Label(popup, "totalCoinsLabel"));
+			popup.FinishSlide();
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
 		Assert.Equal(coins + 30, profile.Coins);
 		Assert.Equal(2, profile.GetLastStage(1));
 	}
 
 	[Fact]
-	public void ABonusStageTimeUpWithEnemiesLeftIsADrawWhoseAwardIsShownNotPaid() {
+	public void ABonusStageTimeUpWithEnemiesLeftIsADrawThatPaysTheAwardItShows() {
 		profile.LoadPresetUserProfile(-10, 1);
 		int coins = profile.Coins;
 		BattleScene.Enter();
@@ -108,7 +115,7 @@ public class BattleTests {
 		Assert.Equal("Draw", Label(popup, "resultTitleLabel"));
 		Assert.Equal("x 25", Label(popup, "totalCoinsLabel"));
 		popup.FinishSlide();
-		Assert.Equal(coins, profile.Coins);
+		Assert.Equal(coins + 25, profile.Coins);
 	}
 
 	[Fact]
@@ -157,9 +164,14 @@ public class BattleTests {
 		Assert.True(((UISprite[])BattleScene.Get(life, "lifeAlertSprite"))[0].enabled);
 
 		ProgressBar progress = BattleScene.Units.ProgressBar;
+		float barEnd = ((UISprite)BattleScene.Get(progress, "waveBar")).transform.localScale.x;
 		BattleScene.Units.UnitCounter.EnemySpawnList.Values.Single().DealDamage(1000f);
 		Player.Frame();
 		Assert.Equal("2", ((UISysFontLabel)BattleScene.Get(progress, "killRemain")).Text);
+		// An enemy summoned after that kill: the marker still ends at the bar's end on the last kill.
+		progress.AddStageEnemies(1);
+		for (int i = 0; i < 3; i++) progress.UnitDead(null);
+		Assert.Equal(barEnd, ((UISprite)BattleScene.Get(progress, "wavePoint")).transform.localPosition.x, 3);
 		Player.Run(5f);
 		UISysFontLabel message = (UISysFontLabel)BattleScene.Get(panel, "messageLabel");
 		Assert.Equal(Localization.instance.Get("txt_WaveWarning"), message.Text);
@@ -168,6 +180,10 @@ public class BattleTests {
 		panel.SendMessage("StartInGameEffect");
 		Assert.True(Player.RunUntil(() => message.Text == "Stage 1", 5f));
 		Assert.True(Player.RunUntil(() => message.Text == Localization.instance.Get("txt_Fight"), 5f));
+
+		BattleScene.Set(panel, "timeLeftLabel", null); // a HUD without the time label
+		Player.Frame();
+		Assert.Empty(Player.Exceptions);
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -40,6 +41,10 @@ public class ControlTests {
 		GiveMP(100f);
 		Assert.False(card.Disabled);
 		Assert.Equal(Color.white, ((UISprite)BattleScene.Get(card, "summonBG")).color);
+		card.DisableButton(true);
+		Player.Tap(card.gameObject);
+		Assert.Equal(0, Summoned);
+		GiveMP(100f);
 		float mp = MPGenerator.PlayerMP;
 		Player.Tap(card.gameObject);
 		Assert.Equal(1, Summoned);
@@ -117,6 +122,18 @@ public class ControlTests {
 		Assert.Equal(1, hero.GetComponent<SpecialAttackPool>().pendingSpecialAttack);
 		Assert.Equal(12f, skill.heroControl.SpCoolDownTimer[0]);
 		Assert.True(skill.FilledButton.filling);
+
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a cooldown of "2.5" reads alike there
+		try {
+			Manager.SpConfig.GetDefinitionByInternalKey("SP12").AttributeMap["attackCoolDown"] = "2.5";
+			BattleScene.Enter();
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
+		skill = Button<SkillButton>("Skill0");
+		Assert.Equal(2.5f, skill.FilledButton.FillDuration);
+		Assert.InRange(skill.heroControl.SpCoolDownTimer[0], 2f, 2.5f);
 	}
 
 	[Fact]
@@ -271,6 +288,7 @@ public class ControlTests {
 	[Fact]
 	public void TheReviveOfferTimesOutAfterTenSecondsAndTheHeroFalls_AHeroWithTooFewGemsFallsAtOnce() {
 		profile.InGameItemQty["RI01"] = 1;
+		profile.Gems = 0; // an owned potion is spent without gems
 		BattleScene.Enter();
 		Hero hero = BattleScene.Units.SummonedHero;
 		FallAndAskRevive(hero);
@@ -281,7 +299,13 @@ public class ControlTests {
 		Assert.Equal(1, profile.InGameItemQty["RI01"]);
 		Assert.Equal(1f, Time.timeScale);
 
+		BattleScene.Enter(); // a popup without its show and hide tween times out alike
+		BattleScene.Set(FallAndAskRevive(BattleScene.Units.SummonedHero), "animationObject", null);
+		Player.Run(11f);
+		Assert.True(BattleScene.Units.SummonedHero.IsDead);
+
 		BattleScene.Enter();
+		profile.InGameItemQty["RI01"] = 0;
 		profile.Gems = 4;
 		BattleScene.Units.SummonedHero.DealDamage(100000f);
 		Player.Frame();
