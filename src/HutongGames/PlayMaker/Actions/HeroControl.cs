@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using HutongGames.PlayMaker;
 using UnityEngine;
 
@@ -84,7 +85,7 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				// The attribute is stored as a string and parsed here; a missing or non-numeric
 				// value throws and stops OnEnter.
-				spCoolDownTimer.Add(float.Parse((string) hero.SpDef[i].AttributeMap["attackCoolDown"]));
+				spCoolDownTimer.Add(float.Parse((string) hero.SpDef[i].AttributeMap["attackCoolDown"], CultureInfo.InvariantCulture));
 			}
 
 			//setup skill button
@@ -219,7 +220,7 @@ namespace HutongGames.PlayMaker.Actions
 			// integer.
 			int level = int.Parse(userProfile.SPLevel[hero.SpDef[spIndex].Key].LevelNum);
 			// The cooldown restarts at its full value before the attack is started.
-			spCoolDownTimer[spIndex] = float.Parse((string) hero.SpDef[spIndex].AttributeMap["attackCoolDown"]);
+			spCoolDownTimer[spIndex] = float.Parse((string) hero.SpDef[spIndex].AttributeMap["attackCoolDown"], CultureInfo.InvariantCulture);
 			GameObject obj = hero.DoHeroSPAttack(spIndex, level);
 			
 			//setup sp button
