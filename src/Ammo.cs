@@ -72,8 +72,8 @@ public abstract class Ammo : MonoBehaviour {
 	{
 		if (IsFlying)
 		{
-			// The collider must belong to an attached rigidbody, or this throws.
-			var targetUnit = other.attachedRigidbody.GetComponent<Unit>();
+			// A collider without an attached rigidbody, such as scenery, is no unit.
+			var targetUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
 			if (targetUnit != null)
 			{
 				// The effect and buffs are applied before the damage.

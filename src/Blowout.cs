@@ -45,9 +45,9 @@ public class Blowout : Ammo
 
     protected override  void OnTriggerEnter(Collider other)
     {
-        var targetUnit = other.attachedRigidbody.GetComponent<Unit>();
+        var targetUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
         // A unit is added once, however many of its colliders enter.
-        if (!targets.Contains(targetUnit))
+        if (targetUnit != null && !targets.Contains(targetUnit))
         {
             targets.Add(targetUnit);
         }
@@ -55,7 +55,7 @@ public class Blowout : Ammo
 
     protected void OnTriggerExit(Collider other)
     {
-        var targetUnit = other.attachedRigidbody.GetComponent<Unit>();
+        var targetUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
         if (targets.Contains(targetUnit))
         {
             targets.Remove(targetUnit);

@@ -125,7 +125,7 @@ public class LoopCombustion : Ammo
 
     protected override void OnTriggerEnter(Collider other)
     {
-        Unit targetedUnit = other.attachedRigidbody.GetComponent<Unit>();
+        Unit targetedUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
 
         if (targetedUnit != null && !targets.Contains(targetedUnit))
         {
@@ -135,7 +135,7 @@ public class LoopCombustion : Ammo
 
     protected void OnTriggerExit(Collider other)
     {
-        Unit targetedUnit = other.attachedRigidbody.GetComponent<Unit>();
+        Unit targetedUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
         if (targetedUnit != null)
         {
             targets.Remove(targetedUnit);

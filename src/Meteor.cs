@@ -102,7 +102,7 @@ public class Meteor : Ammo
 		}
 		else
 		{
-			Unit targetedUnit = other.attachedRigidbody.GetComponent<Unit>();
+			Unit targetedUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
 
 			// No null check here: a rigidbody without a Unit adds a null entry, which Explode
 			// skips.
@@ -121,7 +121,7 @@ public class Meteor : Ammo
 		}
 		else
 		{
-			Unit targetedUnit = other.attachedRigidbody.GetComponent<Unit>();
+			Unit targetedUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
 
 			if(targets.Contains(targetedUnit))
 			{

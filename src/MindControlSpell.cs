@@ -167,7 +167,7 @@ public class MindControlSpell : Ammo
 		{
 			// Every Character touched while flying is added, with no duplicate check, so a target
 			// re-entering the trigger is counted twice.
-			Character character = other.attachedRigidbody.GetComponent<Character>();
+			Character character = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Character>() : null;
 			if(character != null)
 			{
 				targets.Add(character);

@@ -58,7 +58,7 @@ public class ToxicGas : Ammo
 
 	protected override void OnTriggerEnter(Collider other)
 	{
-		Unit unit = other.attachedRigidbody.GetComponent<Unit>();
+		Unit unit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
 		// Tracks units currently inside; OnTriggerExit removes them, so damage only hits units
 		// present at each event.
 		if(targets.Contains(unit) == false)
@@ -69,7 +69,7 @@ public class ToxicGas : Ammo
 
 	protected void OnTriggerExit(Collider other)
 	{
-		Unit unit = other.attachedRigidbody.GetComponent<Unit>();
+		Unit unit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
 		if(targets.Contains(unit) == true)
 		{
 			targets.Remove(unit);

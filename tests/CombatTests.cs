@@ -157,6 +157,8 @@ public class CombatTests {
 	public void AShotHitsTheFirstEnemyOnceAndGoes_APiercingShotHitsEachOnceToItsEnd_AMissileLeavesABlastOfItsPower() {
 		Character first = Field();
 		Character second = Enemy(9.5f);
+		// The shots also meet the stage's scenery, which has no rigidbody.
+		Physics.IgnoreLayerCollision(BattleScene.PLAYER_AMMO, 0, false);
 		Bullet bullet = Shoot(Ammo<Bullet>("Bullet"), 30f);
 		Assert.True(Player.RunUntil(() => bullet == null, 1f));
 		Assert.Equal(90f, first.Hp);
@@ -380,6 +382,7 @@ public class CombatTests {
 		Assert.Equal(100f, enemy.Hp);
 		Assert.Empty(Object.FindObjectsOfType<Bullet>());
 
+		Physics.IgnoreLayerCollision(BattleScene.PLAYER_AMMO, 0, false);
 		Blowout blowout = Shoot(Ammo<Blowout>("Blowout", b => {
 			b.distance = new Vector2(1f, 0f);
 			b.GetComponent<BoxCollider>().size = new Vector3(8f, 2f, 1f);
