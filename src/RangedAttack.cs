@@ -99,7 +99,7 @@ public class RangedAttack : Action {
 
 	void FireTargetedShot() {
 		ResetCooldown();
-		if(bulletPrefabs.Length > currentCombo) {
+		if(bulletPrefabs.Length > currentCombo && targets.Count > 0) {
 			
 			//calculate spawning position
 			Vector3 spawnPosition;

@@ -175,6 +175,10 @@ public class CombatTests {
 		TargetedBullet targeted = Shoot(Ammo<TargetedBullet>("Targeted"), 10f, "FireTargetedShot");
 		Assert.True(Player.RunUntil(() => targeted == null, 1f));
 		Assert.Equal(60f, first.Hp);
+		// With nothing in range a targeted shot has nothing to aim at.
+		BattleScene.Set(Hero.GetComponent<RangedAttack>(), "targets", new List<Unit>());
+		Hero.SendMessage("FireTargetedShot");
+		Assert.Empty(Object.FindObjectsOfType<TargetedBullet>());
 
 		Blast blast = Ammo<Blast>("Blast", b => {
 			b.singleTarget = false;
