@@ -105,6 +105,8 @@ public class Blowout : Ammo
         {
             // It waits first, so the first child bullet fires one period after splitting starts.
             yield return new WaitForSeconds(shootingFreq);
+            // A unit destroyed while inside gets no exit call, so it is dropped here.
+            targets.RemoveAll(target => target == null);
             if (targets.Count > 0) {
                 var childBulletClone = (GameObject)Instantiate(childBullet, transform.position, Quaternion.identity);
                 childBulletClone.SetActive(true); 

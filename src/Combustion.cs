@@ -111,7 +111,9 @@ public class Combustion : Ammo
     private void DoCombustionDamage()
     {
         // Every unit inside the zone when the event frame plays is damaged once per event, so a
-        // clip with several "DoDamage" frames hits that many times.
+        // clip with several "DoDamage" frames hits that many times. A unit destroyed while inside
+        // gets no exit call, so it is dropped here.
+        targets.RemoveAll(target => target == null);
         foreach (Unit target in targets)
         {
             if (hitEffects != null && hitEffects.Length > 0)

@@ -145,6 +145,8 @@ public class IceFence : Ammo
 
     private void DoIceDamage()
     {
+        // A unit destroyed while inside gets no exit call, so it is dropped here.
+        targets.RemoveAll(target => target == null);
         foreach (Unit target in targets)
         {
             if (hitEffects != null && hitEffects.Length > 0)

@@ -146,6 +146,8 @@ public class LoopCombustion : Ammo
     {
         // The key must exist and parse as a float, or this throws on every damage event.
         chance = float.Parse(SpecialKeyConfig[KEY_SPECIAL_ATTACK_KEY[0]]);
+        // A unit destroyed while inside gets no exit call, so it is dropped here.
+        targets.RemoveAll(target => target == null);
         foreach (Unit target in targets)
         {
             if (hitEffects != null && hitEffects.Length > 0)

@@ -407,6 +407,7 @@ public class CombatTests {
 		profile.SelectedSP = new List<string> { "SP12" };
 		Character first = Knockable(Field());
 		Character second = Knockable(Enemy(12f));
+		Character gone = Enemy(8f);
 		GameObject arc = Player.Prefab(new GameObject("Arc").AddComponent<exSpriteAnimation>()).gameObject;
 		IceFence fence = Shoot(Ammo<IceFence>("Fence", f => {
 			BoxCollider zone = f.GetComponent<BoxCollider>();
@@ -426,10 +427,13 @@ public class CombatTests {
 		Assert.True(Player.RunUntil(() => GameObject.Find("Arc(Clone)") != null, 0.5f));
 		Assert.Equal(fence.electricArcTransforms[0], GameObject.Find("Arc(Clone)").transform.parent);
 		Assert.Equal(120f, first.Hp);
+		// A unit it holds is removed before the hit; the engine tells no exit for it.
+		Object.Destroy(gone.UnitTransform.parent.gameObject);
 		Assert.True(Player.RunUntil(() => fence == null, 0.7f));
 		Assert.Equal(95f, first.Hp);
 		Assert.Equal(120f, second.Hp);
 		Assert.Null(GameObject.Find("Arc(Clone)"));
+		Assert.Single(Player.AllObjects(), go => go.name == "Hit(Clone)");
 		Assert.InRange(GameObject.Find("Hit(Clone)").transform.position.y, 0.5f, 1.5f);
 
 		// Out of the hero's reach; 20 Hp is below the skill's 30, so the push flies it off.
