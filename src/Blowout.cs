@@ -24,7 +24,7 @@ public class Blowout : Ammo
 	protected override void Fire()
 	{
 		IsFlying = true;
-        // A zero x distance means the orb never moves or splits.
+        // With a zero x distance the orb stays where it is and splits at once.
         if (distance.x != 0) {
             RefreshFlyingDirection();
             iTween.MoveTo(gameObject,
@@ -40,6 +40,8 @@ public class Blowout : Ammo
 
             scale.Reset();
             scale.enabled = true;
+        } else {
+            StartFission();
         }
 	}
 

@@ -41,8 +41,7 @@ public class ToxicGas : Ammo
 	protected override void Fire()
 	{
 		IsFlying = true;
-		// With zero horizontal distance the cloud never moves and StartGas is never called, so it
-		// never grows or damages via this path.
+		// With zero horizontal distance the cloud stays where it is and starts growing at once.
 		if(distance.x != 0)
 		{
 			RefreshFlyingDirection();
@@ -53,6 +52,10 @@ public class ToxicGas : Ammo
 			                                      "time", 0.3f,
 			                                      "easetype", iTween.EaseType.linear,
 			                                      "oncomplete", "StartGas"));
+		}
+		else
+		{
+			StartGas();
 		}
 	}
 

@@ -364,6 +364,13 @@ public class CombatTests {
 		Assert.Empty(Object.FindObjectsOfType<ToxicGas>());
 		Assert.InRange(first.Hp, 96f, 104f);
 		Assert.Equal(0f, first.Hp % 2f);
+		// A cloud with no way to go grows, lives and goes where it is.
+		Shoot(Ammo<ToxicBomb>("Toxic", b => {
+			BattleScene.Set(b, "bullet", gas.gameObject);
+			BattleScene.Set(b, "targetDistance", new Vector3[] { Vector3.zero });
+		}), 2f);
+		Player.Run(3.2f);
+		Assert.Empty(Object.FindObjectsOfType<ToxicGas>());
 
 		float left = second.Hp - (150f - first.Hp);
 		Tide tide = Shoot(Ammo<Tide>("Tide", t => t.distance = new Vector2(10f, 0f)), 150f);
