@@ -62,8 +62,8 @@ public class DropMissle : Ammo
         ammoTransform.position = new Vector3(value, ammoTransform.position.y, ammoTransform.position.z);
 
         // Tilt grows toward the target: with targetLocation.x 4 and 2 units still to go the angle
-        // is 45 degrees. A zero targetLocation.x divides by zero.
-        ammoTransform.eulerAngles = new Vector3(0, 0, Mathf.Abs(worldTargetLocation.x - ammoTransform.position.x) / targetLocation.x * 90);
+        // is 45 degrees. A zero targetLocation.x drops straight down with no tilt.
+        ammoTransform.eulerAngles = new Vector3(0, 0, targetLocation.x != 0 ? Mathf.Abs(worldTargetLocation.x - ammoTransform.position.x) / targetLocation.x * 90 : 0);
     }
 
     private void UpdatePositionY(float value)

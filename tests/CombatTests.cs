@@ -215,6 +215,14 @@ public class CombatTests {
 		Assert.True(Player.RunUntil(() => drop == null, 1.1f));
 		Player.Run(0.6f);
 		Assert.Equal(90f, enemy.Hp);
+		// One dropped straight down keeps its upright tilt.
+		drop = Shoot(Ammo<DropMissle>("Straight", d => {
+			d.explosion = blast.gameObject;
+			d.targetLocation = Vector2.zero;
+		}), 0f);
+		Player.Run(0.5f);
+		Assert.Equal(0f, drop.transform.eulerAngles.z);
+		Assert.True(Player.RunUntil(() => drop == null, 0.6f));
 
 		Meteor meteor = Shoot(LandingMeteor(), 20f);
 		Player.Run(0.9f);
