@@ -165,10 +165,9 @@ public class MindControlSpell : Ammo
 	{
 		if(IsFlying == true)
 		{
-			// Every Character touched while flying is added, with no duplicate check, so a target
-			// re-entering the trigger is counted twice.
+			// Every Character touched while flying is added once, even if it leaves and re-enters.
 			Character character = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Character>() : null;
-			if(character != null)
+			if(character != null && !targets.Contains(character))
 			{
 				targets.Add(character);
 			}

@@ -333,6 +333,18 @@ public class CombatTests {
 		ally.DealDamage(1000f);
 		Player.Run(0.1f);
 		Assert.False(button.isLock);
+
+		// Two too strong to turn, out of the hero's reach: one steps out and back in while the spell
+		// is cast, and each still takes half of the 200.
+		Character a = Enemy(11f), b = Enemy(11f);
+		BattleScene.Set(special, "startPositions", new Vector3[] { new Vector3(6f, 1f, 0f) });
+		control.StartSPAttack(0);
+		Player.Run(0.2f);
+		a.UnitTransform.parent.position = new Vector3(20f, 0f, 0f);
+		Player.Run(0.05f);
+		a.UnitTransform.parent.position = new Vector3(11f, 0f, 0f);
+		Player.Run(1f);
+		Assert.Equal(new float[] { 20f, 20f }, new float[] { a.Hp, b.Hp });
 		Assert.Empty(Player.Exceptions);
 	}
 
