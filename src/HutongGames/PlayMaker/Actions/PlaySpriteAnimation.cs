@@ -101,6 +101,7 @@ namespace HutongGames.PlayMaker.Actions
 			if (anim.wrapMode != WrapMode.ClampForever && anim.time > anim.length && prevAnimTime < anim.length) {
 				Fsm.Event(loopEvent);
 			}
+			prevAnimTime = anim.time;
 		}
 
 		public override void OnExit()
