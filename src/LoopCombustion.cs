@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Burning zone that plays a start clip, repeats a loop clip loopTime times, then an end clip, and
@@ -145,7 +146,7 @@ public class LoopCombustion : Ammo
     private void DoCombustionDamage()
     {
         // The key must exist and parse as a float, or this throws on every damage event.
-        chance = float.Parse(SpecialKeyConfig[KEY_SPECIAL_ATTACK_KEY[0]]);
+        chance = float.Parse(SpecialKeyConfig[KEY_SPECIAL_ATTACK_KEY[0]], CultureInfo.InvariantCulture);
         // A unit destroyed while inside gets no exit call, so it is dropped here.
         targets.RemoveAll(target => target == null);
         foreach (Unit target in targets)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -182,7 +183,7 @@ public class MindControlSpell : Ammo
 	/// </summary>
 	private void ChangeMind() {
 		Character enemyCharacter = null;
-		float chance = float.Parse(SpecialKeyConfig[KEY_SPECIAL_ATTACK_KEY[2]]);
+		float chance = float.Parse(SpecialKeyConfig[KEY_SPECIAL_ATTACK_KEY[2]], CultureInfo.InvariantCulture);
 		float randomResult = 0f;
 		List<float> randomResultByTarget = new List<float>();
 		
