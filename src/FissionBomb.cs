@@ -142,11 +142,12 @@ public class FissionBomb : Ammo
 		float minDistanceX = -3.5f;
 		float offsetX = Random.Range(minDistanceX, maxDistanceX);
 
-		// Keeps each meteor within the band from 3.5 to 0.5 units behind the bomb's current x; a
-		// step that would leave it is reflected back inside.
+		// Each meteor steps back from the last one, kept by the band from 3.5 to 0.5 units behind
+		// the bomb's current x: a step past its near edge lands the offset behind the bomb, one
+		// past its far edge 1 to 4 behind.
 		if(startPosition.x + maxDistanceX < lastPositionX + offsetX) 
 		{
-			lastPositionX = startPosition.x + offsetX + minDistanceX;
+			lastPositionX = startPosition.x + offsetX;
 		}
 		else if(startPosition.x + minDistanceX > lastPositionX + offsetX)
 		{
