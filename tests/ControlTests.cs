@@ -104,25 +104,31 @@ public class ControlTests {
 	public void ASkillRunsTheHerosSpecialAttackOnceItsCooldownIsOver() {
 		profile.SelectedSP = new List<string> { "SP12" };
 		profile.SetLevel(Manager.SpConfig, "SP12", 2);
-		// A device whose decimal separator is a comma reads the cooldown "12.0" as 12 all the same.
+		BattleScene.Enter();
+		Hero hero = BattleScene.Units.SummonedHero;
+		SkillButton skill = Button<SkillButton>("Skill0");
+		Assert.False(Button<SkillButton>("Skill1").gameObject.activeSelf);
+
+		Player.Tap(skill.gameObject);
+		Assert.NotEqual("Special Attack", hero.Fsm.ActiveStateName);
+		BattleScene.Units.SummonedHero.gameObject.AddComponent<InvincibleBuff>().AddBuff(new BuffData { id = BuffManager.ARMOR, value = 1e5f, length = 20f });
+		Player.Run(12.1f);
+		Player.Tap(skill.gameObject);
+		Assert.Equal("Special Attack", hero.Fsm.ActiveStateName);
+		Assert.Equal(1, hero.GetComponent<SpecialAttackPool>().pendingSpecialAttack);
+		Assert.Equal(12f, skill.heroControl.SpCoolDownTimer[0]);
+		Assert.True(skill.FilledButton.filling);
+
+		// A device whose decimal separator is a comma reads a cooldown of "12.5" alike.
 		CultureInfo culture = CultureInfo.CurrentCulture;
 		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-		Manager.SpConfig.GetDefinitionByInternalKey("SP12").AttributeMap["attackCoolDown"] = "12.0";
 		try {
+			Manager.SpConfig.GetDefinitionByInternalKey("SP12").AttributeMap["attackCoolDown"] = "12.5";
 			BattleScene.Enter();
-			Hero hero = BattleScene.Units.SummonedHero;
-			SkillButton skill = Button<SkillButton>("Skill0");
-			Assert.False(Button<SkillButton>("Skill1").gameObject.activeSelf);
-
-			Player.Tap(skill.gameObject);
-			Assert.NotEqual("Special Attack", hero.Fsm.ActiveStateName);
-			BattleScene.Units.SummonedHero.gameObject.AddComponent<InvincibleBuff>().AddBuff(new BuffData { id = BuffManager.ARMOR, value = 1e5f, length = 20f });
-			Player.Run(12.1f);
-			Player.Tap(skill.gameObject);
-			Assert.Equal("Special Attack", hero.Fsm.ActiveStateName);
-			Assert.Equal(1, hero.GetComponent<SpecialAttackPool>().pendingSpecialAttack);
-			Assert.Equal(12f, skill.heroControl.SpCoolDownTimer[0]);
-			Assert.True(skill.FilledButton.filling);
+			skill = Button<SkillButton>("Skill0");
+			Assert.InRange(skill.heroControl.SpCoolDownTimer[0], 12f, 12.5f);
+			skill.heroControl.StartSPAttack(0);
+			Assert.Equal(12.5f, skill.heroControl.SpCoolDownTimer[0]);
 		} finally {
 			CultureInfo.CurrentCulture = culture;
 		}
