@@ -24,7 +24,7 @@ public class Blowout : Ammo
 	protected override void Fire()
 	{
 		IsFlying = true;
-        // A zero x distance means the orb never moves or splits.
+        // With a zero x distance the orb stays where it is and splits at once.
         if (distance.x != 0) {
             RefreshFlyingDirection();
             iTween.MoveTo(gameObject,
@@ -40,14 +40,16 @@ public class Blowout : Ammo
 
             scale.Reset();
             scale.enabled = true;
+        } else {
+            StartFission();
         }
 	}
 
     protected override  void OnTriggerEnter(Collider other)
     {
-        var targetUnit = other.attachedRigidbody.GetComponent<Unit>();
+        var targetUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
         // A unit is added once, however many of its colliders enter.
-        if (!targets.Contains(targetUnit))
+        if (targetUnit != null && !targets.Contains(targetUnit))
         {
             targets.Add(targetUnit);
         }
@@ -55,7 +57,7 @@ public class Blowout : Ammo
 
     protected void OnTriggerExit(Collider other)
     {
-        var targetUnit = other.attachedRigidbody.GetComponent<Unit>();
+        var targetUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
         if (targets.Contains(targetUnit))
         {
             targets.Remove(targetUnit);
@@ -105,6 +107,8 @@ public class Blowout : Ammo
         {
             // It waits first, so the first child bullet fires one period after splitting starts.
             yield return new WaitForSeconds(shootingFreq);
+            // A unit destroyed while inside gets no exit call, so it is dropped here.
+            targets.RemoveAll(target => target == null);
             if (targets.Count > 0) {
                 var childBulletClone = (GameObject)Instantiate(childBullet, transform.position, Quaternion.identity);
                 childBulletClone.SetActive(true); 

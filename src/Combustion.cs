@@ -89,7 +89,7 @@ public class Combustion : Ammo
     {
         // Looks up the Unit on the rigidbody the collider belongs to, not on the collider itself,
         // so child colliders of one unit resolve to the same Unit.
-        Unit targetedUnit = other.attachedRigidbody.GetComponent<Unit>();
+        Unit targetedUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
 
         // The Contains check keeps a unit with several colliders from being listed, and damaged,
         // more than once.
@@ -101,7 +101,7 @@ public class Combustion : Ammo
 
     protected void OnTriggerExit(Collider other)
     {
-        Unit targetedUnit = other.attachedRigidbody.GetComponent<Unit>();
+        Unit targetedUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
         if (targetedUnit != null)
         {
             targets.Remove(targetedUnit);
@@ -111,7 +111,9 @@ public class Combustion : Ammo
     private void DoCombustionDamage()
     {
         // Every unit inside the zone when the event frame plays is damaged once per event, so a
-        // clip with several "DoDamage" frames hits that many times.
+        // clip with several "DoDamage" frames hits that many times. A unit destroyed while inside
+        // gets no exit call, so it is dropped here.
+        targets.RemoveAll(target => target == null);
         foreach (Unit target in targets)
         {
             if (hitEffects != null && hitEffects.Length > 0)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Burning zone that plays a start clip, repeats a loop clip loopTime times, then an end clip, and
@@ -125,7 +126,7 @@ public class LoopCombustion : Ammo
 
     protected override void OnTriggerEnter(Collider other)
     {
-        Unit targetedUnit = other.attachedRigidbody.GetComponent<Unit>();
+        Unit targetedUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
 
         if (targetedUnit != null && !targets.Contains(targetedUnit))
         {
@@ -135,7 +136,7 @@ public class LoopCombustion : Ammo
 
     protected void OnTriggerExit(Collider other)
     {
-        Unit targetedUnit = other.attachedRigidbody.GetComponent<Unit>();
+        Unit targetedUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
         if (targetedUnit != null)
         {
             targets.Remove(targetedUnit);
@@ -145,7 +146,9 @@ public class LoopCombustion : Ammo
     private void DoCombustionDamage()
     {
         // The key must exist and parse as a float, or this throws on every damage event.
-        chance = float.Parse(SpecialKeyConfig[KEY_SPECIAL_ATTACK_KEY[0]]);
+        chance = float.Parse(SpecialKeyConfig[KEY_SPECIAL_ATTACK_KEY[0]], CultureInfo.InvariantCulture);
+        // A unit destroyed while inside gets no exit call, so it is dropped here.
+        targets.RemoveAll(target => target == null);
         foreach (Unit target in targets)
         {
             if (hitEffects != null && hitEffects.Length > 0)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -165,10 +166,9 @@ public class MindControlSpell : Ammo
 	{
 		if(IsFlying == true)
 		{
-			// Every Character touched while flying is added, with no duplicate check, so a target
-			// re-entering the trigger is counted twice.
-			Character character = other.attachedRigidbody.GetComponent<Character>();
-			if(character != null)
+			// Every Character touched while flying is added once, even if it leaves and re-enters.
+			Character character = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Character>() : null;
+			if(character != null && !targets.Contains(character))
 			{
 				targets.Add(character);
 			}
@@ -183,7 +183,7 @@ public class MindControlSpell : Ammo
 	/// </summary>
 	private void ChangeMind() {
 		Character enemyCharacter = null;
-		float chance = float.Parse(SpecialKeyConfig[KEY_SPECIAL_ATTACK_KEY[2]]);
+		float chance = float.Parse(SpecialKeyConfig[KEY_SPECIAL_ATTACK_KEY[2]], CultureInfo.InvariantCulture);
 		float randomResult = 0f;
 		List<float> randomResultByTarget = new List<float>();
 		

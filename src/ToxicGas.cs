@@ -41,8 +41,7 @@ public class ToxicGas : Ammo
 	protected override void Fire()
 	{
 		IsFlying = true;
-		// With zero horizontal distance the cloud never moves and StartGas is never called, so it
-		// never grows or damages via this path.
+		// With zero horizontal distance the cloud stays where it is and starts growing at once.
 		if(distance.x != 0)
 		{
 			RefreshFlyingDirection();
@@ -54,11 +53,15 @@ public class ToxicGas : Ammo
 			                                      "easetype", iTween.EaseType.linear,
 			                                      "oncomplete", "StartGas"));
 		}
+		else
+		{
+			StartGas();
+		}
 	}
 
 	protected override void OnTriggerEnter(Collider other)
 	{
-		Unit unit = other.attachedRigidbody.GetComponent<Unit>();
+		Unit unit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
 		// Tracks units currently inside; OnTriggerExit removes them, so damage only hits units
 		// present at each event.
 		if(targets.Contains(unit) == false)
@@ -69,7 +72,7 @@ public class ToxicGas : Ammo
 
 	protected void OnTriggerExit(Collider other)
 	{
-		Unit unit = other.attachedRigidbody.GetComponent<Unit>();
+		Unit unit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
 		if(targets.Contains(unit) == true)
 		{
 			targets.Remove(unit);

@@ -157,6 +157,8 @@ public class CombatTests {
 	public void AShotHitsTheFirstEnemyOnceAndGoes_APiercingShotHitsEachOnceToItsEnd_AMissileLeavesABlastOfItsPower() {
 		Character first = Field();
 		Character second = Enemy(9.5f);
+		// The shots also meet the stage's scenery, which has no rigidbody.
+		Physics.IgnoreLayerCollision(BattleScene.PLAYER_AMMO, 0, false);
 		Bullet bullet = Shoot(Ammo<Bullet>("Bullet"), 30f);
 		Assert.True(Player.RunUntil(() => bullet == null, 1f));
 		Assert.Equal(90f, first.Hp);
@@ -173,6 +175,10 @@ public class CombatTests {
 		TargetedBullet targeted = Shoot(Ammo<TargetedBullet>("Targeted"), 10f, "FireTargetedShot");
 		Assert.True(Player.RunUntil(() => targeted == null, 1f));
 		Assert.Equal(60f, first.Hp);
+		// With nothing in range a targeted shot has nothing to aim at.
+		BattleScene.Set(Hero.GetComponent<RangedAttack>(), "targets", new List<Unit>());
+		Hero.SendMessage("FireTargetedShot");
+		Assert.Empty(Object.FindObjectsOfType<TargetedBullet>());
 
 		Blast blast = Ammo<Blast>("Blast", b => {
 			b.singleTarget = false;
@@ -209,6 +215,14 @@ public class CombatTests {
 		Assert.True(Player.RunUntil(() => drop == null, 1.1f));
 		Player.Run(0.6f);
 		Assert.Equal(90f, enemy.Hp);
+		// One dropped straight down keeps its upright tilt.
+		drop = Shoot(Ammo<DropMissle>("Straight", d => {
+			d.explosion = blast.gameObject;
+			d.targetLocation = Vector2.zero;
+		}), 0f);
+		Player.Run(0.5f);
+		Assert.Equal(0f, drop.transform.eulerAngles.z);
+		Assert.True(Player.RunUntil(() => drop == null, 0.6f));
 
 		Meteor meteor = Shoot(LandingMeteor(), 20f);
 		Player.Run(0.9f);
@@ -319,6 +333,18 @@ public class CombatTests {
 		ally.DealDamage(1000f);
 		Player.Run(0.1f);
 		Assert.False(button.isLock);
+
+		// Two too strong to turn, out of the hero's reach: one steps out and back in while the spell
+		// is cast, and each still takes half of the 200.
+		Character a = Enemy(11f), b = Enemy(11f);
+		BattleScene.Set(special, "startPositions", new Vector3[] { new Vector3(6f, 1f, 0f) });
+		control.StartSPAttack(0);
+		Player.Run(0.2f);
+		a.UnitTransform.parent.position = new Vector3(20f, 0f, 0f);
+		Player.Run(0.05f);
+		a.UnitTransform.parent.position = new Vector3(11f, 0f, 0f);
+		Player.Run(1f);
+		Assert.Equal(new float[] { 20f, 20f }, new float[] { a.Hp, b.Hp });
 		Assert.Empty(Player.Exceptions);
 	}
 
@@ -358,6 +384,13 @@ public class CombatTests {
 		Assert.Empty(Object.FindObjectsOfType<ToxicGas>());
 		Assert.InRange(first.Hp, 96f, 104f);
 		Assert.Equal(0f, first.Hp % 2f);
+		// A cloud with no way to go grows, lives and goes where it is.
+		Shoot(Ammo<ToxicBomb>("Toxic", b => {
+			BattleScene.Set(b, "bullet", gas.gameObject);
+			BattleScene.Set(b, "targetDistance", new Vector3[] { Vector3.zero });
+		}), 2f);
+		Player.Run(3.2f);
+		Assert.Empty(Object.FindObjectsOfType<ToxicGas>());
 
 		float left = second.Hp - (150f - first.Hp);
 		Tide tide = Shoot(Ammo<Tide>("Tide", t => t.distance = new Vector2(10f, 0f)), 150f);
@@ -380,6 +413,7 @@ public class CombatTests {
 		Assert.Equal(100f, enemy.Hp);
 		Assert.Empty(Object.FindObjectsOfType<Bullet>());
 
+		Physics.IgnoreLayerCollision(BattleScene.PLAYER_AMMO, 0, false);
 		Blowout blowout = Shoot(Ammo<Blowout>("Blowout", b => {
 			b.distance = new Vector2(1f, 0f);
 			b.GetComponent<BoxCollider>().size = new Vector3(8f, 2f, 1f);
@@ -400,6 +434,7 @@ public class CombatTests {
 		profile.SelectedSP = new List<string> { "SP12" };
 		Character first = Knockable(Field());
 		Character second = Knockable(Enemy(12f));
+		Character gone = Enemy(8f);
 		GameObject arc = Player.Prefab(new GameObject("Arc").AddComponent<exSpriteAnimation>()).gameObject;
 		IceFence fence = Shoot(Ammo<IceFence>("Fence", f => {
 			BoxCollider zone = f.GetComponent<BoxCollider>();
@@ -419,10 +454,13 @@ public class CombatTests {
 		Assert.True(Player.RunUntil(() => GameObject.Find("Arc(Clone)") != null, 0.5f));
 		Assert.Equal(fence.electricArcTransforms[0], GameObject.Find("Arc(Clone)").transform.parent);
 		Assert.Equal(120f, first.Hp);
+		// A unit it holds is removed before the hit; the engine tells no exit for it.
+		Object.Destroy(gone.UnitTransform.parent.gameObject);
 		Assert.True(Player.RunUntil(() => fence == null, 0.7f));
 		Assert.Equal(95f, first.Hp);
 		Assert.Equal(120f, second.Hp);
 		Assert.Null(GameObject.Find("Arc(Clone)"));
+		Assert.Single(Player.AllObjects(), go => go.name == "Hit(Clone)");
 		Assert.InRange(GameObject.Find("Hit(Clone)").transform.position.y, 0.5f, 1.5f);
 
 		// Out of the hero's reach; 20 Hp is below the skill's 30, so the push flies it off.

@@ -123,17 +123,20 @@ public class ControlTests {
 		Assert.Equal(12f, skill.heroControl.SpCoolDownTimer[0]);
 		Assert.True(skill.FilledButton.filling);
 
+		// A device whose decimal separator is a comma reads a cooldown of "12.5" alike.
 		CultureInfo culture = CultureInfo.CurrentCulture;
-		CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a cooldown of "2.5" reads alike there
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		try {
-			Manager.SpConfig.GetDefinitionByInternalKey("SP12").AttributeMap["attackCoolDown"] = "2.5";
+			Manager.SpConfig.GetDefinitionByInternalKey("SP12").AttributeMap["attackCoolDown"] = "12.5";
 			BattleScene.Enter();
+			skill = Button<SkillButton>("Skill0");
+			Assert.Equal(12.5f, skill.FilledButton.FillDuration);
+			Assert.InRange(skill.heroControl.SpCoolDownTimer[0], 12f, 12.5f);
+			skill.heroControl.StartSPAttack(0);
+			Assert.Equal(12.5f, skill.heroControl.SpCoolDownTimer[0]);
 		} finally {
 			CultureInfo.CurrentCulture = culture;
 		}
-		skill = Button<SkillButton>("Skill0");
-		Assert.Equal(2.5f, skill.FilledButton.FillDuration);
-		Assert.InRange(skill.heroControl.SpCoolDownTimer[0], 2f, 2.5f);
 	}
 
 	[Fact]
