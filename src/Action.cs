@@ -70,16 +70,14 @@ public class Action : MonoBehaviour {
 	}
 
 	void HandleRangeEnter(Collider other) {
-		Unit unit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
+		Unit unit = Unit.AttachedTo<Unit>(other);
 		if (unit != null && !unit.IsDead && !targets.Contains(unit)) {
 			targets.Add(unit);
 		}
 	}
 
 	void HandleRangeExit(Collider other) {
-		if (other.attachedRigidbody != null) {
-			targets.Remove(other.attachedRigidbody.GetComponent<Unit>());
-		}
+		targets.Remove(Unit.AttachedTo<Unit>(other));
 	}
 
 	protected void ResetCooldown() {

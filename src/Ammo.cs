@@ -73,7 +73,7 @@ public abstract class Ammo : MonoBehaviour {
 		if (IsFlying)
 		{
 			// A collider without an attached rigidbody, such as scenery, is no unit.
-			var targetUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
+			var targetUnit = Unit.AttachedTo<Unit>(other);
 			if (targetUnit != null)
 			{
 				// The effect and buffs are applied before the damage.

@@ -47,7 +47,7 @@ public class Blowout : Ammo
 
     protected override  void OnTriggerEnter(Collider other)
     {
-        var targetUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
+        var targetUnit = Unit.AttachedTo<Unit>(other);
         // A unit is added once, however many of its colliders enter.
         if (targetUnit != null && !targets.Contains(targetUnit))
         {
@@ -57,7 +57,7 @@ public class Blowout : Ammo
 
     protected void OnTriggerExit(Collider other)
     {
-        var targetUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
+        var targetUnit = Unit.AttachedTo<Unit>(other);
         if (targets.Contains(targetUnit))
         {
             targets.Remove(targetUnit);

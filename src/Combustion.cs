@@ -89,7 +89,7 @@ public class Combustion : Ammo
     {
         // Looks up the Unit on the rigidbody the collider belongs to, not on the collider itself,
         // so child colliders of one unit resolve to the same Unit.
-        Unit targetedUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
+        Unit targetedUnit = Unit.AttachedTo<Unit>(other);
 
         // The Contains check keeps a unit with several colliders from being listed, and damaged,
         // more than once.
@@ -101,7 +101,7 @@ public class Combustion : Ammo
 
     protected void OnTriggerExit(Collider other)
     {
-        Unit targetedUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
+        Unit targetedUnit = Unit.AttachedTo<Unit>(other);
         if (targetedUnit != null)
         {
             targets.Remove(targetedUnit);

@@ -126,7 +126,7 @@ public class LoopCombustion : Ammo
 
     protected override void OnTriggerEnter(Collider other)
     {
-        Unit targetedUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
+        Unit targetedUnit = Unit.AttachedTo<Unit>(other);
 
         if (targetedUnit != null && !targets.Contains(targetedUnit))
         {
@@ -136,7 +136,7 @@ public class LoopCombustion : Ammo
 
     protected void OnTriggerExit(Collider other)
     {
-        Unit targetedUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
+        Unit targetedUnit = Unit.AttachedTo<Unit>(other);
         if (targetedUnit != null)
         {
             targets.Remove(targetedUnit);

@@ -102,7 +102,7 @@ public class Meteor : Ammo
 		}
 		else
 		{
-			Unit targetedUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
+			Unit targetedUnit = Unit.AttachedTo<Unit>(other);
 
 			// No null check here: a rigidbody without a Unit adds a null entry, which Explode
 			// skips.
@@ -121,7 +121,7 @@ public class Meteor : Ammo
 		}
 		else
 		{
-			Unit targetedUnit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
+			Unit targetedUnit = Unit.AttachedTo<Unit>(other);
 
 			if(targets.Contains(targetedUnit))
 			{

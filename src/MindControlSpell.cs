@@ -167,7 +167,7 @@ public class MindControlSpell : Ammo
 		if(IsFlying == true)
 		{
 			// Every Character touched while flying is added once, even if it leaves and re-enters.
-			Character character = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Character>() : null;
+			Character character = Unit.AttachedTo<Character>(other);
 			if(character != null && !targets.Contains(character))
 			{
 				targets.Add(character);

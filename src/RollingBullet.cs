@@ -37,7 +37,7 @@ public class RollingBullet : Ammo
 	{
 		if(IsFlying == true)
 		{
-			Unit unit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
+			Unit unit = Unit.AttachedTo<Unit>(other);
 			if(unit != null)
 			{
 				// Units already hit are ignored, so each is damaged once per shot.

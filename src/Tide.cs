@@ -77,7 +77,7 @@ public class Tide : Ammo
 	{
 		if(IsFlying == true)
 		{
-			Unit unit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
+			Unit unit = Unit.AttachedTo<Unit>(other);
 			if(unit != null && targets.Contains(unit) == false)
 			{
 				targets.Add(unit);

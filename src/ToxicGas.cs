@@ -61,7 +61,7 @@ public class ToxicGas : Ammo
 
 	protected override void OnTriggerEnter(Collider other)
 	{
-		Unit unit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
+		Unit unit = Unit.AttachedTo<Unit>(other);
 		// Tracks units currently inside; OnTriggerExit removes them, so damage only hits units
 		// present at each event.
 		if(targets.Contains(unit) == false)
@@ -72,7 +72,7 @@ public class ToxicGas : Ammo
 
 	protected void OnTriggerExit(Collider other)
 	{
-		Unit unit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
+		Unit unit = Unit.AttachedTo<Unit>(other);
 		if(targets.Contains(unit) == true)
 		{
 			targets.Remove(unit);

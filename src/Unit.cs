@@ -17,6 +17,14 @@ public class Unit : MonoBehaviour {
 
 	public event UnitEventHandler unitDeadEvent;
 
+	/// <summary>
+	/// The unit on the rigidbody a collider belongs to, so every collider of one unit gives the same
+	/// unit; a collider without a rigidbody, such as scenery, gives none.
+	/// </summary>
+	public static T AttachedTo<T>(Collider other) where T : Unit {
+		return other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<T>() : null;
+	}
+
 	[SerializeField]
 	protected UnitType unitType;
 	[SerializeField]

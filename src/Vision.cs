@@ -23,15 +23,13 @@ public class Vision : MonoBehaviour {
 	}
 
 	void HandleEnter(Collider other) {
-		Unit unit = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<Unit>() : null;
+		Unit unit = Unit.AttachedTo<Unit>(other);
 		if (unit != null && !seen.Contains(unit)) {
 			seen.Add(unit);
 		}
 	}
 
 	void HandleExit(Collider other) {
-		if (other.attachedRigidbody != null) {
-			seen.Remove(other.attachedRigidbody.GetComponent<Unit>());
-		}
+		seen.Remove(Unit.AttachedTo<Unit>(other));
 	}
 }
