@@ -66,21 +66,21 @@ public class ReviveManager : MonoBehaviour
             potionPrice = int.Parse(itemDef.GetAttributeValue("upgradePrice"));
         }
 
+        // How many Revive Potion Quantity I have      
+        int potionQuantity = 0;
+        if (userProfile.InGameItemQty.ContainsKey(reviveItemKey))
+        {
+            potionQuantity = userProfile.InGameItemQty[reviveItemKey];
+        }
+
         // Check do i have enough Gems
-        if (userProfile.Gems < potionPrice && !(userProfile.InGameItemQty.ContainsKey(reviveItemKey) && userProfile.InGameItemQty[reviveItemKey] > 0))
+        if (userProfile.Gems < potionPrice && potionQuantity <= 0)
         {
             // Only a player who owns no potion needs the gems to buy one; without them there is
             // no popup.
             targetUnit.ProcessRevive(false);
             isReviving = false;
             return;
-        }
-
-        // How many Revive Potion Quantity I have      
-        int potionQuantity = 0;
-        if (userProfile.InGameItemQty.ContainsKey(reviveItemKey))
-        {
-            potionQuantity = userProfile.InGameItemQty[reviveItemKey];
         }
 
         // Create Message
