@@ -128,13 +128,20 @@ public class ShellJobsTests : IDisposable {
 		Assert.Equal(new[] { "pack_special_1" }, VirtualStore.Purchases);
 	}
 
-	[Fact]
-	public void S9_AShopPackageBuysThroughTheStore_UnpaidFailsAndOnlyATestsOwnSuccessGrants() {
+	/// <summary>
+	/// Online, the shop opened on one currency's packages: the purchase button of the first.
+	/// </summary>
+	private static GameObject FirstShopPackageButton(BuyUnit unit) {
 		Player.InternetReachability = iPhoneNetworkReachability.ReachableViaWiFiNetwork;
 		ShopPopup shop = (ShopPopup)Manager.PopupManager.ShowPopup(PopupType.Shop, null, null, null);
-		shop.SetupPackage(BuyUnit.Gems);
+		shop.SetupPackage(unit);
 		Player.Run(1f);
-		GameObject buy = shop.transform.Find("package").GetChild(0).GetComponent<ShopPackage>().PurchaseBtn.gameObject;
+		return shop.transform.Find("package").GetChild(0).GetComponent<ShopPackage>().PurchaseBtn.gameObject;
+	}
+
+	[Fact]
+	public void S9_AShopPackageBuysThroughTheStore_UnpaidFailsAndOnlyATestsOwnSuccessGrants() {
+		GameObject buy = FirstShopPackageButton(BuyUnit.Gems);
 
 		Player.Tap(buy);
 		Player.Run(0.5f);
@@ -159,11 +166,7 @@ public class ShellJobsTests : IDisposable {
 
 	[Fact]
 	public void S9_ACoinPackageWhosePriceIsAGemCountGrantsItsCoinsAndAddsNoMoneyPaid() {
-		Player.InternetReachability = iPhoneNetworkReachability.ReachableViaWiFiNetwork;
-		ShopPopup shop = (ShopPopup)Manager.PopupManager.ShowPopup(PopupType.Shop, null, null, null);
-		shop.SetupPackage(BuyUnit.Coins);
-		Player.Run(1f);
-		Player.Tap(shop.transform.Find("package").GetChild(0).GetComponent<ShopPackage>().PurchaseBtn.gameObject);
+		Player.Tap(FirstShopPackageButton(BuyUnit.Coins));
 		Player.Run(0.5f);
 		VirtualStore.DeliverTestPurchase("pack_coins_1");
 		Player.Run(1f);
