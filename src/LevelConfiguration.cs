@@ -18,7 +18,7 @@ public class LevelConfiguration : Configuration {
 		return level == null ? null : (Definition)level.Definition.ChildObjectMap["level_setting"];
 	}
 
-	public bool IsBounsStage(string key) {
+	public bool IsBonusStage(string key) {
 		return key != null && key.StartsWith(BONUS_PREFIX);
 	}
 }

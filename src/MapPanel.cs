@@ -748,7 +748,7 @@ public class MapPanel : MonoBehaviour
 		MovePanelToPoint(sender.transform.localPosition.y);
 
         MapPoint mapPoint = sender.GetComponent<MapPoint>();
-        if (mapPoint != null && Manager.LevelConfig.IsBounsStage(mapPoint.PointKey))
+        if (mapPoint != null && Manager.LevelConfig.IsBonusStage(mapPoint.PointKey))
         {
             userProfile.CurrentDungeon = -10;
             // The stage number is taken from PointKey after its first six characters, so bonus
