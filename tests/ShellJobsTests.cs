@@ -9,7 +9,8 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Jobs S6..S18, each from its start in a Map scene whose PopupRoot holds the shell's popups.
+/// The shell's popups, store, ads and screens, each from its start in a Map scene whose PopupRoot
+/// holds the shell's popups.
 /// </summary>
 public class ShellJobsTests : IDisposable {
 	private readonly UserProfile profile;
@@ -67,7 +68,7 @@ public class ShellJobsTests : IDisposable {
 	}
 
 	[Fact]
-	public void S6_MessagePopupLaysOutItsButtonsIconAndTextsFromTheAttributes() {
+	public void MessagePopupLaysOutItsButtonsIconAndTextsFromTheAttributes() {
 		Definition def = Boot.MessageDefinition("Title");
 		def.AttributeMap.Add("PopupIcon", "icon_caution");
 		def.AttributeMap.Add("MessageAlign", "center");
@@ -91,7 +92,7 @@ public class ShellJobsTests : IDisposable {
 	}
 
 	[Fact]
-	public void S7_DailyRewardShowsTheWeekAndGrantsTodaysGiftOnceADay() {
+	public void DailyRewardShowsTheWeekAndGrantsTodaysGiftOnceADay() {
 		DailyRewardManager daily = Manager.DailyRewardManager;
 		Assert.True(daily.HasDailyReward());
 		daily.ShowDailyRewardPopup();
@@ -113,7 +114,7 @@ public class ShellJobsTests : IDisposable {
 	}
 
 	[Fact]
-	public void S8_BannerOfTheLimitedOfferShowsAndItsConfirmRequestsThePurchase() {
+	public void BannerOfTheLimitedOfferShowsAndItsConfirmRequestsThePurchase() {
 		Definition offer = (Definition)Manager.PackageConfig.GetPackageListByType(PackageConfiguration.PackageType.LimitedTime)[0];
 		Assert.True(int.Parse(offer.GetAttributeValue("retentionPeriod")) >= Manager.InstalledTimeSpan.TotalHours);
 		Definition def = new Definition("15");
@@ -140,7 +141,7 @@ public class ShellJobsTests : IDisposable {
 	}
 
 	[Fact]
-	public void S9_AShopPackageBuysThroughTheStore_UnpaidFailsAndOnlyATestsOwnSuccessGrants() {
+	public void AShopPackageBuysThroughTheStore_UnpaidFailsAndOnlyATestsOwnSuccessGrants() {
 		GameObject buy = FirstShopPackageButton(BuyUnit.Gems);
 
 		Player.Tap(buy);
@@ -165,7 +166,7 @@ public class ShellJobsTests : IDisposable {
 	}
 
 	[Fact]
-	public void S9_ACoinPackageWhosePriceIsAGemCountGrantsItsCoinsAndAddsNoMoneyPaid() {
+	public void ACoinPackageWhosePriceIsAGemCountGrantsItsCoinsAndAddsNoMoneyPaid() {
 		Player.Tap(FirstShopPackageButton(BuyUnit.Coins));
 		Player.Run(0.5f);
 		VirtualStore.DeliverTestPurchase("pack_coins_1");
@@ -177,7 +178,7 @@ public class ShellJobsTests : IDisposable {
 	}
 
 	[Fact]
-	public void S10_OfferCreditsAreGrantedOnceWithAPopup_ThenTheServerMessageShowsOnce() {
+	public void OfferCreditsAreGrantedOnceWithAPopup_ThenTheServerMessageShowsOnce() {
 		Messages.DeliverTestCredits(50, 3, "Offer");
 		Messages.DeliverTestTextMessage("Hello");
 		Manager.M3Wrapper.GetCreditsAndMessages();
@@ -198,7 +199,7 @@ public class ShellJobsTests : IDisposable {
 	}
 
 	[Fact]
-	public void S11_AdsPerSceneOffersSupportAndFirstTimeActionsAreReported() {
+	public void AdsPerSceneOffersSupportAndFirstTimeActionsAreReported() {
 		Manager.M3Wrapper.LoadAdsWithScene(Scene.UpgradeMenu);
 		Manager.M3Wrapper.ShowOffers();
 		Manager.M3Wrapper.ShowCustomerSupport();
@@ -209,7 +210,7 @@ public class ShellJobsTests : IDisposable {
 	}
 
 	[Fact]
-	public void S12_TransferTradesGemsForCoins_TooFewGemsWarnsAndItsConfirmOpensTheShop() {
+	public void TransferTradesGemsForCoins_TooFewGemsWarnsAndItsConfirmOpensTheShop() {
 		TransferPopup transfer = (TransferPopup)Manager.PopupManager.ShowPopup(PopupType.Transfer, null, null, null);
 		Player.Run(1f);
 		Transform ring = transfer.transform.Find("package");
@@ -246,7 +247,7 @@ public class ShellJobsTests : IDisposable {
 	}
 
 	[Fact]
-	public void S13_OptionsStoreAndApplyTheVolumesAcrossARestart_ShowTheVersion_ReplayTheTutorial() {
+	public void OptionsStoreAndApplyTheVolumesAcrossARestart_ShowTheVersion_ReplayTheTutorial() {
 		string prefs = System.IO.Path.GetTempFileName();
 		Boot.Start(prefs);
 		Manager.Audio.PlayBackgroundMusic(AudioClip.Create("music", 44100, 1, 44100, false, false));
@@ -275,7 +276,7 @@ public class ShellJobsTests : IDisposable {
 	}
 
 	[Fact]
-	public void S14_OpeningScrollsAfterTwoSeconds_ATapSavesItAsWatchedAndGoesToProfiles() {
+	public void OpeningScrollsAfterTwoSeconds_ATapSavesItAsWatchedAndGoesToProfiles() {
 		Boot.LoadScene(Scene.Opening);
 		OpeningEventListener opening = Player.Create<OpeningEventListener>("Opening", o => {
 			o.transform.Find("touchArea").gameObject.AddComponent<BoxCollider>().enabled = false;
@@ -294,7 +295,7 @@ public class ShellJobsTests : IDisposable {
 	}
 
 	[Fact]
-	public void S15_EndingScrolls_TheFirstNextJumpsToTheEndAndTheSecondGoesToTheMap() {
+	public void EndingScrolls_TheFirstNextJumpsToTheEndAndTheSecondGoesToTheMap() {
 		Boot.LoadScene(Scene.Ending);
 		EndingPanel ending = Player.Create<EndingPanel>("Ending", e => {
 			foreach (string part in new[] { "dragArea", "nextButton", "nextButtonIcon" }) {
@@ -315,7 +316,7 @@ public class ShellJobsTests : IDisposable {
 	}
 
 	[Fact]
-	public void S16_AReleasedFilledButtonCoolsDownWithItsGroupThenComesBack() {
+	public void AReleasedFilledButtonCoolsDownWithItsGroupThenComesBack() {
 		UIFilledButton a = Player.Create<UIFilledButton>("A");
 		UIFilledButton b = Player.Create<UIFilledButton>("B");
 		a.FillDuration = b.FillDuration = 1f;
@@ -335,7 +336,7 @@ public class ShellJobsTests : IDisposable {
 	}
 
 	[Fact]
-	public void S17_AmazonShoppingGrantsOnlyOnAPurchaseResponse_GameCircleSignsNobodyIn() {
+	public void AmazonShoppingGrantsOnlyOnAPurchaseResponse_GameCircleSignsNobodyIn() {
 		Manager.CurrentStore = "Amazon";
 		CultureInfo culture = CultureInfo.CurrentCulture;
 		try {
@@ -368,7 +369,7 @@ public class ShellJobsTests : IDisposable {
 	}
 
 	[Fact]
-	public void S18_InstallTimeInternetLanguageAndVersionComeFromTheMachine() {
+	public void InstallTimeInternetLanguageAndVersionComeFromTheMachine() {
 		PlayerPrefs.SetString("InstallTime", DateTime.UtcNow.AddHours(-5).Ticks.ToString());
 		Assert.Equal(5, Manager.InstalledTimeSpan.TotalHours, 1);
 		Assert.False(Manager.IsConnectedToInternet());
