@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// What the InGame scene holds, built through the host API: the timer, the stage background, the
-/// GameCore with its managers and the FSM of notes/ingame.md "FSM order", the HUD with the battle
+/// GameCore with its managers and its FSM (init, battle, result, leave), the HUD with the battle
 /// controls, the result, revive, pause and alert popups, and unit prefabs that stand and shoot what
 /// enters their range.
 /// Layers: bodies 8 (player) and 9 (enemy), range triggers 10 and 11; a range meets only the other
@@ -36,7 +36,7 @@ static class BattleScene {
 	}
 
 	/// <summary>
-	/// The tutorial branch of notes/ingame.md "FSM order" on an object with a TutorialObjectCollector,
+	/// The tutorial's FSM on an object with a TutorialObjectCollector,
 	/// started after the GameCore FSM: set-up, the dialog, a checking state the manager's check brings
 	/// back to the dialog, and the end.
 	/// </summary>
