@@ -75,7 +75,7 @@ namespace HutongGames.PlayMaker.Actions
 			{
 			case PopupResponse.Confirm:
 			{
-				HandelPopupConfirmed();
+				HandlePopupConfirmed();
 				break;
 			}
 			case PopupResponse.Cancel:
@@ -84,7 +84,7 @@ namespace HutongGames.PlayMaker.Actions
 			}
 			case PopupResponse.Close:
 			{
-				HandelPopupClosed();
+				HandlePopupClosed();
 				break;
 			}
 			}
@@ -94,7 +94,7 @@ namespace HutongGames.PlayMaker.Actions
 		/// Close ends the current step: after endTutorial nothing else runs, otherwise the pointer,
 		/// action and checking attributes apply in that order.
 		/// </summary>
-		private void HandelPopupClosed()
+		private void HandlePopupClosed()
 		{
 			
 			//Reset Arrow
@@ -147,7 +147,7 @@ namespace HutongGames.PlayMaker.Actions
 		/// Confirm runs this step's action, then moves to the next ID in the same section; a
 		/// definition without "message" hands control back to the FSM through checkEvent.
 		/// </summary>
-		private void HandelPopupConfirmed()
+		private void HandlePopupConfirmed()
 		{
 			if (tutorialDef.AttributeMap["tutorialAction"] != null)
 			{
