@@ -40,12 +40,12 @@ namespace HutongGames.PlayMaker.Actions
 			setupSummon();
 			
 			//#Mp setup
-			GameObject test = Fsm.GetOwnerDefaultTarget(ownerDefault);	
-			TutorialObjectCollector testTemp = test.GetComponent<TutorialObjectCollector>();
+			GameObject go = Fsm.GetOwnerDefaultTarget(ownerDefault);	
+			TutorialObjectCollector collector = go.GetComponent<TutorialObjectCollector>();
             // The tutorial always starts at MP level 0 with 30 MP needed for the first level-up,
             // whatever the profile holds.
-            testTemp.mpGenerator.CurrentMPLevel = 0;
-			testTemp.mpGenerator.RequireMP = 30f;
+            collector.mpGenerator.CurrentMPLevel = 0;
+			collector.mpGenerator.RequireMP = 30f;
 		}
 
 		private void setupItem()
