@@ -13,7 +13,7 @@ namespace HutongGames.PlayMaker.Actions
 		[Tooltip("UserProfileManager")]		
         public FsmOwnerDefault userProfileMgrObject;
 
-        private UserProfileManager userProfile;
+        private UserProfileManager userProfileMgr;
 
 		public override void Reset()
 		{
@@ -24,8 +24,8 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			// The profile manager is only looked up here; this action sends no event and never
 			// finishes.
-			GameObject userProfileManager = Fsm.GetOwnerDefaultTarget(userProfileMgrObject);
-			userProfile =  userProfileManager.GetComponent<UserProfileManager>();
+			GameObject go = Fsm.GetOwnerDefaultTarget(userProfileMgrObject);
+			userProfileMgr =  go.GetComponent<UserProfileManager>();
 		}
 	}
 }
