@@ -141,7 +141,7 @@ namespace HutongGames.PlayMaker.Actions
 
             // The hashtable becomes the popup definition's attributes; the result popup reads
             // these keys.
-            string resultPopupKey = 7.ToString();
+            string resultPopupKey = ((int)PopupType.Result).ToString();
             Definition popupDef = new Definition(resultPopupKey);
             popupDef.AttributeMap = hashT;
             Manager.PopupManager.ShowPopup(ResultPopupHandler, popupDef);
