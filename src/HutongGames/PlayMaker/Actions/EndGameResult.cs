@@ -93,8 +93,7 @@ namespace HutongGames.PlayMaker.Actions
                     ? float.Parse((string) gameDef.AttributeMap["gemsAwardReplayFactor"], CultureInfo.InvariantCulture)
                     : 1.0f;
                 
-                Definition levelDef = null;
-                levelDef = Manager.LevelConfig.GetLevelSetting(userProfile.CurrentDungeon,
+                Definition levelDef = Manager.LevelConfig.GetLevelSetting(userProfile.CurrentDungeon,
                     userProfile.CurrentStage);
                 // Award keys are optional; when one is missing, no award entry is added and the
                 // field keeps its earlier value.
