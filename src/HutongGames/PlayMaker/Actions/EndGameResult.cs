@@ -69,16 +69,16 @@ namespace HutongGames.PlayMaker.Actions
                 mpGenerator.TriggerTimer = false;
             }
 
-            Hashtable hashT = new Hashtable();
-            hashT.Add("BattleResult", levelManager.playerWinLose);
+            Hashtable popupAttributes = new Hashtable();
+            popupAttributes.Add("BattleResult", levelManager.playerWinLose);
             UserProfileManager userProfileMgr = Manager.UserProfileManager;
             UserProfile userProfile = userProfileMgr.GetSelectedProfile();
 
             if (levelManager.playerWinLose == PlayerWinLose.Win)
             {
-                hashT.Add("ResultTitle", "Victory");
+                popupAttributes.Add("ResultTitle", "Victory");
 
-                hashT.Add("SelectedHero", userProfile.IngameHeroKey);
+                popupAttributes.Add("SelectedHero", userProfile.IngameHeroKey);
                 
                 Definition gameDef = Manager.GameConfig.GetDefinitionByInternalKey("game");
                 // On a replay the awards are scaled by the game's replay factors; otherwise the
@@ -102,47 +102,47 @@ namespace HutongGames.PlayMaker.Actions
                     // The product is truncated, e.g. award "125" with factor 0.3 gives 37.5,
                     // stored as 37 coins.
                     awardCoins = (int) (int.Parse((string) levelDef.AttributeMap["award"]) * coinsAwardFactor);
-                    hashT.Add("AwardCoinNum", awardCoins.ToString());
+                    popupAttributes.Add("AwardCoinNum", awardCoins.ToString());
                 }
-                hashT.Add("PickedCoinNum", dropItemsManager.CollectedCoins.ToString());
+                popupAttributes.Add("PickedCoinNum", dropItemsManager.CollectedCoins.ToString());
                 
                 if (levelDef.AttributeMap["awardGems"] != null)
                 {
                     awardGems = (int)(int.Parse((string) levelDef.AttributeMap["awardGems"]) * gemsAwardFactor);
-                    hashT.Add("AwardGemNum", awardGems.ToString());
+                    popupAttributes.Add("AwardGemNum", awardGems.ToString());
                 }
-                hashT.Add("PickedGemNum", dropItemsManager.CollectedGems.ToString());
+                popupAttributes.Add("PickedGemNum", dropItemsManager.CollectedGems.ToString());
 
                 if (dropItemsManager.PickedList.Count > 0)
                 {
-                    hashT.Add("PickedItemIcons", dropItemsManager.GetPickedItemIcons(false));
+                    popupAttributes.Add("PickedItemIcons", dropItemsManager.GetPickedItemIcons(false));
                 }
 
             }
             else if (levelManager.playerWinLose == PlayerWinLose.Lose)
             {
-                hashT.Add("ResultTitle", "Fail");
+                popupAttributes.Add("ResultTitle", "Fail");
 
-                hashT.Add("SelectedHero", userProfile.IngameHeroKey);
+                popupAttributes.Add("SelectedHero", userProfile.IngameHeroKey);
 
-                hashT.Add("PickedCoinNum", dropItemsManager.CollectedCoins.ToString());
+                popupAttributes.Add("PickedCoinNum", dropItemsManager.CollectedCoins.ToString());
             }
             else
             {
-                hashT.Add("ResultTitle", "Draw");
-                hashT.Add("SelectedHero", userProfile.IngameHeroKey);
+                popupAttributes.Add("ResultTitle", "Draw");
+                popupAttributes.Add("SelectedHero", userProfile.IngameHeroKey);
 
                 // A draw gives the fixed draw points plus the unit counter's PVP award for the
                 // player, and no gems.
                 awardCoins = PVP_DRAW_AWARD_POINT + unitManager.UnitCounter.CalculatePVPAward(UnitOwner.Player);
-                hashT.Add("AwardCoinNum", awardCoins.ToString());
+                popupAttributes.Add("AwardCoinNum", awardCoins.ToString());
             }
 
             // The hashtable becomes the popup definition's attributes; the result popup reads
             // these keys.
             string resultPopupKey = ((int)PopupType.Result).ToString();
             Definition popupDef = new Definition(resultPopupKey);
-            popupDef.AttributeMap = hashT;
+            popupDef.AttributeMap = popupAttributes;
             Manager.PopupManager.ShowPopup(ResultPopupHandler, popupDef);
         }
 
@@ -175,34 +175,34 @@ namespace HutongGames.PlayMaker.Actions
                         // so the event names the stage just played.
                         int dungeonNum = userProfile.CurrentDungeon;
                         int levelNum = userProfile.CurrentStage;
-                        Hashtable ht = new Hashtable();
-                        ht.Add("Hero", Manager.UserProfileManager.GetSelectedHero());
-                        ht.Add("WinLose", levelManager.PlayerWinLose.ToString());
-                        ht.Add(Manager.UserProfileManager.GetSelectedHero() + "WinLose",
+                        Hashtable eventParams = new Hashtable();
+                        eventParams.Add("Hero", Manager.UserProfileManager.GetSelectedHero());
+                        eventParams.Add("WinLose", levelManager.PlayerWinLose.ToString());
+                        eventParams.Add(Manager.UserProfileManager.GetSelectedHero() + "WinLose",
                             levelManager.PlayerWinLose.ToString());
-                        ht.Add("currentDungeon", dungeonNum);
-                        ht.Add("currentStage", levelNum);
+                        eventParams.Add("currentDungeon", dungeonNum);
+                        eventParams.Add("currentStage", levelNum);
                         for (int i = 0; i < userProfile.SelectedSummonArmy.Count; i++)
                         {
-                            ht.Add("equipedArmy" + i, userProfile.SelectedSummonArmy[i]);
+                            eventParams.Add("equipedArmy" + i, userProfile.SelectedSummonArmy[i]);
                         }
 
                         for (int i = 0; i < userProfile.SelectedSP.Count; i++)
                         {
-                            ht.Add("equipedSP" + i, userProfile.SelectedSP[i]);
+                            eventParams.Add("equipedSP" + i, userProfile.SelectedSP[i]);
                         }
 
                         if (userProfile.ActivatedItem.Count > 0)
-                            ht.Add("usedItem", userProfile.ActivatedItem[0]);
+                            eventParams.Add("usedItem", userProfile.ActivatedItem[0]);
 
                         Debug.Log("log to flurry before advance progress : [PVE] " + dungeonNum + "-" + levelNum + " End of stage ");
                         // Stages in range get two-digit names, e.g. dungeon 2 stage 7 gives "[PVE]
                         // 02-07 End of stage "; all others share one "unknown stage" event.
                         if( dungeonNum >= 0 && dungeonNum <= 4 && levelNum >= 0 && levelNum <= 21)
                         {
-                            M3Wrapper.LogEventParams("[PVE] " + dungeonNum.ToString("00") + "-" + levelNum.ToString("00") + " End of stage ", ht);
+                            M3Wrapper.LogEventParams("[PVE] " + dungeonNum.ToString("00") + "-" + levelNum.ToString("00") + " End of stage ", eventParams);
                         }else{
-                            M3Wrapper.LogEventParams("[PVE] End of stage - unknown stage ", ht);
+                            M3Wrapper.LogEventParams("[PVE] End of stage - unknown stage ", eventParams);
                         }
                     }
 
