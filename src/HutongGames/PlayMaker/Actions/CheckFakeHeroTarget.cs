@@ -99,7 +99,7 @@ namespace HutongGames.PlayMaker.Actions
 		
 		private void DoCheckTarget()
 		{
-			bool hasTargetActive = true;
+			bool goForward = true;
 			
 			if(vision != null && vision.HasRightTarget && envManager!= null){
 				// While left of the background's right edge with a target on the right, the unit
@@ -136,7 +136,7 @@ namespace HutongGames.PlayMaker.Actions
 				
 				// A melee target that can't be hit yet leads to cooldown rather than moving
 				// forward.
-				hasTargetActive = false;
+				goForward = false;
 				
 			}
 			else if(rangedAttack != null && rangedAttack.HasTarget)
@@ -165,7 +165,7 @@ namespace HutongGames.PlayMaker.Actions
 
 			
 			// With no target at all the unit keeps going forward.
-			if (hasTargetActive)
+			if (goForward)
 			{
 				if (goForwardEvent != null)
 				{
