@@ -34,7 +34,7 @@ public class Combustion : Ammo
 
         defaultAnimation = GetComponent<tk2dAnimatedSprite>();
         defaultAnimation.animationEventDelegate = AnimationEventDelegate;
-        defaultAnimation.animationCompleteDelegate = CompleteAniamtion;
+        defaultAnimation.animationCompleteDelegate = CompleteAnimation;
 
         targets = new List<Unit>();
     }
@@ -51,7 +51,7 @@ public class Combustion : Ammo
         }
     }
 
-    public void CompleteAniamtion(tk2dAnimatedSprite sprite, int clipId)
+    public void CompleteAnimation(tk2dAnimatedSprite sprite, int clipId)
     {
         // The zone lives exactly as long as its clip: completing the animation destroys it.
         Explode();

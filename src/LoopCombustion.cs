@@ -50,7 +50,7 @@ public class LoopCombustion : Ammo
 
         defaultAnimation = GetComponent<tk2dAnimatedSprite>();
         defaultAnimation.animationEventDelegate = AnimationEventDelegate;
-        defaultAnimation.animationCompleteDelegate = CompleteAniamtion;
+        defaultAnimation.animationCompleteDelegate = CompleteAnimation;
 
         targets = new List<Unit>();
     }
@@ -65,9 +65,9 @@ public class LoopCombustion : Ammo
         }
     }
 
-    public void CompleteAniamtion(tk2dAnimatedSprite sprite, int clipId)
+    public void CompleteAnimation(tk2dAnimatedSprite sprite, int clipId)
     {
-        Debug.Log("LoopCombustion CompleteAniamtion - " + clipId);
+        Debug.Log("LoopCombustion CompleteAnimation - " + clipId);
         // Each finished clip advances the state: START to LOOP, LOOP repeats until loopTime drops
         // below 1, END destroys the zone.
         switch(state)

@@ -62,13 +62,13 @@ public class MindControlSpell : Ammo
 			// Two animation paths are wired: the tk2dAnimatedSprite fires DoDamage and ends the
 			// spell, the tk2dSpriteAnimator fires Summon and hides itself on completion.
 			defaultAnimation.animationEventDelegate = new tk2dAnimatedSprite.AnimationEventDelegate(AnimationEventDelegate);
-			defaultAnimation.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(CompleteAniamtion);
+			defaultAnimation.animationCompleteDelegate = new tk2dAnimatedSprite.AnimationCompleteDelegate(CompleteAnimation);
 		}
 
 		if(spriteAnimation != null)
 		{
 			spriteAnimation.AnimationEventTriggered = AnimationEventDelegate;
-			spriteAnimation.AnimationCompleted = CompleteAniamtion;
+			spriteAnimation.AnimationCompleted = CompleteAnimation;
 		}
 
 		targets = new List<Character>();
@@ -119,7 +119,7 @@ public class MindControlSpell : Ammo
 	/// </summary>
 	/// <param name="sprite">Sprite.</param>
 	/// <param name="clipId">Clip identifier.</param>
-	public void CompleteAniamtion(tk2dAnimatedSprite sprite, int clipId)
+	public void CompleteAnimation(tk2dAnimatedSprite sprite, int clipId)
 	{
 		Explode();
 	}
@@ -150,7 +150,7 @@ public class MindControlSpell : Ammo
 	/// </summary>
 	/// <param name="sprite">Sprite.</param>
 	/// <param name="clip">Clip.</param>
-	public void CompleteAniamtion(tk2dSpriteAnimator sprite, tk2dSpriteAnimationClip clip)
+	public void CompleteAnimation(tk2dSpriteAnimator sprite, tk2dSpriteAnimationClip clip)
 	{
 		spriteAnimation.GetComponent<Renderer>().enabled = false;
 	}
