@@ -83,11 +83,11 @@ public class DropMissle : Ammo
 
         if (explosion != null)
         {
-            GameObject obj = Instantiate(explosion, transform.position, Quaternion.identity) as GameObject;
+            GameObject explosionClone = Instantiate(explosion, transform.position, Quaternion.identity) as GameObject;
 
             // The explosion prefab must carry an Ammo component; its damage and facing are copied
             // from this missile.
-            Ammo ammo = obj.GetComponent<Ammo>();
+            Ammo ammo = explosionClone.GetComponent<Ammo>();
             ammo.AttackPower = AttackPower;
             ammo.CriticalRate = CriticalRate;
             ammo.KnockbackDistance = KnockbackDistance;

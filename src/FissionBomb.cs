@@ -160,13 +160,13 @@ public class FissionBomb : Ammo
 
 		GameObject bullet = Instantiate(bullets, new Vector3(lastPositionX, startPosition.y, transform.position.z), Quaternion.identity) as GameObject;
 		
-		Meteor temp = bullet.GetComponent<Meteor>();
+		Meteor meteor = bullet.GetComponent<Meteor>();
 		// Each meteor falls 4 units forward to 0.2 above the floor; Meteor flips the sign of x to
 		// match its direction.
-		temp.targetLocation = new Vector2(4, 0.2f);
-		temp.AttackPower = AttackPower;
-		temp.CriticalRate = CriticalRate;
-		temp.KnockbackDistance = KnockbackDistance;
+		meteor.targetLocation = new Vector2(4, 0.2f);
+		meteor.AttackPower = AttackPower;
+		meteor.CriticalRate = CriticalRate;
+		meteor.KnockbackDistance = KnockbackDistance;
 
 		// After the last meteor, waits one second and then starts the side animation fading out.
 		if(currentIndex + 1 >= dropCount)

@@ -105,8 +105,8 @@ public class IceFence : Ammo
 
         foreach(GameObject electricArc in electricArcs)
         {
-            exSpriteAnimation temp = electricArc.GetComponent<exSpriteAnimation>();
-            temp.Play(DECAY_ANIMATION_NAME);
+            exSpriteAnimation arcAnimation = electricArc.GetComponent<exSpriteAnimation>();
+            arcAnimation.Play(DECAY_ANIMATION_NAME);
         }
         
         foreach(exSpriteAnimation iceAnimation in iceAnimations)
