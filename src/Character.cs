@@ -94,7 +94,7 @@ public class Character : Unit
             return;
         }
         // Skips units already in Death, so a repeated call sends no second event.
-        if (fsm != null && fsm.ActiveStateName != "Death")
+        if (fsm != null && fsm.ActiveStateName != DEATH_STATE_NAME)
         {
             if (beforeDeadEvent != null)
             {
@@ -155,15 +155,15 @@ public class Character : Unit
                 basicItemDict.Clear();
                 itemList.Clear();
 
-                Vector3 vec = unitTransform.parent.localPosition;
-                float radians2 = (((float)UnityEngine.Random.Range(10, 70)) * 3.1415927f) / 180f;
-                float flyingY = 10 * Mathf.Sin(radians2);
-                float flyingX = 10 * Mathf.Cos(radians2);
+                Vector3 parentPosition = unitTransform.parent.localPosition;
+                float radians = (((float)UnityEngine.Random.Range(10, 70)) * Mathf.PI) / 180f;
+                float flyingY = 10 * Mathf.Sin(radians);
+                float flyingX = 10 * Mathf.Cos(radians);
 
                 iTween.MoveTo(
                     unitTransform.parent.gameObject, iTween.Hash(
-                    "x", vec.x + flyingX,
-                    "y", vec.y + flyingY,
+                    "x", parentPosition.x + flyingX,
+                    "y", parentPosition.y + flyingY,
                     "time", 1f,
                     "easetype", iTween.EaseType.linear, "oncompletetarget", this.gameObject, "oncomplete", "SendDeathEvent"
                 ));
