@@ -76,15 +76,15 @@ public class Blast : Ammo {
 		if (unit != null)
 		{
 			float hp = unit.Hp;
-			float collHp = unit.Hp;
+			float lostHp = unit.Hp;
 			
 			base.OnTriggerEnter(other);
 			
 			if (damageTideOut) {
 				// Only the HP actually lost counts, with HP floored at 0: a unit on 30 HP hit for
 				// 50 takes 30 off the power, leaving 20 for the next target.
-				collHp = hp - Mathf.Max(unit.Hp, 0f);
-				AttackPower -= collHp;
+				lostHp = hp - Mathf.Max(unit.Hp, 0f);
+				AttackPower -= lostHp;
 			}
 		}
 	}

@@ -172,8 +172,8 @@ public class LoopCombustion : Ammo
             }
             // Units here take no direct damage; only a Character that wins the roll is pushed,
             // with a chance of 0.5 meaning about half the events.
-            float test = Random.Range(0f, 1f);
-            if (repulseEnemy && target is Character && test <= chance)
+            float roll = Random.Range(0f, 1f);
+            if (repulseEnemy && target is Character && roll <= chance)
                 ((Character)target).DoRepulse(AttackPower, KnockbackDistance);
         }
     }

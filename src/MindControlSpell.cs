@@ -300,10 +300,10 @@ public class MindControlSpell : Ammo
 				{
 					// Spawn x is clamped to the background's left edge so the unit appears inside
 					// the playfield.
-					float objX = unitManager.SummonedHero.transform.position.x;
-					if(envManager.BgBound.xMin > objX)
-						objX = envManager.BgBound.xMin;
-					unit.transform.position = new Vector3(objX, unit.transform.position.y, unit.transform.position.z);
+					float spawnX = unitManager.SummonedHero.transform.position.x;
+					if(envManager.BgBound.xMin > spawnX)
+						spawnX = envManager.BgBound.xMin;
+					unit.transform.position = new Vector3(spawnX, unit.transform.position.y, unit.transform.position.z);
 				}
 				else
 				{
@@ -342,8 +342,8 @@ public class MindControlSpell : Ammo
 		colliderCenter = new Vector2(colliderPos.x + colliderCenter.x, colliderPos.y + colliderCenter.y - colliderSize.y / 2);
 		colliderCenter = parent.TransformPoint(colliderCenter);
 		//生產特效座標
-		Vector3 effectOffset = new Vector3(colliderCenter.x, colliderCenter.y, Mathf.Min(unit.UnitTransform.position.z - 1, 1));
-		Instantiate(summonEffect, effectOffset, Quaternion.identity);
+		Vector3 effectPosition = new Vector3(colliderCenter.x, colliderCenter.y, Mathf.Min(unit.UnitTransform.position.z - 1, 1));
+		Instantiate(summonEffect, effectPosition, Quaternion.identity);
 	}
 
 	/// <summary>
