@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class IceFence : Ammo
 {
-    #region const stirng
+    #region const string
     private const string APPEAR_ANIMATION_NAME = "Appear";
     private const string CHARGE_ANIMATION_NAME = "Charge";
     private const string EXPLODE_ANIMATION_NAME = "Explode";
