@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class IceFence : Ammo
 {
-    #region const stirng
+    #region const string
     private const string APPEAR_ANIMATION_NAME = "Appear";
     private const string CHARGE_ANIMATION_NAME = "Charge";
     private const string EXPLODE_ANIMATION_NAME = "Explode";
@@ -105,8 +105,8 @@ public class IceFence : Ammo
 
         foreach(GameObject electricArc in electricArcs)
         {
-            exSpriteAnimation temp = electricArc.GetComponent<exSpriteAnimation>();
-            temp.Play(DECAY_ANIMATION_NAME);
+            exSpriteAnimation arcAnimation = electricArc.GetComponent<exSpriteAnimation>();
+            arcAnimation.Play(DECAY_ANIMATION_NAME);
         }
         
         foreach(exSpriteAnimation iceAnimation in iceAnimations)

@@ -50,7 +50,7 @@ public class LoopCombustion : Ammo
 
         defaultAnimation = GetComponent<tk2dAnimatedSprite>();
         defaultAnimation.animationEventDelegate = AnimationEventDelegate;
-        defaultAnimation.animationCompleteDelegate = CompleteAniamtion;
+        defaultAnimation.animationCompleteDelegate = CompleteAnimation;
 
         targets = new List<Unit>();
     }
@@ -65,9 +65,9 @@ public class LoopCombustion : Ammo
         }
     }
 
-    public void CompleteAniamtion(tk2dAnimatedSprite sprite, int clipId)
+    public void CompleteAnimation(tk2dAnimatedSprite sprite, int clipId)
     {
-        Debug.Log("LoopCombustion CompleteAniamtion - " + clipId);
+        Debug.Log("LoopCombustion CompleteAnimation - " + clipId);
         // Each finished clip advances the state: START to LOOP, LOOP repeats until loopTime drops
         // below 1, END destroys the zone.
         switch(state)
@@ -172,8 +172,8 @@ public class LoopCombustion : Ammo
             }
             // Units here take no direct damage; only a Character that wins the roll is pushed,
             // with a chance of 0.5 meaning about half the events.
-            float test = Random.Range(0f, 1f);
-            if (repulseEnemy && target is Character && test <= chance)
+            float roll = Random.Range(0f, 1f);
+            if (repulseEnemy && target is Character && roll <= chance)
                 ((Character)target).DoRepulse(AttackPower, KnockbackDistance);
         }
     }
