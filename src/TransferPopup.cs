@@ -170,8 +170,8 @@ public class TransferPopup : PopupController {
 	
 	}
 
-	void TransferPressed(int gemNum, int coinNmu) {
-		transferCoinsNum = coinNmu;
+	void TransferPressed(int gemNum, int coinNum) {
+		transferCoinsNum = coinNum;
 		transferGemNum = gemNum;
 		// A zero-gem pack is refused as if gems were short.
 		if((Manager.UserProfileManager.GetSelectedProfile().Gems >= transferGemNum) && (transferGemNum != 0)) {
