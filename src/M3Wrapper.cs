@@ -70,7 +70,7 @@ public class M3Wrapper : MonoBehaviour
 		}
 	}
 	
-	public static bool isShowedTackover = false;
+	public static bool isShowedTakeover = false;
 	
 	public bool GetCredits()
 	{
