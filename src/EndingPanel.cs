@@ -78,7 +78,7 @@ public class EndingPanel : MonoBehaviour
 			// point where ScrollEnding stops by itself.
 			float scrollValue = (clippingPanel.clipRange.w/2f) - draggablePanel.gameObject.transform.localPosition.y;
 			draggablePanel.MoveRelative(new Vector3(0,scrollValue,0));
-			EndScorll();
+			EndScroll();
 		}
 		else if (touchCount == 2)
 		{
@@ -93,7 +93,7 @@ public class EndingPanel : MonoBehaviour
 		InvokeRepeating("ScrollEnding", updateScrollFrequency, updateScrollFrequency);
 	}
 	
-	public void EndScorll()
+	public void EndScroll()
 	{
 		CancelInvoke("ScrollEnding");
         dragArea.collider.enabled = true;
@@ -108,7 +108,7 @@ public class EndingPanel : MonoBehaviour
 		draggablePanel.MoveRelative(new Vector3(0, scrollValue, 0));
 		if (draggablePanel.gameObject.transform.localPosition.y > (clippingPanel.clipRange.w/2f))
 		{
-            EndScorll();
+            EndScroll();
             // Set to 1 so the next press loads the next scene, as if the player had already
             // skipped once.
             touchCount = 1;
