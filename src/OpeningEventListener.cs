@@ -66,7 +66,7 @@ public class OpeningEventListener : MonoBehaviour
 	{
 	}
 
-	public void EndScorll(){
+	public void EndScroll(){
 		CancelInvoke("ScrollPanel");
 		touchArea.collider.enabled = true;
 	}
@@ -80,7 +80,7 @@ public class OpeningEventListener : MonoBehaviour
 		// Scrolling stops once the total moved or the panel's offset from its start passes the
 		// text's y scale.
 		if(moveDistance > openingText.transform.localScale.y || draggablePanel.gameObject.transform.localPosition.y > startPosition + openingText.transform.localScale.y){
-			EndScorll();
+			EndScroll();
 		}else if (draggablePanel.gameObject.transform.localPosition.y > 0) {
 		}
 	}
