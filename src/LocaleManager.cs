@@ -6,10 +6,8 @@ public class LocaleManager
     {
         // Android only: AndroidJavaClass calls into Java, so other platforms cannot use this.
         AndroidJavaClass localeClass = new AndroidJavaClass("java.util.Locale");
-        AndroidJavaObject temp = localeClass.CallStatic<AndroidJavaObject>("getDefault");
+        AndroidJavaObject defaultLocale = localeClass.CallStatic<AndroidJavaObject>("getDefault");
 
-        string language = temp.Call<string>("getLanguage");
-
-        return language;
+        return defaultLocale.Call<string>("getLanguage");
     }
 }
