@@ -146,7 +146,7 @@ public class DailyRewardPopup : PopupController
         // again adds another seven cells.
         for (int i = 1; i <= 7; i++)
         {
-            drc = (DailyRewardContent)(Instantiate(dailyRewardContent) as DailyRewardContent);
+            drc = Instantiate(dailyRewardContent) as DailyRewardContent;
             Transform transform = drc.gameObject.transform;
             transform.parent = dayContent.transform;
             transform.localScale = Vector3.one;
