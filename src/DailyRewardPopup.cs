@@ -156,7 +156,7 @@ public class DailyRewardPopup : PopupController
             drcPos.y = -2;
             transform.localPosition = drcPos;
             // Only the day equal to AwardGift is highlighted; the rest are dimmed.
-            bool highLight = (Manager.DailyRewardManager.AwardGift == i) ? true : false;
+            bool highLight = Manager.DailyRewardManager.AwardGift == i;
             // Looks up each day's gift by its number as text.
             Definition giftDef = Manager.GiftConfig.GetDefinitionByInternalKey(i.ToString());
             drc.SetupContent(giftDef, highLight);
