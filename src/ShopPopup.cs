@@ -178,9 +178,9 @@ public class ShopPopup : PopupController {
 		if(audioClip) {
 			// Swaps in the shop music and keeps the previous track in audioClip so FinishHide
 			// restores it.
-			AudioClip temp = Manager.Audio.SoundControl.BgmSound;
+			AudioClip previousBgm = Manager.Audio.SoundControl.BgmSound;
 			Manager.Audio.PlayBackgroundMusic(audioClip);
-			audioClip = temp;
+			audioClip = previousBgm;
 		}
 	}
 
