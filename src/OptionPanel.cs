@@ -32,10 +32,10 @@ public class OptionPanel : MonoBehaviour
         // popup is showing.
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            PopupManager pop = Manager.PopupManager;
-            if (pop.IsShowing)
+            PopupManager popupMgr = Manager.PopupManager;
+            if (popupMgr.IsShowing)
             {
-                pop.HideLastPopup();
+                popupMgr.HideLastPopup();
             }
             else
             {
