@@ -45,7 +45,7 @@ public class TransferPopup : PopupController {
 	public override void SetupPopUp(PopupHandler pHandler, Definition pDef) {
 		responseHandler = pHandler;
 		def = pDef;
-		Localization l = Localization.instance;
+		Localization loc = Localization.instance;
 
 
 		TransferPackage newTransferPackage;
@@ -75,7 +75,7 @@ public class TransferPopup : PopupController {
 			
 		}
 
-		title.Text = l.Get("txt_TransferTitle");
+		title.Text = loc.Get("txt_TransferTitle");
 		tweenTransferCoinPos = transferCoinEffect.GetComponent<TweenPosition>();
 		tweenTransferCoinColor = transferCoinEffect.GetComponent<TweenColor>();
 		tweenTransferGemPos = transferGemEffect.GetComponent<TweenPosition>();
@@ -198,10 +198,10 @@ public class TransferPopup : PopupController {
 
 			Manager.Audio.SoundControl.PlayCommonSFX(SoundControl.CommonSFX.Button02);
 		} else {
-			Localization l = Localization.instance;
+			Localization loc = Localization.instance;
 			System.Collections.Hashtable attributeMap = new System.Collections.Hashtable();
-			attributeMap.Add ("Title", l.Get ("txt_NotEnoughGemsTitle"));
-			attributeMap.Add ("Message", l.Get ("txt_NotEnoughGemsMsg"));
+			attributeMap.Add ("Title", loc.Get ("txt_NotEnoughGemsTitle"));
+			attributeMap.Add ("Message", loc.Get ("txt_NotEnoughGemsMsg"));
 			attributeMap.Add ("PopupIcon", "icon_caution");
 			// Blank OK and cancel labels give a two-button layout with no text, and the close
 			// button is hidden, so the only answers are confirm and cancel.
