@@ -208,7 +208,7 @@ public class TransferPopup : PopupController {
 			attributeMap.Add (KEY_OK_BTN_LABEL, " ");
 			attributeMap.Add ("CancelButtonLabel", " ");
 			attributeMap.Add ("CloseButtonVisible", "false");
-			string confirmKey = 1.ToString();
+			string confirmKey = ((int)PopupType.Message).ToString();
 			Definition def = new Definition(confirmKey);
 			def.AttributeMap = attributeMap;
 			Manager.PopupManager.ShowPopup( new PopupHandler( ShopPopupResponse ), def );
