@@ -57,7 +57,7 @@ public class RewardPopup : PopupController {
 		if( pDef.AttributeMap[ "PopupPosition" ] != null ) {
 			string[] split = pDef.GetAttributeValue( "PopupPosition" ).Split( new char[]{','} );
 			if( split.Length == 2 ) {
-				animationObject.transform.localPosition = new Vector3( float.Parse( split[ 0 ] ), float.Parse( split[ 1 ] ), -1.0f );
+				animationObject.transform.localPosition = new Vector3( float.Parse( split[ 0 ] ), float.Parse( split[ 1 ] ), WINDOW_POSITION_Z );
 			}
 		}
 		if( icon != null ) {
@@ -83,7 +83,7 @@ public class RewardPopup : PopupController {
 				string[] split = pDef.GetAttributeValue( "TitlePosition" ).Split( new char[]{','} );
 				if( split.Length == 2 ) {
 					// Text sits at z -3 and the icon at -1, so labels draw in front of the icon.
-					title.transform.localPosition = new Vector3( float.Parse( split[ 0 ] ), float.Parse( split[ 1 ] ), -3.0f );
+					title.transform.localPosition = new Vector3( float.Parse( split[ 0 ] ), float.Parse( split[ 1 ] ), WINDOW_MESSAGE_POSITION_Z );
 				}
 			}
 		}
@@ -94,7 +94,7 @@ public class RewardPopup : PopupController {
 			if( pDef.AttributeMap[ "MessagePosition" ] != null ) {
 				string[] split = pDef.GetAttributeValue( "MessagePosition" ).Split( new char[]{','} );
 				if( split.Length == 2 ) {
-					message.transform.localPosition = new Vector3( float.Parse( split[ 0 ] ), float.Parse( split[ 1 ] ), -3.0f );
+					message.transform.localPosition = new Vector3( float.Parse( split[ 0 ] ), float.Parse( split[ 1 ] ), WINDOW_MESSAGE_POSITION_Z );
 				}
 			}
 			if( pDef.AttributeMap[ "MessageScale" ] != null ) {
@@ -143,7 +143,7 @@ public class RewardPopup : PopupController {
 			if( pDef.AttributeMap[ "OKButtonPosition" ] != null ) {
 				string[] split = pDef.GetAttributeValue( "OKButtonPosition" ).Split( new char[]{','} );
 				if( split.Length == 2 ) {
-					okButton.transform.localPosition = new Vector3( float.Parse( split[ 0 ] ), float.Parse( split[ 1 ] ), 0.0f );
+					okButton.transform.localPosition = new Vector3( float.Parse( split[ 0 ] ), float.Parse( split[ 1 ] ), WINDOW_PARENT_POSITION_Z );
 				}
 			}
 		}
