@@ -146,7 +146,7 @@ public class DailyRewardPopup : PopupController
         // again adds another seven cells.
         for (int i = 1; i <= 7; i++)
         {
-            drc = (DailyRewardContent)(Instantiate(dailyRewardContent) as DailyRewardContent);
+            drc = Instantiate(dailyRewardContent) as DailyRewardContent;
             Transform transform = drc.gameObject.transform;
             transform.parent = dayContent.transform;
             transform.localScale = Vector3.one;
@@ -156,7 +156,7 @@ public class DailyRewardPopup : PopupController
             drcPos.y = -2;
             transform.localPosition = drcPos;
             // Only the day equal to AwardGift is highlighted; the rest are dimmed.
-            bool highLight = (Manager.DailyRewardManager.AwardGift == i) ? true : false;
+            bool highLight = Manager.DailyRewardManager.AwardGift == i;
             // Looks up each day's gift by its number as text.
             Definition giftDef = Manager.GiftConfig.GetDefinitionByInternalKey(i.ToString());
             drc.SetupContent(giftDef, highLight);
