@@ -124,7 +124,7 @@ public class UnitManager : MonoBehaviour {
 		int level = 1;
 		if (owner == UnitOwner.Player) {
 			Configuration config = Manager.EnvUnitConfig.GetDefinitionByInternalKey(def.Key) != null ? (Configuration)Manager.EnvUnitConfig : Manager.ArmyUnitConfig;
-			ObjectLevelDefinition row = Manager.UserProfileManager.GetSelectedProfile().GetCurrectLevel(config, def.Key);
+			ObjectLevelDefinition row = Manager.UserProfileManager.GetSelectedProfile().GetCurrentLevel(config, def.Key);
 			level = row != null ? Mathf.Max(1, int.Parse(row.LevelNum)) : 1;
 		}
 		return Manager.ArmyUnitConfig.SetupConfig(def, character, level);

@@ -110,7 +110,7 @@ public class UpgradeButton : MonoBehaviour
 		// the profile.
 		if (Manager.UpgradeManager.AutoUnlock(this.purType, config, def))
 		{
-			this.currentLevel = int.Parse(Manager.UserProfileManager.GetSelectedProfile().GetCurrectLevel(config, def.Key).LevelNum);
+			this.currentLevel = int.Parse(Manager.UserProfileManager.GetSelectedProfile().GetCurrentLevel(config, def.Key).LevelNum);
 		}
 		this.RefreshButton();
 	}
@@ -269,14 +269,14 @@ public class UpgradeButton : MonoBehaviour
 	public virtual void ClickUpgrade()
 	{
 		// The level before the upgrade is read now so the analytics entry can log "from>to".
-		int num = int.Parse(Manager.UserProfileManager.GetSelectedProfile().GetCurrectLevel(this.config, this.def.Key).LevelNum);
+		int num = int.Parse(Manager.UserProfileManager.GetSelectedProfile().GetCurrentLevel(this.config, this.def.Key).LevelNum);
 		if (this.upgradeMgr.Upgrade(this.purType, this.config, this.def.Key))
 		{
 			if (this.purType == PurchaseType.Hero)
 			{
 				Manager.M3Wrapper.CompleteAction("1stUpgradeHero");
 			}
-			this.currentLevel = int.Parse(Manager.UserProfileManager.GetSelectedProfile().GetCurrectLevel(this.config, this.def.Key).LevelNum);
+			this.currentLevel = int.Parse(Manager.UserProfileManager.GetSelectedProfile().GetCurrentLevel(this.config, this.def.Key).LevelNum);
 			// Refreshes the whole tab, because spending currency can change the affordable state
 			// of other rows.
 			this.tabHost.CurrentTab.RefreshTab(false);

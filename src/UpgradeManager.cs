@@ -25,7 +25,7 @@ public class UpgradeManager : UnityEngine.MonoBehaviour {
 	public bool Upgrade(PurchaseType type, Configuration config, string key) {
 		UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
 		Definition def = config.GetDefinitionByInternalKey(key);
-		int level = int.Parse(profile.GetCurrectLevel(config, key).LevelNum);
+		int level = int.Parse(profile.GetCurrentLevel(config, key).LevelNum);
 		string unit = def.GetAttributeValue("buyUnit") ?? "0";
 		int price = def.HasAttribute("unlockPrice") ? int.Parse(def.GetAttributeValue("unlockPrice")) : 0;
 		ObjectLevelDefinition row = config.GetSpecificLevel(key, level);
@@ -53,7 +53,7 @@ public class UpgradeManager : UnityEngine.MonoBehaviour {
 	/// </summary>
 	public bool AutoUnlock(PurchaseType type, Configuration config, Definition def) {
 		UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
-		ObjectLevelDefinition current = profile.GetCurrectLevel(config, def.Key);
+		ObjectLevelDefinition current = profile.GetCurrentLevel(config, def.Key);
 		if (type == PurchaseType.Item || current == null || current.LevelNum != "-1" || IsLocked(type, def)
 			|| (def.HasAttribute("unlockPrice") && int.Parse(def.GetAttributeValue("unlockPrice")) > 0)) {
 			return false;

@@ -44,7 +44,7 @@ public class UpgradeSupport : UITabController
         def = Manager.EnvUnitConfig.BaseDef;
         // The base level comes from the profile; int.Parse throws if LevelNum is not a whole
         // number.
-        ObjectLevelDefinition localDef = upm.GetSelectedProfile().GetCurrectLevel(Manager.EnvUnitConfig, def.Key);
+        ObjectLevelDefinition localDef = upm.GetSelectedProfile().GetCurrentLevel(Manager.EnvUnitConfig, def.Key);
         
         ub.SetupButton(parentPanel, PurchaseType.Base, Manager.EnvUnitConfig, def, int.Parse(localDef.LevelNum));
         ub.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(OnNotEnoughCash);

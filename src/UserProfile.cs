@@ -230,7 +230,7 @@ public class UserProfile {
 	/// <summary>
 	/// The level row of an entry in the map that matches the configuration, or of the hero.
 	/// </summary>
-	public ObjectLevelDefinition GetCurrectLevel(Configuration config, string key) {
+	public ObjectLevelDefinition GetCurrentLevel(Configuration config, string key) {
 		if (config is ArmyUnitConfiguration && key == heroKey) {
 			return config.GetSpecificLevel(key, HeroLevel) ?? new ObjectLevelDefinition(HeroLevel.ToString());
 		}
