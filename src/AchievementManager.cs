@@ -6,7 +6,7 @@ public class AchievementManager : MonoBehaviour {
 	/// that DungeonConfiguration.GetStageLevel gives) the won stage has reached grants its
 	/// "quantity" of "unitType" once per profile; the record is the key pair "HeroKey.achievement".
 	/// </summary>
-	public void ProcessMapAchievemnt() {
+	public void ProcessMapAchievement() {
 		UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
 		int wonStageLevel = Manager.DungeonConfig.GetStageLevel(profile.CurrentDungeon, profile.CurrentStage);
 		foreach (string key in Manager.AchConfig.GetKeys(null, null)) {

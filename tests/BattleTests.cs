@@ -64,7 +64,7 @@ public class BattleTests {
 		Assert.Equal("1", Manager.UserProfileManager.GetKeyPairConfig("Hero1.ach_map_1"));
 		Assert.Null(Manager.UserProfileManager.GetKeyPairConfig("Hero1.ach_map_2"));
 
-		Manager.AchManager.ProcessMapAchievemnt();
+		Manager.AchManager.ProcessMapAchievement();
 		Assert.Equal(new[] { coins + 60, gems + 5 }, new[] { profile.Coins, profile.Gems });
 	}
 

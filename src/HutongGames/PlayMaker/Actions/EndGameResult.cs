@@ -215,7 +215,7 @@ namespace HutongGames.PlayMaker.Actions
                         Manager.UserProfileManager.GetSelectedProfile().Gems += awardGems;
                         dropItemsManager.SavePickedItem();
 
-                        Manager.AchManager.ProcessMapAchievemnt();
+                        Manager.AchManager.ProcessMapAchievement();
                     }
                     else
                     {
