@@ -379,8 +379,8 @@ public class MapPanel : MonoBehaviour
 
                     // Popup ids pick the popup layout in PopupManager; 15 is used for this banner
                     // and 1 for the rating prompt.
-                    int poupID = 15;
-                    string key = poupID.ToString();
+                    int popupID = 15;
+                    string key = popupID.ToString();
                     Definition def = new Definition(key); 
                     def.AttributeMap = popTable;
 
@@ -444,7 +444,7 @@ public class MapPanel : MonoBehaviour
 
         UserProfile userProfile = userProfileMgr.GetSelectedProfile();
         int levelID = Manager.DungeonConfig.GetStageLevel(userProfile.CurrentDungeon, userProfile.CurrentStage);
-        Localization localiztion = Localization.instance;
+        Localization localization = Localization.instance;
         Debug.Log("DisplayRatingPopup - " + userProfileMgr.RatingPopupPercentage);
         Debug.Log("DisplayRatingPopup - " + levelID);
         // The prompt can appear only when the current stage level is 5, 10 or 15, with
@@ -461,13 +461,13 @@ public class MapPanel : MonoBehaviour
                     Debug.Log("DisplayRatingPopup - Popup");
                     Hashtable popTable = new Hashtable();
                     popTable.Add("Title", " ");
-                    popTable.Add("Message", localiztion.Get("txt_askRatingMsg"));
+                    popTable.Add("Message", localization.Get("txt_askRatingMsg"));
                     popTable.Add("OKButtonLabel", " "); 
                     popTable.Add("CancelButtonLabel", " ");
                     popTable.Add("CloseButtonVisible", "false"); 
                     popTable.Add("PopupIcon", "icon_caution");
-                    int poupID = 1;
-                    string key = poupID.ToString();
+                    int popupID = 1;
+                    string key = popupID.ToString();
                     Definition def = new Definition(key);
                     def.AttributeMap = popTable;
 
@@ -734,12 +734,12 @@ public class MapPanel : MonoBehaviour
             UISprite line = lineList[i];
             line.pivot = UIWidget.Pivot.Left;
             line.cachedTransform.localPosition = pointList[i].transform.localPosition;
-            float distance2 = Vector3.Distance(pointList[i].transform.localPosition, pointList[i + 1].transform.localPosition);
-            line.cachedTransform.localScale = new Vector3(distance2, 10, 1);
-            float distX2 = pointList[i + 1].transform.localPosition.x - pointList[i].transform.localPosition.x;
-            float distY2 = pointList[i + 1].transform.localPosition.y - pointList[i].transform.localPosition.y;
-            float angle2 = Mathf.Atan2(distY2, distX2) * 57.29578f;
-            line.cachedTransform.localRotation = Quaternion.Euler(new Vector3(0, 0, angle2));
+            float distance = Vector3.Distance(pointList[i].transform.localPosition, pointList[i + 1].transform.localPosition);
+            line.cachedTransform.localScale = new Vector3(distance, 10, 1);
+            float distX = pointList[i + 1].transform.localPosition.x - pointList[i].transform.localPosition.x;
+            float distY = pointList[i + 1].transform.localPosition.y - pointList[i].transform.localPosition.y;
+            float angle = Mathf.Atan2(distY, distX) * 57.29578f;
+            line.cachedTransform.localRotation = Quaternion.Euler(new Vector3(0, 0, angle));
         }
     }
 
