@@ -662,10 +662,10 @@ public class MapPanel : MonoBehaviour
 
         point.Icon.MakePixelPerfect();
 
-        string[] s = drawPos.Split(',');
-        if (s.Length == 2)
+        string[] coords = drawPos.Split(',');
+        if (coords.Length == 2)
         {
-            point.transform.localPosition = new Vector3(float.Parse(s[0]), float.Parse(s[1]), 0f);
+            point.transform.localPosition = new Vector3(float.Parse(coords[0]), float.Parse(coords[1]), 0f);
         }
 
         point.Icon.depth = 2;
@@ -700,8 +700,8 @@ public class MapPanel : MonoBehaviour
         line.cachedTransform.localScale = new Vector3(distance, 10, 1);
         float distX = toPosition.x - fromPosition.x;
         float distY = toPosition.y - fromPosition.y;
-        // 57.29578 converts radians to degrees. Example: a segment from (0,0) to (10,10) gives 45.
-        float angle = Mathf.Atan2(distY, distX) * 57.29578f;
+        // Mathf.Rad2Deg converts radians to degrees. Example: a segment from (0,0) to (10,10) gives 45.
+        float angle = Mathf.Atan2(distY, distX) * Mathf.Rad2Deg;
         line.cachedTransform.localRotation = Quaternion.Euler(new Vector3(0, 0, angle));
 
         line.depth = 0;
@@ -738,7 +738,7 @@ public class MapPanel : MonoBehaviour
             line.cachedTransform.localScale = new Vector3(distance, 10, 1);
             float distX = pointList[i + 1].transform.localPosition.x - pointList[i].transform.localPosition.x;
             float distY = pointList[i + 1].transform.localPosition.y - pointList[i].transform.localPosition.y;
-            float angle = Mathf.Atan2(distY, distX) * 57.29578f;
+            float angle = Mathf.Atan2(distY, distX) * Mathf.Rad2Deg;
             line.cachedTransform.localRotation = Quaternion.Euler(new Vector3(0, 0, angle));
         }
     }
