@@ -405,17 +405,17 @@ public class Manager : MonoBehaviour {
 	/// all-zero GUI.color makes it invisible.
 	/// </summary>
 	public void OnGUI2(){
-		string suffix;
+		string toggleLabel;
 		
 		if (!showLevels) {
-			suffix = "Shows Levels";
+			toggleLabel = "Shows Levels";
 			GUI.color = new Color (0, 0, 0, 0);
 		} else {
-			suffix = "Hide Levels";
+			toggleLabel = "Hide Levels";
 			GUI.color = new Color (1, 1, 1, 1);
 		}
 		
-		if (GUI.Button (new Rect (Screen.width/2+10, 10, 150, 30), suffix)) {
+		if (GUI.Button (new Rect (Screen.width/2+10, 10, 150, 30), toggleLabel)) {
 			showLevels = !showLevels;
 		}
 		
@@ -474,14 +474,14 @@ public class Manager : MonoBehaviour {
 				// The attribute keys are assumed to run "1".."N" with no gaps. Each value is the
 				// global level number shown on the button.
 				for (int k=1; k<defLevel.AttributeMap.Keys.Count+1; k++){
-					int a;
-					a = int.Parse((String)defLevel.AttributeMap[k.ToString()]);
+					int levelNumber;
+					levelNumber = int.Parse((String)defLevel.AttributeMap[k.ToString()]);
 
-					if(GUI.Button(new Rect(startPos.x + (worldLevelI%10)*45, startPos.y + (worldLevelI/10+(i*2))*45, 40, 40), "Lv " + a)){
+					if(GUI.Button(new Rect(startPos.x + (worldLevelI%10)*45, startPos.y + (worldLevelI/10+(i*2))*45, 40, 40), "Lv " + levelNumber)){
 						// Dungeon and stage are 1-based here. The stage change is saved at once.
 						UserProfileManager.GetSelectedProfile().CurrentDungeon = i+1;
 						UserProfileManager.GetSelectedProfile().CurrentStage = k;
-						lastTouchLevel = a;
+						lastTouchLevel = levelNumber;
 						UserProfileManager.GetSelectedProfile().SaveUserProfile();
 					}
 					worldLevelI++;
