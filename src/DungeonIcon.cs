@@ -45,7 +45,7 @@ public class DungeonIcon : MonoBehaviour
 
     public void ChangeIcon(bool isSelected, bool isFutureDungeon)
     {
-        UIImageButton imageButton = (UIImageButton)GetComponent<UIImageButton>();
+        UIImageButton imageButton = GetComponent<UIImageButton>();
         bool locked = !Manager.UserProfileManager.GetSelectedProfile().IsDungeonUnlocked(dungeonID);
         
         // Coming-soon dungeons show the on sprite and take no input, whatever the lock state.

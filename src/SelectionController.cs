@@ -317,7 +317,7 @@ public class SelectionController : MonoBehaviour {
     var defList = new List<Definition>();
     // Each item's quantity comes from the profile and is written onto the shared definition as
     // "qty".
-    var config = (ItemConfiguration) Manager.ItemConfig;
+    var config = Manager.ItemConfig;
     var selectable = new Dictionary<string, int>();
 
     AddBeforeGameToSelectableList(selectable, currentProfile.GameMode);

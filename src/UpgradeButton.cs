@@ -149,7 +149,7 @@ public class UpgradeButton : MonoBehaviour
 		}
 		// The currency attribute may be a name or a number; Enum.Parse accepts both and throws on
 		// anything else.
-		this.buyUnit = (BuyUnit)((int)Enum.Parse(typeof(BuyUnit), text));
+		this.buyUnit = (BuyUnit)Enum.Parse(typeof(BuyUnit), text);
 		this.buyUnitSprite.enabled = true;
 		this.buyUnitSprite.spriteName = ((this.buyUnit != BuyUnit.Gems) ? "icon_gold" : "icon_gem");
 		this.buyUnitSprite.MakePixelPerfect();

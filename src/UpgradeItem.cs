@@ -36,8 +36,8 @@ public class UpgradeItem : UITabController
 		// map.
 		Dictionary<string, int> itemMap = new Dictionary<string, int>(user.InGameItemQty);
 
-		List<Definition> tmpDefs = ((Definition[])Manager.ItemConfig.GetSharedInGameItemList()).ArrayToList();
-		tmpDefs.AddRange(((Definition[])Manager.ItemConfig.GetPVEInGameItemList()).ArrayToList());
+		List<Definition> tmpDefs = Manager.ItemConfig.GetSharedInGameItemList().ArrayToList();
+		tmpDefs.AddRange(Manager.ItemConfig.GetPVEInGameItemList().ArrayToList());
 
 		for(int i = 0; i < Manager.ItemConfig.BeforeItemList.Count; i++)
 		{

@@ -31,7 +31,7 @@ public class UpgradeSPButton : UpgradeButton
 
             if(def.AttributeMap["upgradeIcon"] != null)
             {
-                atkIcon.spriteName = (string)def.GetAttributeValue("upgradeIcon");
+                atkIcon.spriteName = def.GetAttributeValue("upgradeIcon");
             }
 
             float totalAttackDamage = 0;

@@ -71,7 +71,7 @@ public class UpgradeSupport : UITabController
 
         //Setup Army buttons
         Dictionary<string, ObjectLevelDefinition> AllUnitLevel = new Dictionary<string, ObjectLevelDefinition>(upm.GetSelectedProfile().AllArmyLevel);
-        List<Definition> unitDefList = ((Definition[])Manager.EnvUnitConfig.EnvUnitList).ArrayToList();
+        List<Definition> unitDefList = Manager.EnvUnitConfig.EnvUnitList.ArrayToList();
         
         for(int i = 0; i < unitDefList.Count; i++)
         {
