@@ -282,14 +282,14 @@ public class SelectionController : MonoBehaviour {
         // hit count for all earlier keys plus its own. For example, damages 10 and 5 with hit
         // counts 2 and 3 store 20, then 35.
         var fTotalAttackDamage = 0f;
-        var null_s = string.Empty;
+        var upgradeValue = string.Empty;
 
         if (def.AttributeMap["upgradeAttribute"] != null && item.Value.GetAttributeValue((string) def.AttributeMap["upgradeAttribute"]) != null) {
-          null_s = item.Value.GetAttributeValue((string) def.AttributeMap["upgradeAttribute"]);
+          upgradeValue = item.Value.GetAttributeValue((string) def.AttributeMap["upgradeAttribute"]);
           if (def.AttributeMap[(string) def.AttributeMap["upgradeAttribute"]] == null) {
-            def.AttributeMap.Add((string) def.AttributeMap["upgradeAttribute"], null_s);
+            def.AttributeMap.Add((string) def.AttributeMap["upgradeAttribute"], upgradeValue);
           } else {
-            def.AttributeMap[(string) def.AttributeMap["upgradeAttribute"]] = null_s;
+            def.AttributeMap[(string) def.AttributeMap["upgradeAttribute"]] = upgradeValue;
           }
         } else {
           // Only keys already present on the definition are counted, so the Add branch below

@@ -128,18 +128,18 @@ public class UpgradeButton : MonoBehaviour
 		this.buttonLabel.Text = localization.Get("txt_LevelUp");
 		// Definition-level price and currency are the defaults, used for items, level -1 or a
 		// missing level row; a missing attribute gives 0.
-		string text = (this.def.AttributeMap["buyUnit"] != null) ? this.def.AttributeMap["buyUnit"].ToString() : "0";
-		int num = (this.def.AttributeMap["unlockPrice"] != null) ? int.Parse(this.def.AttributeMap["unlockPrice"].ToString()) : 0;
+		string buyUnitName = (this.def.AttributeMap["buyUnit"] != null) ? this.def.AttributeMap["buyUnit"].ToString() : "0";
+		int price = (this.def.AttributeMap["unlockPrice"] != null) ? int.Parse(this.def.AttributeMap["unlockPrice"].ToString()) : 0;
 		ObjectLevelDefinition specificLevel = this.config.GetSpecificLevel(this.def.Key, this.currentLevel);
 		if (specificLevel != null && this.currentLevel != -1 && this.purType != PurchaseType.Item)
 		{
 			this.levelLabel.Text = localization.Get("txt_Level") + " " + this.currentLevel;
-			text = specificLevel.GetAttributeValue("buyUnit");
+			buyUnitName = specificLevel.GetAttributeValue("buyUnit");
 			// "Max" in upgradePrice marks the top level; the definition-level price is kept then,
 			// and the max-level branch below replaces the label.
 			if (!specificLevel.GetAttributeValue("upgradePrice").Equals("Max"))
 			{
-				num = int.Parse(specificLevel.GetAttributeValue("upgradePrice"));
+				price = int.Parse(specificLevel.GetAttributeValue("upgradePrice"));
 			}
 		}
 		else
@@ -149,11 +149,11 @@ public class UpgradeButton : MonoBehaviour
 		}
 		// The currency attribute may be a name or a number; Enum.Parse accepts both and throws on
 		// anything else.
-		this.buyUnit = (BuyUnit)Enum.Parse(typeof(BuyUnit), text);
+		this.buyUnit = (BuyUnit)Enum.Parse(typeof(BuyUnit), buyUnitName);
 		this.buyUnitSprite.enabled = true;
 		this.buyUnitSprite.spriteName = ((this.buyUnit != BuyUnit.Gems) ? "icon_gold" : "icon_gem");
 		this.buyUnitSprite.MakePixelPerfect();
-		this.buyAmountLabel.Text = num.ToString();
+		this.buyAmountLabel.Text = price.ToString();
 		UserProfile selectedProfile = Manager.UserProfileManager.GetSelectedProfile();
 		int lastDungeon = selectedProfile.GetLastDungeon();
 		int lastStage = selectedProfile.GetLastStage(lastDungeon);
@@ -165,8 +165,8 @@ public class UpgradeButton : MonoBehaviour
 			this.isLocked = true;
 			this.buyAmountLabel.Text = localization.Get("txt_Lock");
 			this.unlockMsg.enabled = true;
-			int number = Manager.UpgradeManager.NextUnlockLevel(this.purType, this.def);
-			this.unlockMsg.Text = string.Format(localization.Get("txt_LockMsg"), number);
+			int unlockLevel = Manager.UpgradeManager.NextUnlockLevel(this.purType, this.def);
+			this.unlockMsg.Text = string.Format(localization.Get("txt_LockMsg"), unlockLevel);
 			this.levelLabel.enabled = false;
 			this.buttonLabel.enabled = false;
 			this.buyUnitSprite.enabled = false;
@@ -198,12 +198,12 @@ public class UpgradeButton : MonoBehaviour
 		this.upgradeTitle.Text = localization.Get(this.def.GetAttributeValue("name"));
 		// Gems are checked only when the currency is Gems; every other unit is checked against
 		// coins.
-		int num2 = (this.buyUnit != BuyUnit.Gems) ? selectedProfile.Coins : selectedProfile.Gems;
-		if (num2 < num)
+		int balance = (this.buyUnit != BuyUnit.Gems) ? selectedProfile.Coins : selectedProfile.Gems;
+		if (balance < price)
 		{
 			this.notEnoughCash = true;
 			// Example: price 300, coins 120 gives a shortfall of 180, passed to the shop popup.
-			this.notEnoughAmount = num - num2;
+			this.notEnoughAmount = price - balance;
 			// Locked and max-level rows show text instead of a price, so they are not turned red.
 			if (!this.isMaxLevel && !this.isLocked)
 			{
@@ -269,7 +269,7 @@ public class UpgradeButton : MonoBehaviour
 	public virtual void ClickUpgrade()
 	{
 		// The level before the upgrade is read now so the analytics entry can log "from>to".
-		int num = int.Parse(Manager.UserProfileManager.GetSelectedProfile().GetCurrentLevel(this.config, this.def.Key).LevelNum);
+		int fromLevel = int.Parse(Manager.UserProfileManager.GetSelectedProfile().GetCurrentLevel(this.config, this.def.Key).LevelNum);
 		if (this.upgradeMgr.Upgrade(this.purType, this.config, this.def.Key))
 		{
 			if (this.purType == PurchaseType.Hero)
@@ -284,7 +284,7 @@ public class UpgradeButton : MonoBehaviour
 			Hashtable hashtable = new Hashtable();
 			hashtable.Add("ID", this.def.Key);
 			hashtable.Add("ToLevel", this.def.Key + ":" + this.currentLevel);
-			hashtable.Add(this.def.Key, num.ToString() + ">" + this.currentLevel);
+			hashtable.Add(this.def.Key, fromLevel.ToString() + ">" + this.currentLevel);
 			M3Wrapper.LogEventParams("[PVE] Upgrade " + Enum.GetName(typeof(PurchaseType), this.purType), hashtable);
 		}
 	}
