@@ -26,65 +26,65 @@ public class UpgradeCreature : UITabController
 		this.upgradeButtonList = new List<UpgradeButton>();
 		// The profile maps are copied before iterating, so a change to them while rows are set up
 		// cannot break the enumeration.
-		Dictionary<string, ObjectLevelDefinition> dictionary = new Dictionary<string, ObjectLevelDefinition>(userProfileManager.GetSelectedProfile().AllAutoHeroLevel);
-		using (Dictionary<string, ObjectLevelDefinition>.Enumerator enumerator = dictionary.GetEnumerator())
+		Dictionary<string, ObjectLevelDefinition> autoHeroLevels = new Dictionary<string, ObjectLevelDefinition>(userProfileManager.GetSelectedProfile().AllAutoHeroLevel);
+		using (Dictionary<string, ObjectLevelDefinition>.Enumerator enumerator = autoHeroLevels.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				KeyValuePair<string, ObjectLevelDefinition> current = enumerator.Current;
+				KeyValuePair<string, ObjectLevelDefinition> autoHero = enumerator.Current;
 				Configuration armyUnitConfig = Manager.ArmyUnitConfig;
-				Definition definitionByInternalKey = armyUnitConfig.GetDefinitionByInternalKey(current.Key);
-				GameObject gameObject = UnityEngine.Object.Instantiate(this.upgardeHeroItem) as GameObject;
-				gameObject.transform.parent = this.addTarget.transform;
-				gameObject.transform.localScale = Vector3.one;
-				gameObject.transform.localPosition = Vector3.zero;
+				Definition heroDef = armyUnitConfig.GetDefinitionByInternalKey(autoHero.Key);
+				GameObject row = UnityEngine.Object.Instantiate(this.upgardeHeroItem) as GameObject;
+				row.transform.parent = this.addTarget.transform;
+				row.transform.localScale = Vector3.one;
+				row.transform.localPosition = Vector3.zero;
 				// The item prefab's own UIPanel is removed so the row is drawn by the enclosing
 				// panel.
-				if (gameObject.GetComponent<UIPanel>() != null)
+				if (row.GetComponent<UIPanel>() != null)
 				{
-					Radical.RemoveComponent(gameObject, typeof(UIPanel));
+					Radical.RemoveComponent(row, typeof(UIPanel));
 				}
-				UpgradeHeroButton componentInChildren = gameObject.GetComponentInChildren<UpgradeHeroButton>();
-				componentInChildren.SetupButton(buttonOwner, PurchaseType.AutoHero, armyUnitConfig, definitionByInternalKey, int.Parse(current.Value.LevelNum));
-				componentInChildren.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(this.OnNotEnoughCash);
-				this.upgradeButtonList.Add(componentInChildren);
+				UpgradeHeroButton heroButton = row.GetComponentInChildren<UpgradeHeroButton>();
+				heroButton.SetupButton(buttonOwner, PurchaseType.AutoHero, armyUnitConfig, heroDef, int.Parse(autoHero.Value.LevelNum));
+				heroButton.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(this.OnNotEnoughCash);
+				this.upgradeButtonList.Add(heroButton);
 			}
 		}
-		Dictionary<string, ObjectLevelDefinition> dictionary2 = new Dictionary<string, ObjectLevelDefinition>(userProfileManager.GetSelectedProfile().AllArmyLevel);
-		using (Dictionary<string, ObjectLevelDefinition>.Enumerator enumerator2 = dictionary2.GetEnumerator())
+		Dictionary<string, ObjectLevelDefinition> armyLevels = new Dictionary<string, ObjectLevelDefinition>(userProfileManager.GetSelectedProfile().AllArmyLevel);
+		using (Dictionary<string, ObjectLevelDefinition>.Enumerator enumerator = armyLevels.GetEnumerator())
 		{
-			while (enumerator2.MoveNext())
+			while (enumerator.MoveNext())
 			{
-				KeyValuePair<string, ObjectLevelDefinition> current2 = enumerator2.Current;
-				Configuration configuration = Manager.ArmyUnitConfig;
+				KeyValuePair<string, ObjectLevelDefinition> unit = enumerator.Current;
+				Configuration armyUnitConfig = Manager.ArmyUnitConfig;
 				// Skips army entries that are not unit keys.
-				if (!Manager.ArmyUnitConfig.IsUnitKey(current2.Key))
+				if (!Manager.ArmyUnitConfig.IsUnitKey(unit.Key))
 				{
 					continue;
 				}
-				Definition definitionByInternalKey2 = configuration.GetDefinitionByInternalKey(current2.Key);
+				Definition unitDef = armyUnitConfig.GetDefinitionByInternalKey(unit.Key);
 				// A unit at level -1 is listed only if its first level row has an upgradePrice,
 				// meaning it can be bought; otherwise it is hidden.
-				if (current2.Value.LevelNum == "-1")
+				if (unit.Value.LevelNum == "-1")
 				{
-					ObjectLevelDefinition objectLevelDefinition = definitionByInternalKey2.LevelArray[0] as ObjectLevelDefinition;
-					if (!objectLevelDefinition.AttributeMap.ContainsKey("upgradePrice"))
+					ObjectLevelDefinition firstLevel = unitDef.LevelArray[0] as ObjectLevelDefinition;
+					if (!firstLevel.AttributeMap.ContainsKey("upgradePrice"))
 					{
 						continue;
 					}
 				}
-				GameObject gameObject2 = UnityEngine.Object.Instantiate(this.upgradeCreatureItem) as GameObject;
-				gameObject2.transform.parent = this.addTarget.transform;
-				gameObject2.transform.localScale = Vector3.one;
-				gameObject2.transform.localPosition = Vector3.zero;
-				if (gameObject2.GetComponent<UIPanel>() != null)
+				GameObject row = UnityEngine.Object.Instantiate(this.upgradeCreatureItem) as GameObject;
+				row.transform.parent = this.addTarget.transform;
+				row.transform.localScale = Vector3.one;
+				row.transform.localPosition = Vector3.zero;
+				if (row.GetComponent<UIPanel>() != null)
 				{
-					Radical.RemoveComponent(gameObject2, typeof(UIPanel));
+					Radical.RemoveComponent(row, typeof(UIPanel));
 				}
-				UpgradeCreatureButton componentInChildren2 = gameObject2.GetComponentInChildren<UpgradeCreatureButton>();
-				componentInChildren2.SetupButton(buttonOwner, PurchaseType.Unit, configuration, definitionByInternalKey2, int.Parse(current2.Value.LevelNum));
-				componentInChildren2.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(this.OnNotEnoughCash);
-				this.upgradeButtonList.Add(componentInChildren2);
+				UpgradeCreatureButton unitButton = row.GetComponentInChildren<UpgradeCreatureButton>();
+				unitButton.SetupButton(buttonOwner, PurchaseType.Unit, armyUnitConfig, unitDef, int.Parse(unit.Value.LevelNum));
+				unitButton.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(this.OnNotEnoughCash);
+				this.upgradeButtonList.Add(unitButton);
 			}
 		}
 		this.addTarget.Reposition();
