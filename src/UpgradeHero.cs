@@ -28,40 +28,40 @@ public class UpgradeHero : UITabController
 		UIPanel buttonOwner = NGUITools.FindInParents<UIPanel>(base.gameObject);
 		UserProfileManager userProfileManager = Manager.UserProfileManager;
 		this.upgradeButtonList = new List<UpgradeButton>();
-		GameObject gameObject = UnityEngine.Object.Instantiate(this.upgardeHeroItem) as GameObject;
-		gameObject.transform.parent = this.addTarget.transform;
-		gameObject.transform.localScale = Vector3.one;
-		gameObject.transform.localPosition = Vector3.zero;
-		if (gameObject.GetComponent<UIPanel>() != null)
+		GameObject row = UnityEngine.Object.Instantiate(this.upgardeHeroItem) as GameObject;
+		row.transform.parent = this.addTarget.transform;
+		row.transform.localScale = Vector3.one;
+		row.transform.localPosition = Vector3.zero;
+		if (row.GetComponent<UIPanel>() != null)
 		{
-			Radical.RemoveComponent(gameObject, typeof(UIPanel));
+			Radical.RemoveComponent(row, typeof(UIPanel));
 		}
-		UpgradeButton component = gameObject.GetComponentInChildren<UpgradeHeroButton>();
-		Definition definition = Manager.ArmyUnitConfig.GetDefinitionByInternalKey(userProfileManager.GetSelectedHero());
+		UpgradeButton button = row.GetComponentInChildren<UpgradeHeroButton>();
+		Definition def = Manager.ArmyUnitConfig.GetDefinitionByInternalKey(userProfileManager.GetSelectedHero());
 		// The hero level comes from the profile's HeroLevel, not from a level map.
-		component.SetupButton(buttonOwner, PurchaseType.Hero, Manager.ArmyUnitConfig, definition, userProfileManager.GetSelectedProfile().HeroLevel);
-		component.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(this.OnNotEnoughCash);
-		this.upgradeButtonList.Add(component);
-		Dictionary<string, ObjectLevelDefinition> dictionary = new Dictionary<string, ObjectLevelDefinition>(userProfileManager.GetSelectedProfile().SPLevel);
-		using (Dictionary<string, ObjectLevelDefinition>.Enumerator enumerator = dictionary.GetEnumerator())
+		button.SetupButton(buttonOwner, PurchaseType.Hero, Manager.ArmyUnitConfig, def, userProfileManager.GetSelectedProfile().HeroLevel);
+		button.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(this.OnNotEnoughCash);
+		this.upgradeButtonList.Add(button);
+		Dictionary<string, ObjectLevelDefinition> spLevels = new Dictionary<string, ObjectLevelDefinition>(userProfileManager.GetSelectedProfile().SPLevel);
+		using (Dictionary<string, ObjectLevelDefinition>.Enumerator enumerator = spLevels.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				KeyValuePair<string, ObjectLevelDefinition> current = enumerator.Current;
+				KeyValuePair<string, ObjectLevelDefinition> sp = enumerator.Current;
 				Configuration spConfig = Manager.SpConfig;
-				definition = spConfig.GetDefinitionByInternalKey(current.Key);
-				gameObject = (UnityEngine.Object.Instantiate(this.upgradeSPItem) as GameObject);
-				gameObject.transform.parent = this.addTarget.transform;
-				gameObject.transform.localScale = Vector3.one;
-				gameObject.transform.localPosition = Vector3.zero;
-				if (gameObject.GetComponent<UIPanel>() != null)
+				def = spConfig.GetDefinitionByInternalKey(sp.Key);
+				row = (UnityEngine.Object.Instantiate(this.upgradeSPItem) as GameObject);
+				row.transform.parent = this.addTarget.transform;
+				row.transform.localScale = Vector3.one;
+				row.transform.localPosition = Vector3.zero;
+				if (row.GetComponent<UIPanel>() != null)
 				{
-					Radical.RemoveComponent(gameObject, typeof(UIPanel));
+					Radical.RemoveComponent(row, typeof(UIPanel));
 				}
-				component = gameObject.GetComponentInChildren<UpgradeSPButton>();
-				component.SetupButton(buttonOwner, PurchaseType.SpecialSkill, spConfig, definition, int.Parse(current.Value.LevelNum));
-				component.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(this.OnNotEnoughCash);
-				this.upgradeButtonList.Add(component);
+				button = row.GetComponentInChildren<UpgradeSPButton>();
+				button.SetupButton(buttonOwner, PurchaseType.SpecialSkill, spConfig, def, int.Parse(sp.Value.LevelNum));
+				button.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(this.OnNotEnoughCash);
+				this.upgradeButtonList.Add(button);
 			}
 		}
 		this.addTarget.Reposition();
