@@ -49,10 +49,10 @@ public class UpgradeCreatureButton : UpgradeButton
 				// Assumes the level row exists for this level; a null row would throw on the next
 				// line.
 				ObjectLevelDefinition specificLevel = this.config.GetSpecificLevel(this.def.Key, this.currentLevel);
-				string attributeValue = specificLevel.GetAttributeValue("maxLife");
+				string maxLife = specificLevel.GetAttributeValue("maxLife");
 				// A unit with no maxLife has its attack stat moved into the health slot so the row
 				// has no gap.
-				if (attributeValue == null)
+				if (maxLife == null)
 				{
 					this.healthIcon.enabled = false;
 					this.healthText.enabled = false;
@@ -65,7 +65,7 @@ public class UpgradeCreatureButton : UpgradeButton
 				}
 				else
 				{
-					this.healthText.Text = attributeValue;
+					this.healthText.Text = maxLife;
 				}
 				// A definition-chosen upgradeAttribute wins; otherwise melee damage, ranged
 				// damage, then healing, in that order.
@@ -97,19 +97,19 @@ public class UpgradeCreatureButton : UpgradeButton
 			{
 				if (this.def.AttributeMap["maxLife"] != null)
 				{
-					string attributeValue2 = this.def.GetAttributeValue("maxLife");
-					this.healthText.Text = attributeValue2;
+					string maxLife = this.def.GetAttributeValue("maxLife");
+					this.healthText.Text = maxLife;
 				}
 				else
 				{
 					this.healthIcon.enabled = false;
 					this.healthText.enabled = false;
-					Vector3 localPosition2 = this.atkIcon.transform.localPosition;
-					localPosition2.x = this.healthIcon.transform.localPosition.x;
-					this.atkIcon.transform.localPosition = localPosition2;
-					localPosition2 = this.atkText.transform.localPosition;
-					localPosition2.x = this.healthText.transform.localPosition.x;
-					this.atkText.transform.localPosition = localPosition2;
+					Vector3 localPosition = this.atkIcon.transform.localPosition;
+					localPosition.x = this.healthIcon.transform.localPosition.x;
+					this.atkIcon.transform.localPosition = localPosition;
+					localPosition = this.atkText.transform.localPosition;
+					localPosition.x = this.healthText.transform.localPosition.x;
+					this.atkText.transform.localPosition = localPosition;
 				}
 				if (this.def.AttributeMap["attackDamage"] != null)
 				{
@@ -129,23 +129,23 @@ public class UpgradeCreatureButton : UpgradeButton
 					this.atkText.enabled = false;
 				}
 			}
-			UISprite uISprite = null;
-			UISysFontLabel uISysFontLabel = null;
+			UISprite remainingIcon = null;
+			UISysFontLabel remainingText = null;
 			// When one stat is hidden, the stat left alone is centred at x -40 (icon) and 20 (text).
 			if (!this.atkIcon.enabled)
 			{
-				uISprite = this.healthIcon;
-				uISysFontLabel = this.healthText;
+				remainingIcon = this.healthIcon;
+				remainingText = this.healthText;
 			}
 			else if (!this.healthIcon.enabled)
 			{
-				uISprite = this.atkIcon;
-				uISysFontLabel = this.atkText;
+				remainingIcon = this.atkIcon;
+				remainingText = this.atkText;
 			}
-			if (uISprite != null && uISysFontLabel != null)
+			if (remainingIcon != null && remainingText != null)
 			{
-				uISprite.transform.localPosition = new Vector3(-40f, uISprite.transform.localPosition.y, uISprite.transform.localPosition.z);
-				uISysFontLabel.transform.localPosition = new Vector3(20f, uISysFontLabel.transform.localPosition.y, uISysFontLabel.transform.localPosition.z);
+				remainingIcon.transform.localPosition = new Vector3(-40f, remainingIcon.transform.localPosition.y, remainingIcon.transform.localPosition.z);
+				remainingText.transform.localPosition = new Vector3(20f, remainingText.transform.localPosition.y, remainingText.transform.localPosition.z);
 			}
 		}
 	}
