@@ -30,14 +30,14 @@ public class UpgradeItem : UITabController
 
         GameObject newButton;
         Definition def;
-        UpgradeButton ub;
+        UpgradeButton button;
 
 		// Copied so the before-game items added below do not go into the profile's own quantity
 		// map.
 		Dictionary<string, int> itemMap = new Dictionary<string, int>(user.InGameItemQty);
 
-		List<Definition> tmpDefs = Manager.ItemConfig.GetSharedInGameItemList().ArrayToList();
-		tmpDefs.AddRange(Manager.ItemConfig.GetPVEInGameItemList().ArrayToList());
+		List<Definition> itemDefs = Manager.ItemConfig.GetSharedInGameItemList().ArrayToList();
+		itemDefs.AddRange(Manager.ItemConfig.GetPVEInGameItemList().ArrayToList());
 
 		for(int i = 0; i < Manager.ItemConfig.BeforeItemList.Count; i++)
 		{
@@ -47,7 +47,7 @@ public class UpgradeItem : UITabController
 			// mode equals "1".
 			if((string)def.AttributeMap[System.Enum.GetName(typeof(GamePlayMode), user.GameMode)] == "1")
 			{
-				tmpDefs.Add(def);
+				itemDefs.Add(def);
 
 				int qty = 0;
 				Manager.UserProfileManager.GetSelectedProfile().BeforeGameItemQty.TryGetValue(def.Key, out qty);
@@ -58,11 +58,11 @@ public class UpgradeItem : UITabController
 			}
 		}
 
-		for(int i = 0; i <  tmpDefs.Count; i++)
+		for(int i = 0; i <  itemDefs.Count; i++)
 		{
 			// Items with no quantity entry are skipped, so only items the profile tracks get a
 			// button.
-			if(itemMap.ContainsKey(tmpDefs[i].Key))
+			if(itemMap.ContainsKey(itemDefs[i].Key))
 			{
 				Configuration config = Manager.ItemConfig;
 				
@@ -78,10 +78,10 @@ public class UpgradeItem : UITabController
 					Radical.RemoveComponent(newButton, typeof(UIPanel));
 				}
 				
-				ub = newButton.GetComponentInChildren<UpgradeItemButton>();
-				ub.SetupButton(parentPanel, PurchaseType.Item, config, tmpDefs[i], itemMap[tmpDefs[i].Key]);
-				ub.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(OnNotEnoughCash);
-                upgradeButtonList.Add(ub);
+				button = newButton.GetComponentInChildren<UpgradeItemButton>();
+				button.SetupButton(parentPanel, PurchaseType.Item, config, itemDefs[i], itemMap[itemDefs[i].Key]);
+				button.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(OnNotEnoughCash);
+                upgradeButtonList.Add(button);
 			}
 		}
 
