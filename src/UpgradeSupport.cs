@@ -27,72 +27,72 @@ public class UpgradeSupport : UITabController
         upgradeButtonList = new List<UpgradeButton>();
 
         //Setup Base button
-        GameObject baseObj;
+        GameObject row;
 
-        baseObj = (GameObject)Instantiate(upgradeCreatureItem);
-        baseObj.transform.parent = addTarget.transform;
-        baseObj.transform.localScale = Vector3.one;
-        baseObj.transform.localPosition = Vector3.zero;
+        row = (GameObject)Instantiate(upgradeCreatureItem);
+        row.transform.parent = addTarget.transform;
+        row.transform.localScale = Vector3.one;
+        row.transform.localPosition = Vector3.zero;
 
-        if(baseObj.GetComponent<UIPanel>() != null)
+        if(row.GetComponent<UIPanel>() != null)
         {
-            Radical.RemoveComponent(baseObj, typeof(UIPanel));
+            Radical.RemoveComponent(row, typeof(UIPanel));
         }
         
         Definition def;
-        UpgradeButton ub = baseObj.GetComponentInChildren<UpgradeCreatureButton>();
+        UpgradeButton button = row.GetComponentInChildren<UpgradeCreatureButton>();
         def = Manager.EnvUnitConfig.BaseDef;
         // The base level comes from the profile; int.Parse throws if LevelNum is not a whole
         // number.
-        ObjectLevelDefinition localDef = upm.GetSelectedProfile().GetCurrentLevel(Manager.EnvUnitConfig, def.Key);
+        ObjectLevelDefinition baseLevel = upm.GetSelectedProfile().GetCurrentLevel(Manager.EnvUnitConfig, def.Key);
         
-        ub.SetupButton(parentPanel, PurchaseType.Base, Manager.EnvUnitConfig, def, int.Parse(localDef.LevelNum));
-        ub.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(OnNotEnoughCash);
-        upgradeButtonList.Add(ub);
+        button.SetupButton(parentPanel, PurchaseType.Base, Manager.EnvUnitConfig, def, int.Parse(baseLevel.LevelNum));
+        button.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(OnNotEnoughCash);
+        upgradeButtonList.Add(button);
 
         //Setup Summon SP Slot
-        ObjectLevelDefinition spg = upm.GetSelectedProfile().AllSupportLevel["mpGeneratorLevel"];
+        ObjectLevelDefinition mpGeneratorLevel = upm.GetSelectedProfile().AllSupportLevel["mpGeneratorLevel"];
 		def = Manager.GameConfig.GetDefinitionByInternalKey("mpGeneratorLevel");
         
-        baseObj = (GameObject)Instantiate(upgradeSupportItem);
-        baseObj.transform.parent = addTarget.transform;
-        baseObj.transform.localScale = Vector3.one;
-        baseObj.transform.localPosition = Vector3.zero;
+        row = (GameObject)Instantiate(upgradeSupportItem);
+        row.transform.parent = addTarget.transform;
+        row.transform.localScale = Vector3.one;
+        row.transform.localPosition = Vector3.zero;
         
-        if(baseObj.GetComponent<UIPanel>() != null)
+        if(row.GetComponent<UIPanel>() != null)
         {
-            Radical.RemoveComponent(baseObj, typeof(UIPanel));
+            Radical.RemoveComponent(row, typeof(UIPanel));
         }
         
-        ub = baseObj.GetComponentInChildren<UpgradeSupportButton>();
-		ub.SetupButton(parentPanel, PurchaseType.Support, Manager.GameConfig, def, int.Parse(spg.LevelNum));
-        ub.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(OnNotEnoughCash);
-        upgradeButtonList.Add(ub);
+        button = row.GetComponentInChildren<UpgradeSupportButton>();
+		button.SetupButton(parentPanel, PurchaseType.Support, Manager.GameConfig, def, int.Parse(mpGeneratorLevel.LevelNum));
+        button.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(OnNotEnoughCash);
+        upgradeButtonList.Add(button);
 
         //Setup Army buttons
-        Dictionary<string, ObjectLevelDefinition> AllUnitLevel = new Dictionary<string, ObjectLevelDefinition>(upm.GetSelectedProfile().AllArmyLevel);
+        Dictionary<string, ObjectLevelDefinition> allUnitLevel = new Dictionary<string, ObjectLevelDefinition>(upm.GetSelectedProfile().AllArmyLevel);
         List<Definition> unitDefList = Manager.EnvUnitConfig.EnvUnitList.ArrayToList();
         
         for(int i = 0; i < unitDefList.Count; i++)
         {
             // Indexer throws if the profile has no level entry for a unit in the config list.
-            int currentLevel = int.Parse(AllUnitLevel[unitDefList[i].Key].LevelNum);
+            int currentLevel = int.Parse(allUnitLevel[unitDefList[i].Key].LevelNum);
             
-            baseObj = (GameObject)Instantiate(upgradeCreatureItem);
+            row = (GameObject)Instantiate(upgradeCreatureItem);
 
-            baseObj.transform.parent = addTarget.transform;
-            baseObj.transform.localScale = Vector3.one;
-            baseObj.transform.localPosition = Vector3.zero;
+            row.transform.parent = addTarget.transform;
+            row.transform.localScale = Vector3.one;
+            row.transform.localPosition = Vector3.zero;
             
-            if(baseObj.GetComponent<UIPanel>() != null)
+            if(row.GetComponent<UIPanel>() != null)
             {
-                Radical.RemoveComponent(baseObj, typeof(UIPanel));
+                Radical.RemoveComponent(row, typeof(UIPanel));
             }
             
-            ub = baseObj.GetComponentInChildren<UpgradeCreatureButton>();
-            ub.SetupButton(parentPanel,PurchaseType.Unit, Manager.EnvUnitConfig, unitDefList[i], currentLevel);
-            ub.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(OnNotEnoughCash);
-            upgradeButtonList.Add(ub);
+            button = row.GetComponentInChildren<UpgradeCreatureButton>();
+            button.SetupButton(parentPanel,PurchaseType.Unit, Manager.EnvUnitConfig, unitDefList[i], currentLevel);
+            button.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(OnNotEnoughCash);
+            upgradeButtonList.Add(button);
         }
 
 
@@ -112,21 +112,21 @@ public class UpgradeSupport : UITabController
 			Configuration config = Manager.GameConfig;
 			def = config.GetDefinitionByInternalKey(pair.Key);
 
-            baseObj = (GameObject)Instantiate(upgradeSupportItem);
+            row = (GameObject)Instantiate(upgradeSupportItem);
 
-            baseObj.transform.parent = addTarget.transform;
-            baseObj.transform.localScale = Vector3.one;
-            baseObj.transform.localPosition = Vector3.zero;
+            row.transform.parent = addTarget.transform;
+            row.transform.localScale = Vector3.one;
+            row.transform.localPosition = Vector3.zero;
             
-            if(baseObj.GetComponent<UIPanel>() != null)
+            if(row.GetComponent<UIPanel>() != null)
             {
-                Radical.RemoveComponent(baseObj, typeof(UIPanel));
+                Radical.RemoveComponent(row, typeof(UIPanel));
             }
             
-            ub = baseObj.GetComponentInChildren<UpgradeSupportButton>();
-			ub.SetupButton(parentPanel, PurchaseType.Support, config, def, int.Parse(pair.Value.LevelNum));
-            ub.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(OnNotEnoughCash);
-            upgradeButtonList.Add(ub);
+            button = row.GetComponentInChildren<UpgradeSupportButton>();
+			button.SetupButton(parentPanel, PurchaseType.Support, config, def, int.Parse(pair.Value.LevelNum));
+            button.OnNotEnoughCash = new UpgradeButton.PurchaseHandler(OnNotEnoughCash);
+            upgradeButtonList.Add(button);
         }
 
         //Reposition table
