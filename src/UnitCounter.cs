@@ -91,7 +91,7 @@ public class UnitCounter
         get { return playerSummonDict; }
     }
 
-    public Dictionary<string, int> RestictSummonDict
+    public Dictionary<string, int> RestrictSummonDict
     {
         set { restrictSummonDict = value; }
         get { return restrictSummonDict; }
@@ -147,7 +147,7 @@ public class UnitCounter
     /// </summary>
     /// <param name="summonKey">Summon key wanna check</param>
     /// <returns>If can add return true, else return false</returns>
-    public bool IsValidSpwan(string summonKey)
+    public bool IsValidSpawn(string summonKey)
     {
         bool isValid = true;
 

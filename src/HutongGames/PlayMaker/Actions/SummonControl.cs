@@ -148,7 +148,7 @@ namespace HutongGames.PlayMaker.Actions
 		private bool CanSummon(Definition def)
 		{
 			return MPGenerator.PlayerMP >= float.Parse(def.GetAttributeValue("requireMP"))
-				&& unitManager.UnitCounter.IsValidSpwan(def.Key);
+				&& unitManager.UnitCounter.IsValidSpawn(def.Key);
 		}
 
 		/// <summary>
