@@ -162,8 +162,8 @@ public class InGamePanel : MonoBehaviour{
 		}
 		
 		if (waveResolver != null){
-			// Only the first critical wave shows a banner; see TiggerCriticalWaveEffect.
-			waveResolver.criticalWaveHandler += TiggerCriticalWaveEffect;
+			// Only the first critical wave shows a banner; see TriggerCriticalWaveEffect.
+			waveResolver.criticalWaveHandler += TriggerCriticalWaveEffect;
 		}
 
 		// The start voice line is skipped while a tutorial is active.
@@ -384,7 +384,7 @@ public class InGamePanel : MonoBehaviour{
 		messageLabel.transform.localScale = messageLabel.cachedTransform.localScale*MESSAGE_INIT_SCALE;
 	}
 
-	private void TiggerCriticalWaveEffect(int criticalWave){
+	private void TriggerCriticalWaveEffect(int criticalWave){
 		// Later critical waves are ignored.
 		if(criticalWave == 1){	//first wave only.
 			InitTweenEffect();	
