@@ -171,11 +171,11 @@ public class InGamePanel : MonoBehaviour{
 			PlayStartVO();
 
 		//init buff icons.
-		if(itemManager != null && itemManager.ActivitedBuffKeys.Count > 0){
+		if(itemManager != null && itemManager.ActivatedBuffKeys.Count > 0){
 			// Buff icons are laid out left to right 35 units apart: the third icon sits at x = 70.
 			int spaceBetween = 0;
-			for(int i=0; i<itemManager.ActivitedBuffKeys.Count; i++){
-				string itemKey = itemManager.ActivitedBuffKeys[i];
+			for(int i=0; i<itemManager.ActivatedBuffKeys.Count; i++){
+				string itemKey = itemManager.ActivatedBuffKeys[i];
 				Definition def = Manager.ItemConfig.GetDefinitionByInternalKey(itemKey);
 				// Items without an icon get no sprite and leave no gap in the row.
 				if(def.AttributeMap["icon"] != null){

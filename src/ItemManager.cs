@@ -6,12 +6,12 @@ using System.Collections.Generic;
 public class ItemManager : MonoBehaviour
 {
     private ItemConfiguration itemConfig;
-    private Dictionary<GameEventType, List<Item>> activitedItemDict;
+    private Dictionary<GameEventType, List<Item>> activatedItemDict;
     private Dictionary<string, int> slotItemQty;
     private GameObject itemParentObject;
     private int collectedCoin;
     private UserProfile userProfile;
-    private List<string> activitedBuffKeys;
+    private List<string> activatedBuffKeys;
     private bool tutorialMode;
 
     public int CollectedCoin
@@ -20,9 +20,9 @@ public class ItemManager : MonoBehaviour
         set { collectedCoin = value; }
     }
 
-    public List<string> ActivitedBuffKeys
+    public List<string> ActivatedBuffKeys
     {
-        get { return activitedBuffKeys; }
+        get { return activatedBuffKeys; }
     }
 
     // Use this for initialization
@@ -32,11 +32,11 @@ public class ItemManager : MonoBehaviour
         itemConfig = Manager.ItemConfig;
         collectedCoin = 0;
         userProfile = Manager.UserProfileManager.GetSelectedProfile();
-        activitedBuffKeys = new List<string>();
+        activatedBuffKeys = new List<string>();
 
         if (tutorialMode)
         {
-            activitedBuffKeys.Add("BI01");
+            activatedBuffKeys.Add("BI01");
         }
 
         if (itemParentObject == null)
@@ -98,9 +98,9 @@ public class ItemManager : MonoBehaviour
     /// </summary>
     public void RefreshItemDict()
     {
-        // Rebuilt from scratch on each call, but activitedBuffKeys is not cleared, so repeated
+        // Rebuilt from scratch on each call, but activatedBuffKeys is not cleared, so repeated
         // calls add the same keys again.
-        activitedItemDict = new Dictionary<GameEventType, List<Item>>();
+        activatedItemDict = new Dictionary<GameEventType, List<Item>>();
 
         // In tutorial the dictionary stays empty, so ItemEventListener triggers nothing; only the
         // BI01 key added in Awake is reported.
@@ -109,30 +109,30 @@ public class ItemManager : MonoBehaviour
             return;
         }
 
-        Item[] activitedItems = itemParentObject.GetComponents<Item>();
+        Item[] activatedItems = itemParentObject.GetComponents<Item>();
 
-        for (int i = 0; i < activitedItems.Length; i++)
+        for (int i = 0; i < activatedItems.Length; i++)
         {
             // eventTime must name a GameEventType member exactly, otherwise Enum.Parse throws and
             // the remaining items are not registered.
-            GameEventType gameEventType = (GameEventType)Enum.Parse(typeof(GameEventType), activitedItems[i].ItemDef.GetAttributeValue("eventTime"));
+            GameEventType gameEventType = (GameEventType)Enum.Parse(typeof(GameEventType), activatedItems[i].ItemDef.GetAttributeValue("eventTime"));
 
             List<Item> itemList = null;
-            if (!activitedItemDict.TryGetValue(gameEventType, out itemList))
+            if (!activatedItemDict.TryGetValue(gameEventType, out itemList))
             {
                 itemList = new List<Item>();
-                itemList.Add(activitedItems[i]);
-                activitedItemDict.Add(gameEventType, itemList);
+                itemList.Add(activatedItems[i]);
+                activatedItemDict.Add(gameEventType, itemList);
             }
             else
             {
-                itemList.Add(activitedItems[i]);
-                activitedItemDict[gameEventType] = itemList;
+                itemList.Add(activatedItems[i]);
+                activatedItemDict[gameEventType] = itemList;
             }
 
-            activitedBuffKeys.Add(activitedItems[i].ItemDef.Key);
+            activatedBuffKeys.Add(activatedItems[i].ItemDef.Key);
             // Removing the key from the profile means the item applies to this one match only.
-            userProfile.ActivatedItem.Remove(activitedItems[i].ItemDef.Key);
+            userProfile.ActivatedItem.Remove(activatedItems[i].ItemDef.Key);
         }
     }
 
@@ -147,7 +147,7 @@ public class ItemManager : MonoBehaviour
         try
         {
             List<Item> itemsOfEventTime = null;
-            if (activitedItemDict.TryGetValue(eventType, out itemsOfEventTime))
+            if (activatedItemDict.TryGetValue(eventType, out itemsOfEventTime))
             {
                 foreach (Item item in itemsOfEventTime)
                 {

@@ -190,7 +190,7 @@ public class ControlTests {
 		Assert.Equal(0, profile.BeforeGameItemQty["BI01"]);
 		Assert.Equal(1, profile.BeforeGameItemQty["BI02"]);
 		Assert.Empty(profile.ActivatedItem);
-		Assert.Equal(new List<string> { "BI01", "BI02" }, BattleScene.GameCore.GetComponent<ItemManager>().ActivitedBuffKeys);
+		Assert.Equal(new List<string> { "BI01", "BI02" }, BattleScene.GameCore.GetComponent<ItemManager>().ActivatedBuffKeys);
 		Assert.Equal(BattleScene.GameCore.GetComponent<MPGenerator>().Capacity, MPGenerator.PlayerMP, 0);
 		Assert.Equal(28f * 1.2f, BattleScene.Units.SummonedHero.GetComponent<RangedAttack>().Power, 3);
 	}
