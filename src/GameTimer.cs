@@ -5,19 +5,19 @@ using UnityEngine;
 /// means no limit.
 /// </summary>
 public class GameTimer : MonoBehaviour {
-	private float ellapsedTime;
+	private float elapsedTime;
 	private bool stopped;
 
 	public float TimeLimit { get; set; }
 
-	public float EllapsedTime {
-		get { return ellapsedTime; }
-		set { ellapsedTime = value; }
+	public float ElapsedTime {
+		get { return elapsedTime; }
+		set { elapsedTime = value; }
 	}
 
 	void Update() {
 		if (!stopped) {
-			ellapsedTime += Time.deltaTime;
+			elapsedTime += Time.deltaTime;
 		}
 	}
 
@@ -25,11 +25,11 @@ public class GameTimer : MonoBehaviour {
 	/// Seconds since the battle began.
 	/// </summary>
 	public float GetTimeBaseOnSecond() {
-		return ellapsedTime;
+		return elapsedTime;
 	}
 
 	public bool IsTimeUp() {
-		return TimeLimit > 0f && ellapsedTime >= TimeLimit;
+		return TimeLimit > 0f && elapsedTime >= TimeLimit;
 	}
 
 	public void StopTimer() {

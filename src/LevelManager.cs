@@ -184,7 +184,7 @@ public class LevelManager : MonoBehaviour {
             if (this.playerWinLose == PlayerWinLose.Draw)
             {
                 // A draw fills the timer to its limit so the clock reads as fully run out.
-                gameTimer.EllapsedTime = gameTimer.TimeLimit;
+                gameTimer.ElapsedTime = gameTimer.TimeLimit;
             }
             else if (this.playerWinLose == PlayerWinLose.Win)
             {
