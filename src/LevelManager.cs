@@ -18,7 +18,7 @@ public class LevelManager : MonoBehaviour {
     AudioClip winVO, loseVO;
 
     string statusMsg = string.Empty;
-    bool trigger=false;
+    bool gamePaused=false;
 
     private bool tutorialMode;
     private int retryPopupTicket=0;
@@ -67,8 +67,7 @@ public class LevelManager : MonoBehaviour {
     {
         tutorialMode = Manager.UserProfileManager.ActiveTutorial;
         currentGameMode = Manager.UserProfileManager.GetSelectedProfile().GameMode;
-        UserProfileManager userProfileMgr = Manager.UserProfileManager;
-        userProfile = userProfileMgr.GetSelectedProfile();
+        userProfile = Manager.UserProfileManager.GetSelectedProfile();
 
         gameTimer = GameObject.Find("Timer").GetComponent<GameTimer>();
         mpGenerator = GetComponent<MPGenerator>();
@@ -77,7 +76,7 @@ public class LevelManager : MonoBehaviour {
 
         Debug.Log("LevelMange Awake " + userProfile.CurrentDungeon+":"+userProfile.CurrentStage);
         CurrentLevel = Manager.DungeonConfig.GetStageLevel(userProfile.CurrentDungeon, userProfile.CurrentStage);
-        System.Collections.Hashtable eventArduments = new System.Collections.Hashtable();
+        System.Collections.Hashtable eventArguments = new System.Collections.Hashtable();
         LevelDefinition levelDef = Manager.LevelConfig.GetLevel(userProfile.CurrentDungeon, userProfile.CurrentStage);
 
         if (levelDef.PresetSetting.ContainsKey("timeLimit"))
@@ -93,21 +92,21 @@ public class LevelManager : MonoBehaviour {
         {
             Debug.Log("****** [PVE] " + userProfile.CurrentDungeon.ToString("00") + "-" + userProfile.CurrentStage.ToString("00") + " A Start of stage ");
 
-            eventArduments.Clear();
-            eventArduments.Add("Hero", Manager.UserProfileManager.GetSelectedHero());
-            eventArduments.Add("currentDungeon", userProfile.CurrentDungeon);
-            eventArduments.Add("currentStage", userProfile.CurrentStage);
+            eventArguments.Clear();
+            eventArguments.Add("Hero", Manager.UserProfileManager.GetSelectedHero());
+            eventArguments.Add("currentDungeon", userProfile.CurrentDungeon);
+            eventArguments.Add("currentStage", userProfile.CurrentStage);
 
             // Dungeons 0 to 4 and stages 0 to 21 get a per-stage event name; anything else shares
             // one generic name.
             if (userProfile.CurrentDungeon >= 0 && userProfile.CurrentDungeon <= 4 &&
                 userProfile.CurrentStage >= 0 && userProfile.CurrentStage <= 21)
             {
-                M3Wrapper.LogEventParams("[PVE] " + userProfile.CurrentDungeon.ToString("00") + "-" + userProfile.CurrentStage.ToString("00") + " A Start of stage ", eventArduments);
+                M3Wrapper.LogEventParams("[PVE] " + userProfile.CurrentDungeon.ToString("00") + "-" + userProfile.CurrentStage.ToString("00") + " A Start of stage ", eventArguments);
             }
             else
             {
-                M3Wrapper.LogEventParams("[PVE]  A Start of stage unknown stage ", eventArduments);
+                M3Wrapper.LogEventParams("[PVE]  A Start of stage unknown stage ", eventArguments);
             }
         }
         else
@@ -238,7 +237,7 @@ public class LevelManager : MonoBehaviour {
         unitManager.GameFinish();
         yield return new WaitForSeconds(waitTime);
         // Passes the current pause flag to the MP generator, so it is normally false at game end.
-        mpGenerator.TriggerTimer = trigger;
+        mpGenerator.TriggerTimer = gamePaused;
 
         gameTimer.StopTimer();
 
@@ -281,13 +280,13 @@ public class LevelManager : MonoBehaviour {
 
     public bool isGamePaused()
     {
-        return trigger;
+        return gamePaused;
     }
 
     public void PauseInGame()
     {
-        trigger = !trigger;
-        if (trigger)
+        gamePaused = !gamePaused;
+        if (gamePaused)
         {
             // Stores the scale in use so unpausing restores a slowed or sped-up value rather than
             // 1.
