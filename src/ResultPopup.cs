@@ -122,7 +122,7 @@ public class ResultPopup : PopupController
     /// </summary>
     public readonly int[] HINTS_UNLOCK_STAGE = { 1, 3, 9, 13, 15 };
 
-    private UIPanel[] panalGroup;
+    private UIPanel[] panelGroup;
 
 
     // Working
@@ -144,8 +144,8 @@ public class ResultPopup : PopupController
     /// </summary>
     void Start()
     {
-        // panalGroup is filled only in SetupPopUp, so if Start runs first this throws on null.
-        foreach (var panel in panalGroup)
+        // panelGroup is filled only in SetupPopUp, so if Start runs first this throws on null.
+        foreach (var panel in panelGroup)
         {
             if (panel != null)
                 panel.enabled = false;
@@ -180,10 +180,10 @@ public class ResultPopup : PopupController
 
         if (pDef.AttributeMap[KEY_SELECTED_HERO] != null)
         {
-            string HeroNameText = (string)pDef.AttributeMap[KEY_SELECTED_HERO];
+            string heroId = (string)pDef.AttributeMap[KEY_SELECTED_HERO];
             // "id0012" becomes index 11: the first four characters are skipped and the number is
             // taken as 1-based.
-            heroIndex = int.Parse(HeroNameText.Substring(4)) - 1;
+            heroIndex = int.Parse(heroId.Substring(4)) - 1;
             for (int i = 0; i < dummyHero.Length; i++)
             {
                 dummyHero[i].gameObject.SetActive(false);
@@ -253,11 +253,11 @@ public class ResultPopup : PopupController
             {
                 if (pDef.AttributeMap[KEY_PICKED_ITEM_ICONS] != null)
                 {
-                    string[] iconsname = pDef.GetAttributeValue(KEY_PICKED_ITEM_ICONS).Split(',');
-                    for (int i = 0; i < iconsname.Length; i++)
+                    string[] iconNames = pDef.GetAttributeValue(KEY_PICKED_ITEM_ICONS).Split(',');
+                    for (int i = 0; i < iconNames.Length; i++)
                     {
                         ResultItem icon = (ResultItem)Instantiate(iconPrefab);
-                        icon.ItemIcon.spriteName = iconsname[i];
+                        icon.ItemIcon.spriteName = iconNames[i];
                         icon.ItemIcon.MakePixelPerfect();
 
                         Transform trans = icon.transform;
@@ -321,13 +321,13 @@ public class ResultPopup : PopupController
         }
 
         // The child panels are collected once, including the item icons added above.
-        if (panalGroup == null)
+        if (panelGroup == null)
         {
-            panalGroup = GetComponentsInChildren<UIPanel>();
+            panelGroup = GetComponentsInChildren<UIPanel>();
         }
 
         // disable all panel (different with other popup window (  OneButton , TwoButton  ) , you need to call panel show during popup is showing )
-        foreach (var panel in panalGroup)
+        foreach (var panel in panelGroup)
         {
             if (panel != null)
                 panel.enabled = false;
@@ -365,7 +365,7 @@ public class ResultPopup : PopupController
 
     void FadeInFinished()
     {
-        foreach (var panel in panalGroup)
+        foreach (var panel in panelGroup)
         {
             if (panel != null)
                 panel.enabled = true;
@@ -448,7 +448,7 @@ public class ResultPopup : PopupController
     {
         Debug.Log(Time.time + "FinishHide");
 
-        foreach (var panel in panalGroup)
+        foreach (var panel in panelGroup)
         {
             if (panel != null)
                 panel.enabled = false;

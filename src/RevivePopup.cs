@@ -170,13 +170,13 @@ public class RevivePopup : PopupController
 
         if (pDef.AttributeMap["PickedItemIcons"] != null)
         {
-            string[] iconsname = pDef.GetAttributeValue("PickedItemIcons").Split(',');
+            string[] iconNames = pDef.GetAttributeValue("PickedItemIcons").Split(',');
             // Icons are 64 apart and centred on 0; for example 3 icons sit at -64, 0 and 64.
-            int startPos = -32 * (iconsname.Length - 1);
-            for (int i = 0; i < iconsname.Length; i++)
+            int startPos = -32 * (iconNames.Length - 1);
+            for (int i = 0; i < iconNames.Length; i++)
             {
                 UISprite icon = (UISprite)Instantiate(iconPrefab);
-                icon.spriteName =  iconsname[i];
+                icon.spriteName =  iconNames[i];
                 icon.MakePixelPerfect();
     
                 Transform trans = icon.transform;
