@@ -47,11 +47,6 @@ public class ResultPopup : PopupController
     public const string KEY_PICKED_GEM_NUM = "PickedGemNum";		//撿到寶石數量
 
     /// <summary>
-    /// This has the same key string as KEY_BATTLE_RESULT, and SetupPopUp reads it through this
-    /// name.
-    /// </summary>
-    public const string KEY_BATTLE_REULT = "BattleResult";
-    /// <summary>
     /// 貼土用
     /// </summary>
     public const string KEY_HINTS = "Hints";
@@ -246,10 +241,10 @@ public class ResultPopup : PopupController
             coinsInfo.localPosition = new Vector3(coinsInfo.localPosition.x, coinsInfo.localPosition.y - 50, coinsInfo.localPosition.z);
         }
 
-        if (pDef.AttributeMap[KEY_BATTLE_REULT] != null)
+        if (pDef.AttributeMap[KEY_BATTLE_RESULT] != null)
         {
             // BattleResult must be a boxed int; any other type makes this cast throw.
-            if ((int)pDef.AttributeMap[KEY_BATTLE_REULT] == (int)PlayerWinLose.Win)
+            if ((int)pDef.AttributeMap[KEY_BATTLE_RESULT] == (int)PlayerWinLose.Win)
             {
                 if (pDef.AttributeMap[KEY_PICKED_ITEM_ICONS] != null)
                 {
@@ -279,12 +274,12 @@ public class ResultPopup : PopupController
 
             }
 
-            if ((int)pDef.AttributeMap[KEY_BATTLE_REULT] == (int)PlayerWinLose.Win || (int)pDef.AttributeMap[KEY_BATTLE_REULT] == (int)PlayerWinLose.Draw)
+            if ((int)pDef.AttributeMap[KEY_BATTLE_RESULT] == (int)PlayerWinLose.Win || (int)pDef.AttributeMap[KEY_BATTLE_RESULT] == (int)PlayerWinLose.Draw)
             {
                 bgGroup[0].SetSprite(bgData[0], bgGroup[0].GetSpriteIdByName("results_bg_win"));
 
             }
-            else if ((int)pDef.AttributeMap[KEY_BATTLE_REULT] == (int)PlayerWinLose.Lose)
+            else if ((int)pDef.AttributeMap[KEY_BATTLE_RESULT] == (int)PlayerWinLose.Lose)
             {
                 bgGroup[0].SetSprite(bgData[1], bgGroup[0].GetSpriteIdByName("results_bg_lost"));
 
