@@ -81,7 +81,7 @@ public class AutoHeroSummonButton : SummonButton
         {
             // The MP cost label is set only when the definition carries requireMP; otherwise the
             // previous text stays.
-            mpLabel.Text = (string)unitDef.GetAttributeValue("requireMP");
+            mpLabel.Text = unitDef.GetAttributeValue("requireMP");
         }
 		buttonOnImageName = unitDef.GetAttributeValue("assiIcon");
 		buttonOffImageName = unitDef.GetAttributeValue("assiIcon");

@@ -120,8 +120,8 @@ public class InGamePanel : MonoBehaviour{
 		ArmyUnitConfiguration armyUnitConfig = Manager.ArmyUnitConfig;
 		string heroKey = userProfile.IngameHeroKey;
 
-		currentDungeon = (int)userProfile.CurrentDungeon;
-		currentStage = (int)userProfile.CurrentStage;
+		currentDungeon = userProfile.CurrentDungeon;
+		currentStage = userProfile.CurrentStage;
 		
 		// -10 marks a run with no dungeon; stage totals and levels are only looked up for real
 		// dungeons.
@@ -426,7 +426,7 @@ public class InGamePanel : MonoBehaviour{
 
 	private void StageLabelNextStep(){
 		// Past the end of the sequence the method returns at once, so the chain stops.
-		int animationStep = messageLabelStep > messageSequence.Count-1 ? -1 : (int)messageSequence[messageLabelStep];
+		int animationStep = messageLabelStep > messageSequence.Count-1 ? -1 : messageSequence[messageLabelStep];
 		switch(animationStep){
 		default:
 			return;

@@ -57,7 +57,7 @@ public class MPButton : MonoBehaviour
 	public void Update()
 	{
 		// Example: 45 MP of 100 capacity gives a 0.45 fill.
-		mpBar.fillAmount = (float)(MPGenerator.PlayerMP/this.mpGenerator.Capacity);
+		mpBar.fillAmount = MPGenerator.PlayerMP/this.mpGenerator.Capacity;
         popcornText.Text = MPGenerator.PlayerMP.ToString("0.");
         
         //when fill amount is enough for level up, trigger animation start

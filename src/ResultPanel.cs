@@ -31,7 +31,7 @@ public class ResultPanel : MonoBehaviour {
 		levelMgr = GameObject.Find("GameCore").GetComponent<LevelManager>();
 		itemMgr = GameObject.Find("GameCore").GetComponent<ItemManager>();
 		userProfile = Manager.UserProfileManager.GetSelectedProfile();
-		Definition def = Manager.LevelConfig.GetLevelSetting((int)userProfile.CurrentDungeon, (int)userProfile.CurrentStage);
+		Definition def = Manager.LevelConfig.GetLevelSetting(userProfile.CurrentDungeon, userProfile.CurrentStage);
 		// The award string is read once at start; SetupResult parses it as an integer on a win.
 		awardValue = (string)def.AttributeMap["award"];
 	}
