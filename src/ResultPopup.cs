@@ -208,13 +208,13 @@ public class ResultPopup : PopupController
         if (pDef.AttributeMap[KEY_AWARD_COIN_NUM] != null)
         {
             // Award and picked counts add up; for example 30 awarded plus 12 picked shows "x 42".
-            coins += int.Parse(pDef.GetAttributeValue(KEY_AWARD_COIN_NUM).ToString());
+            coins += int.Parse(pDef.GetAttributeValue(KEY_AWARD_COIN_NUM));
 
         }
 
         if (pDef.AttributeMap[KEY_PICKED_COIN_NUM] != null)
         {
-            coins += int.Parse(pDef.GetAttributeValue(KEY_PICKED_COIN_NUM).ToString());
+            coins += int.Parse(pDef.GetAttributeValue(KEY_PICKED_COIN_NUM));
 
         }
 
@@ -223,12 +223,12 @@ public class ResultPopup : PopupController
         int gems = 0;
         if (pDef.AttributeMap[KEY_AWARD_GEM_NUM] != null)
         {
-            gems += int.Parse(pDef.GetAttributeValue(KEY_AWARD_GEM_NUM).ToString());
+            gems += int.Parse(pDef.GetAttributeValue(KEY_AWARD_GEM_NUM));
         }
 
         if (pDef.AttributeMap[KEY_PICKED_GEM_NUM] != null)
         {
-            gems += int.Parse(pDef.GetAttributeValue(KEY_PICKED_GEM_NUM).ToString());
+            gems += int.Parse(pDef.GetAttributeValue(KEY_PICKED_GEM_NUM));
         }
 
         totalGemsLabel.Text = "x " + gems.ToString();
