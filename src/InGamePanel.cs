@@ -69,12 +69,12 @@ public class InGamePanel : MonoBehaviour{
 	/// Step lists for the message label; each number is one of the TWEEN_* constants below and is
 	/// run in order by StageLabelNextStep.
 	/// </summary>
-	private int[] defaultAnimationSequence = {0, 1, 2, 3};
+	private int[] defaultAnimationSequence = {TWEEN_WAIT_LEFT_SCREEN, TWEEN_TRANSLATE_RIGHT, TWEEN_WAIT_AT_CENTER, TWEEN_FADE_OUT};
 	/// <summary>
 	/// Fade sequence: wait off-screen, slide in, wait, fade out at center, fade back in, then leave
 	/// to the right.
 	/// </summary>
-	private int[] fadeAnimationSequence = {0, 1, 2, 4, 5, 6};
+	private int[] fadeAnimationSequence = {TWEEN_WAIT_LEFT_SCREEN, TWEEN_TRANSLATE_RIGHT, TWEEN_WAIT_AT_CENTER, TWEEN_FADE_OUT_AT_CENTER, TWEEN_FADE_IN_AT_CENTER, TWEEN_TRANSLATE_RIGHT_OUT_SCREEN};
 
 	private int effectID;
 	private List<int> messageSequence;
