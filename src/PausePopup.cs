@@ -243,7 +243,7 @@ public class PausePopup : PopupController
 
             // The confirm alert is shown with popup ID "1"; this value is passed as-is to the
             // definition.
-            string popupID = (1).ToString();
+            string popupID = ((int)PopupType.Message).ToString();
             Definition def1 = new Definition(popupID);
             def1.AttributeMap = attributeMap;
 
@@ -296,7 +296,7 @@ public class PausePopup : PopupController
 				attributeMap.Add("CloseButtonVisible", "false");
 				attributeMap.Add("PopupIcon", "icon_caution");
 
-				string popupID = (1).ToString();
+				string popupID = ((int)PopupType.Message).ToString();
 				Definition def1 = new Definition(popupID);
 				def1.AttributeMap = attributeMap;
 

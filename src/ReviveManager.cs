@@ -123,7 +123,7 @@ public class ReviveManager : MonoBehaviour
         attributeMap.Add("CountDownSecond", "10");
 
         // The popup definition is keyed by the number 6 as text, "6".
-        string popkey = 6.ToString();
+        string popkey = ((int)PopupType.Revive).ToString();
         Definition popupDef = new Definition(popkey);
         popupDef.AttributeMap = attributeMap;
 
