@@ -133,9 +133,9 @@ public class InGamePanel : MonoBehaviour{
 			bossStage = false;
 		
 		//set hero icon.
-		Definition d = armyUnitConfig.GetDefinitionByInternalKey(heroKey);
+		Definition heroDef = armyUnitConfig.GetDefinitionByInternalKey(heroKey);
 		if (heroIcon != null){
-			heroIcon.spriteName = d.GetAttributeValue("playerIcon");
+			heroIcon.spriteName = heroDef.GetAttributeValue("playerIcon");
 			heroIcon.MakePixelPerfect();
 		}
 
@@ -243,8 +243,8 @@ public class InGamePanel : MonoBehaviour{
 			Manager.Audio.Play(summonSFX[unit.SummonKey]);
 		}
 		
-		GameObject g = (GameObject)GameObject.Instantiate(effectClone, effectPos, Quaternion.identity);
-		g.SetActive(true);
+		GameObject effect = (GameObject)GameObject.Instantiate(effectClone, effectPos, Quaternion.identity);
+		effect.SetActive(true);
 	}
 	
 	/// <summary>
@@ -259,9 +259,7 @@ public class InGamePanel : MonoBehaviour{
 			if(def != null && def.AttributeMap.ContainsKey("StartVOCount")){
 				int startVOCount = int.Parse((string)def.AttributeMap["StartVOCount"]);
 				
-				string vosfx = null;
-				
-				vosfx = "Sound/VO/StartStage/" + def.Key + "/StartVO" + 
+				string vosfx = "Sound/VO/StartStage/" + def.Key + "/StartVO" + 
 					UnityEngine.Random.Range(0, startVOCount).ToString("00");
 				
 				AudioClip clip = (AudioClip)Resources.Load(vosfx);
@@ -281,25 +279,24 @@ public class InGamePanel : MonoBehaviour{
 		UserProfile upro = Manager.UserProfileManager.GetSelectedProfile();
 		List<string> selectedSummons = upro.SelectedSummonArmy;
 		
-		foreach(string s in selectedSummons){
-			if(s == "Lock"){
+		foreach(string summonKey in selectedSummons){
+			if(summonKey == "Lock"){
 				continue;
 			}
 			
-			Definition def = Manager.ArmyUnitConfig.GetDefinitionByInternalKey(s);
+			Definition def = Manager.ArmyUnitConfig.GetDefinitionByInternalKey(summonKey);
 			// The unit key is the sound file name unless the definition gives SummonSFX.
-			string soundPath = s;
+			string soundPath = summonKey;
 			
 			
 			if(def.AttributeMap.ContainsKey("SummonSFX")){
 				soundPath = (string)def.AttributeMap["SummonSFX"];
 			}
 			
-			string s1 = null;
-			s1 = "Sound/VO/SummonSfx/" + soundPath;
-			AudioClip clip =  (AudioClip)Resources.Load(s1);
+			string sfxPath = "Sound/VO/SummonSfx/" + soundPath;
+			AudioClip clip =  (AudioClip)Resources.Load(sfxPath);
 			// Add throws if the same unit is selected twice.
-			summonSFX.Add(s, clip);
+			summonSFX.Add(summonKey, clip);
 		}
 	}
 
@@ -310,11 +307,11 @@ public class InGamePanel : MonoBehaviour{
 		
 		if(messageLabel != null){
 			effectID = 1;
-			int l = 0;
+			int firstStep = 0;
 			if(messageSequence != null){
 				// Text keys are offset past the steps already queued, so the stage name shows at
 				// the first appended step and "Fight" three steps later.
-				l = messageSequence.Count;
+				firstStep = messageSequence.Count;
 
 				//add animation for displaying message.
 				for (int i=0; i < defaultAnimationSequence.Length; i++){
@@ -330,18 +327,18 @@ public class InGamePanel : MonoBehaviour{
 			messageSequenceScale = new Dictionary<string, Vector3>();
 			
 			if(bossStage){
-				messageTextSequence.Add(KEY_MESSAGE_LABEL+l.ToString("00"), loc.Get("txt_BossStage"));	
+				messageTextSequence.Add(KEY_MESSAGE_LABEL+firstStep.ToString("00"), loc.Get("txt_BossStage"));	
 				messageLabel.color = Color.red;
 			}else if(currentDungeon != -10){
 				int stageLevel = Manager.DungeonConfig.GetStageLevel(currentDungeon, currentStage);
-				messageTextSequence.Add(KEY_MESSAGE_LABEL+l.ToString("00"), 
+				messageTextSequence.Add(KEY_MESSAGE_LABEL+firstStep.ToString("00"), 
 				                        loc.Get("txt_Stage")+" "+stageLevel);
 			}else{
-				messageTextSequence.Add(KEY_MESSAGE_LABEL+l.ToString("00"), 
+				messageTextSequence.Add(KEY_MESSAGE_LABEL+firstStep.ToString("00"), 
 				                        loc.Get("txt_Stage"));
 			}
 			
-			messageTextSequence.Add(KEY_MESSAGE_LABEL+(l+3).ToString("00"), loc.Get("txt_Fight"));
+			messageTextSequence.Add(KEY_MESSAGE_LABEL+(firstStep+3).ToString("00"), loc.Get("txt_Fight"));
 			
 			StageLabelNextStep();	
 		}
