@@ -335,11 +335,11 @@ public class ReviveManager : MonoBehaviour
 
         // Push back enemies 
 
-        foreach (Character enemys in unitManager.UnitCounter.EnemySpawnList.Values)
+        foreach (Character enemy in unitManager.UnitCounter.EnemySpawnList.Values)
         {
             // Dead and Misc units are skipped; the rest are pushed with DoRepulse(0f, 2.2f).
-            if (enemys.IsDead) continue;
-            if (enemys.UnitType != UnitType.Misc) enemys.DoRepulse(0f, 2.2f);
+            if (enemy.IsDead) continue;
+            if (enemy.UnitType != UnitType.Misc) enemy.DoRepulse(0f, 2.2f);
         }
 
         // Active Battle
