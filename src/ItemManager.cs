@@ -174,7 +174,6 @@ public class ItemManager : MonoBehaviour
     public bool UseSlotItem(string key, Hashtable hashTable)
     {
         Definition itemDef = itemConfig.GetDefinitionByInternalKey(key);
-        Item item = null;
 
         // Throws KeyNotFoundException when the key has no slot quantity; a count of 0 or less
         // returns false.
@@ -192,7 +191,7 @@ public class ItemManager : MonoBehaviour
 
         // A component is added on every press and removed again when TriggerEffect fails; stock is
         // decremented only on success.
-        item = (Item)itemParentObject.AddComponent(System.Type.GetType(itemClassName));
+        Item item = (Item)itemParentObject.AddComponent(System.Type.GetType(itemClassName));
         item.ItemDef = itemDef;
 
         if (item.TriggerEffect(GameEventType.PlayerPressItem, hashTable))
@@ -208,7 +207,6 @@ public class ItemManager : MonoBehaviour
     {
         Debug.Log("TriggerItemEffect:" + key);
         Definition itemDef = itemConfig.GetDefinitionByInternalKey(key);
-        Item item = null;
         string[] target = key.Split('_');
         // Fallback class name is the text after the first underscore of the key; a key without an
         // underscore throws IndexOutOfRangeException here.
@@ -219,7 +217,7 @@ public class ItemManager : MonoBehaviour
             itemClassName = (string)itemDef.AttributeMap["itemClass"];
         }
 
-        item = (Item)itemParentObject.AddComponent(System.Type.GetType(itemClassName));
+        Item item = (Item)itemParentObject.AddComponent(System.Type.GetType(itemClassName));
         item.ItemDef = itemDef;
 
         if (item.TriggerEffect(GameEventType.PlayerPressItem, new Hashtable()))
