@@ -69,12 +69,12 @@ public class InGamePanel : MonoBehaviour{
 	/// Step lists for the message label; each number is one of the TWEEN_* constants below and is
 	/// run in order by StageLabelNextStep.
 	/// </summary>
-	private int[] defaultAnimationSequence = {0, 1, 2, 3};
+	private int[] defaultAnimationSequence = {TWEEN_WAIT_LEFT_SCREEN, TWEEN_TRANSLATE_RIGHT, TWEEN_WAIT_AT_CENTER, TWEEN_FADE_OUT};
 	/// <summary>
 	/// Fade sequence: wait off-screen, slide in, wait, fade out at center, fade back in, then leave
 	/// to the right.
 	/// </summary>
-	private int[] fadeAnimationSequence = {0, 1, 2, 4, 5, 6};
+	private int[] fadeAnimationSequence = {TWEEN_WAIT_LEFT_SCREEN, TWEEN_TRANSLATE_RIGHT, TWEEN_WAIT_AT_CENTER, TWEEN_FADE_OUT_AT_CENTER, TWEEN_FADE_IN_AT_CENTER, TWEEN_TRANSLATE_RIGHT_OUT_SCREEN};
 
 	private int effectID;
 	private List<int> messageSequence;
@@ -120,8 +120,8 @@ public class InGamePanel : MonoBehaviour{
 		ArmyUnitConfiguration armyUnitConfig = Manager.ArmyUnitConfig;
 		string heroKey = userProfile.IngameHeroKey;
 
-		currentDungeon = (int)userProfile.CurrentDungeon;
-		currentStage = (int)userProfile.CurrentStage;
+		currentDungeon = userProfile.CurrentDungeon;
+		currentStage = userProfile.CurrentStage;
 		
 		// -10 marks a run with no dungeon; stage totals and levels are only looked up for real
 		// dungeons.
@@ -133,9 +133,9 @@ public class InGamePanel : MonoBehaviour{
 			bossStage = false;
 		
 		//set hero icon.
-		Definition d = armyUnitConfig.GetDefinitionByInternalKey(heroKey);
+		Definition heroDef = armyUnitConfig.GetDefinitionByInternalKey(heroKey);
 		if (heroIcon != null){
-			heroIcon.spriteName = d.GetAttributeValue("playerIcon");
+			heroIcon.spriteName = heroDef.GetAttributeValue("playerIcon");
 			heroIcon.MakePixelPerfect();
 		}
 
@@ -162,8 +162,8 @@ public class InGamePanel : MonoBehaviour{
 		}
 		
 		if (waveResolver != null){
-			// Only the first critical wave shows a banner; see TiggerCriticalWaveEffect.
-			waveResolver.criticalWaveHandler += TiggerCriticalWaveEffect;
+			// Only the first critical wave shows a banner; see TriggerCriticalWaveEffect.
+			waveResolver.criticalWaveHandler += TriggerCriticalWaveEffect;
 		}
 
 		// The start voice line is skipped while a tutorial is active.
@@ -171,11 +171,11 @@ public class InGamePanel : MonoBehaviour{
 			PlayStartVO();
 
 		//init buff icons.
-		if(itemManager != null && itemManager.ActivitedBuffKeys.Count > 0){
+		if(itemManager != null && itemManager.ActivatedBuffKeys.Count > 0){
 			// Buff icons are laid out left to right 35 units apart: the third icon sits at x = 70.
 			int spaceBetween = 0;
-			for(int i=0; i<itemManager.ActivitedBuffKeys.Count; i++){
-				string itemKey = itemManager.ActivitedBuffKeys[i];
+			for(int i=0; i<itemManager.ActivatedBuffKeys.Count; i++){
+				string itemKey = itemManager.ActivatedBuffKeys[i];
 				Definition def = Manager.ItemConfig.GetDefinitionByInternalKey(itemKey);
 				// Items without an icon get no sprite and leave no gap in the row.
 				if(def.AttributeMap["icon"] != null){
@@ -243,8 +243,8 @@ public class InGamePanel : MonoBehaviour{
 			Manager.Audio.Play(summonSFX[unit.SummonKey]);
 		}
 		
-		GameObject g = (GameObject)GameObject.Instantiate(effectClone, effectPos, Quaternion.identity);
-		g.SetActive(true);
+		GameObject effect = (GameObject)GameObject.Instantiate(effectClone, effectPos, Quaternion.identity);
+		effect.SetActive(true);
 	}
 	
 	/// <summary>
@@ -259,9 +259,7 @@ public class InGamePanel : MonoBehaviour{
 			if(def != null && def.AttributeMap.ContainsKey("StartVOCount")){
 				int startVOCount = int.Parse((string)def.AttributeMap["StartVOCount"]);
 				
-				string vosfx = null;
-				
-				vosfx = "Sound/VO/StartStage/" + def.Key + "/StartVO" + 
+				string vosfx = "Sound/VO/StartStage/" + def.Key + "/StartVO" + 
 					UnityEngine.Random.Range(0, startVOCount).ToString("00");
 				
 				AudioClip clip = (AudioClip)Resources.Load(vosfx);
@@ -281,25 +279,24 @@ public class InGamePanel : MonoBehaviour{
 		UserProfile upro = Manager.UserProfileManager.GetSelectedProfile();
 		List<string> selectedSummons = upro.SelectedSummonArmy;
 		
-		foreach(string s in selectedSummons){
-			if(s == "Lock"){
+		foreach(string summonKey in selectedSummons){
+			if(summonKey == "Lock"){
 				continue;
 			}
 			
-			Definition def = Manager.ArmyUnitConfig.GetDefinitionByInternalKey(s);
+			Definition def = Manager.ArmyUnitConfig.GetDefinitionByInternalKey(summonKey);
 			// The unit key is the sound file name unless the definition gives SummonSFX.
-			string soundPath = s;
+			string soundPath = summonKey;
 			
 			
 			if(def.AttributeMap.ContainsKey("SummonSFX")){
 				soundPath = (string)def.AttributeMap["SummonSFX"];
 			}
 			
-			string s1 = null;
-			s1 = "Sound/VO/SummonSfx/" + soundPath;
-			AudioClip clip =  (AudioClip)Resources.Load(s1);
+			string sfxPath = "Sound/VO/SummonSfx/" + soundPath;
+			AudioClip clip =  (AudioClip)Resources.Load(sfxPath);
 			// Add throws if the same unit is selected twice.
-			summonSFX.Add(s, clip);
+			summonSFX.Add(summonKey, clip);
 		}
 	}
 
@@ -310,11 +307,11 @@ public class InGamePanel : MonoBehaviour{
 		
 		if(messageLabel != null){
 			effectID = 1;
-			int l = 0;
+			int firstStep = 0;
 			if(messageSequence != null){
 				// Text keys are offset past the steps already queued, so the stage name shows at
 				// the first appended step and "Fight" three steps later.
-				l = messageSequence.Count;
+				firstStep = messageSequence.Count;
 
 				//add animation for displaying message.
 				for (int i=0; i < defaultAnimationSequence.Length; i++){
@@ -330,18 +327,18 @@ public class InGamePanel : MonoBehaviour{
 			messageSequenceScale = new Dictionary<string, Vector3>();
 			
 			if(bossStage){
-				messageTextSequence.Add(KEY_MESSAGE_LABEL+l.ToString("00"), loc.Get("txt_BossStage"));	
+				messageTextSequence.Add(KEY_MESSAGE_LABEL+firstStep.ToString("00"), loc.Get("txt_BossStage"));	
 				messageLabel.color = Color.red;
 			}else if(currentDungeon != -10){
 				int stageLevel = Manager.DungeonConfig.GetStageLevel(currentDungeon, currentStage);
-				messageTextSequence.Add(KEY_MESSAGE_LABEL+l.ToString("00"), 
+				messageTextSequence.Add(KEY_MESSAGE_LABEL+firstStep.ToString("00"), 
 				                        loc.Get("txt_Stage")+" "+stageLevel);
 			}else{
-				messageTextSequence.Add(KEY_MESSAGE_LABEL+l.ToString("00"), 
+				messageTextSequence.Add(KEY_MESSAGE_LABEL+firstStep.ToString("00"), 
 				                        loc.Get("txt_Stage"));
 			}
 			
-			messageTextSequence.Add(KEY_MESSAGE_LABEL+(l+3).ToString("00"), loc.Get("txt_Fight"));
+			messageTextSequence.Add(KEY_MESSAGE_LABEL+(firstStep+3).ToString("00"), loc.Get("txt_Fight"));
 			
 			StageLabelNextStep();	
 		}
@@ -384,7 +381,7 @@ public class InGamePanel : MonoBehaviour{
 		messageLabel.transform.localScale = messageLabel.cachedTransform.localScale*MESSAGE_INIT_SCALE;
 	}
 
-	private void TiggerCriticalWaveEffect(int criticalWave){
+	private void TriggerCriticalWaveEffect(int criticalWave){
 		// Later critical waves are ignored.
 		if(criticalWave == 1){	//first wave only.
 			InitTweenEffect();	
@@ -426,7 +423,7 @@ public class InGamePanel : MonoBehaviour{
 
 	private void StageLabelNextStep(){
 		// Past the end of the sequence the method returns at once, so the chain stops.
-		int animationStep = messageLabelStep > messageSequence.Count-1 ? -1 : (int)messageSequence[messageLabelStep];
+		int animationStep = messageLabelStep > messageSequence.Count-1 ? -1 : messageSequence[messageLabelStep];
 		switch(animationStep){
 		default:
 			return;

@@ -47,11 +47,6 @@ public class ResultPopup : PopupController
     public const string KEY_PICKED_GEM_NUM = "PickedGemNum";		//撿到寶石數量
 
     /// <summary>
-    /// This has the same key string as KEY_BATTLE_RESULT, and SetupPopUp reads it through this
-    /// name.
-    /// </summary>
-    public const string KEY_BATTLE_REULT = "BattleResult";
-    /// <summary>
     /// 貼土用
     /// </summary>
     public const string KEY_HINTS = "Hints";
@@ -122,7 +117,7 @@ public class ResultPopup : PopupController
     /// </summary>
     public readonly int[] HINTS_UNLOCK_STAGE = { 1, 3, 9, 13, 15 };
 
-    private UIPanel[] panalGroup;
+    private UIPanel[] panelGroup;
 
 
     // Working
@@ -144,8 +139,8 @@ public class ResultPopup : PopupController
     /// </summary>
     void Start()
     {
-        // panalGroup is filled only in SetupPopUp, so if Start runs first this throws on null.
-        foreach (var panel in panalGroup)
+        // panelGroup is filled only in SetupPopUp, so if Start runs first this throws on null.
+        foreach (var panel in panelGroup)
         {
             if (panel != null)
                 panel.enabled = false;
@@ -180,10 +175,10 @@ public class ResultPopup : PopupController
 
         if (pDef.AttributeMap[KEY_SELECTED_HERO] != null)
         {
-            string HeroNameText = (string)pDef.AttributeMap[KEY_SELECTED_HERO];
+            string heroId = (string)pDef.AttributeMap[KEY_SELECTED_HERO];
             // "id0012" becomes index 11: the first four characters are skipped and the number is
             // taken as 1-based.
-            heroIndex = int.Parse(HeroNameText.Substring(4)) - 1;
+            heroIndex = int.Parse(heroId.Substring(4)) - 1;
             for (int i = 0; i < dummyHero.Length; i++)
             {
                 dummyHero[i].gameObject.SetActive(false);
@@ -213,13 +208,13 @@ public class ResultPopup : PopupController
         if (pDef.AttributeMap[KEY_AWARD_COIN_NUM] != null)
         {
             // Award and picked counts add up; for example 30 awarded plus 12 picked shows "x 42".
-            coins += int.Parse(pDef.GetAttributeValue(KEY_AWARD_COIN_NUM).ToString());
+            coins += int.Parse(pDef.GetAttributeValue(KEY_AWARD_COIN_NUM));
 
         }
 
         if (pDef.AttributeMap[KEY_PICKED_COIN_NUM] != null)
         {
-            coins += int.Parse(pDef.GetAttributeValue(KEY_PICKED_COIN_NUM).ToString());
+            coins += int.Parse(pDef.GetAttributeValue(KEY_PICKED_COIN_NUM));
 
         }
 
@@ -228,12 +223,12 @@ public class ResultPopup : PopupController
         int gems = 0;
         if (pDef.AttributeMap[KEY_AWARD_GEM_NUM] != null)
         {
-            gems += int.Parse(pDef.GetAttributeValue(KEY_AWARD_GEM_NUM).ToString());
+            gems += int.Parse(pDef.GetAttributeValue(KEY_AWARD_GEM_NUM));
         }
 
         if (pDef.AttributeMap[KEY_PICKED_GEM_NUM] != null)
         {
-            gems += int.Parse(pDef.GetAttributeValue(KEY_PICKED_GEM_NUM).ToString());
+            gems += int.Parse(pDef.GetAttributeValue(KEY_PICKED_GEM_NUM));
         }
 
         totalGemsLabel.Text = "x " + gems.ToString();
@@ -246,18 +241,18 @@ public class ResultPopup : PopupController
             coinsInfo.localPosition = new Vector3(coinsInfo.localPosition.x, coinsInfo.localPosition.y - 50, coinsInfo.localPosition.z);
         }
 
-        if (pDef.AttributeMap[KEY_BATTLE_REULT] != null)
+        if (pDef.AttributeMap[KEY_BATTLE_RESULT] != null)
         {
             // BattleResult must be a boxed int; any other type makes this cast throw.
-            if ((int)pDef.AttributeMap[KEY_BATTLE_REULT] == (int)PlayerWinLose.Win)
+            if ((int)pDef.AttributeMap[KEY_BATTLE_RESULT] == (int)PlayerWinLose.Win)
             {
                 if (pDef.AttributeMap[KEY_PICKED_ITEM_ICONS] != null)
                 {
-                    string[] iconsname = pDef.GetAttributeValue(KEY_PICKED_ITEM_ICONS).Split(',');
-                    for (int i = 0; i < iconsname.Length; i++)
+                    string[] iconNames = pDef.GetAttributeValue(KEY_PICKED_ITEM_ICONS).Split(',');
+                    for (int i = 0; i < iconNames.Length; i++)
                     {
                         ResultItem icon = (ResultItem)Instantiate(iconPrefab);
-                        icon.ItemIcon.spriteName = iconsname[i];
+                        icon.ItemIcon.spriteName = iconNames[i];
                         icon.ItemIcon.MakePixelPerfect();
 
                         Transform trans = icon.transform;
@@ -279,12 +274,12 @@ public class ResultPopup : PopupController
 
             }
 
-            if ((int)pDef.AttributeMap[KEY_BATTLE_REULT] == (int)PlayerWinLose.Win || (int)pDef.AttributeMap[KEY_BATTLE_REULT] == (int)PlayerWinLose.Draw)
+            if ((int)pDef.AttributeMap[KEY_BATTLE_RESULT] == (int)PlayerWinLose.Win || (int)pDef.AttributeMap[KEY_BATTLE_RESULT] == (int)PlayerWinLose.Draw)
             {
                 bgGroup[0].SetSprite(bgData[0], bgGroup[0].GetSpriteIdByName("results_bg_win"));
 
             }
-            else if ((int)pDef.AttributeMap[KEY_BATTLE_REULT] == (int)PlayerWinLose.Lose)
+            else if ((int)pDef.AttributeMap[KEY_BATTLE_RESULT] == (int)PlayerWinLose.Lose)
             {
                 bgGroup[0].SetSprite(bgData[1], bgGroup[0].GetSpriteIdByName("results_bg_lost"));
 
@@ -321,13 +316,13 @@ public class ResultPopup : PopupController
         }
 
         // The child panels are collected once, including the item icons added above.
-        if (panalGroup == null)
+        if (panelGroup == null)
         {
-            panalGroup = GetComponentsInChildren<UIPanel>();
+            panelGroup = GetComponentsInChildren<UIPanel>();
         }
 
         // disable all panel (different with other popup window (  OneButton , TwoButton  ) , you need to call panel show during popup is showing )
-        foreach (var panel in panalGroup)
+        foreach (var panel in panelGroup)
         {
             if (panel != null)
                 panel.enabled = false;
@@ -365,7 +360,7 @@ public class ResultPopup : PopupController
 
     void FadeInFinished()
     {
-        foreach (var panel in panalGroup)
+        foreach (var panel in panelGroup)
         {
             if (panel != null)
                 panel.enabled = true;
@@ -448,7 +443,7 @@ public class ResultPopup : PopupController
     {
         Debug.Log(Time.time + "FinishHide");
 
-        foreach (var panel in panalGroup)
+        foreach (var panel in panelGroup)
         {
             if (panel != null)
                 panel.enabled = false;
