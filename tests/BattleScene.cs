@@ -132,7 +132,8 @@ static class BattleScene {
 	/// <summary>
 	/// A unit prefab: wrapper, unit (body, kinematic rigidbody, FSM, ranged attack whose "Attack" clip
 	/// fires DoRangedDamage), and "Colliders/Range" as its range trigger. Its FSM checks for a target,
-	/// attacks it, and goes to "Death" on the death event.
+	/// attacks it, and goes to "Death" on the death event. A hero with no target to hit waits in
+	/// "Forward" until its looping "Idle" clip loops, then checks again.
 	/// </summary>
 	public static GameObject UnitPrefab<T>(string key, UnitType type, float range) where T : Character {
 		bool player = type != UnitType.EnemyUnit && type != UnitType.Boss;
@@ -163,10 +164,13 @@ static class BattleScene {
 			fsm.AddState("Check", new CheckFakeHeroTarget {
 				rangedAttackEvent = FsmEvent.GetFsmEvent("ATTACK"), stepBackwardEvent = FsmEvent.GetFsmEvent("WAIT"),
 				goForwardEvent = FsmEvent.GetFsmEvent("WAIT")
-			}).AddTransition("ATTACK", "Attack").AddTransition("WAIT", "Check");
+			}).AddTransition("ATTACK", "Attack").AddTransition("WAIT", type == UnitType.Hero ? "Forward" : "Check");
 			fsm.AddState("Attack", new PlaySpriteAnimation { animName = "Attack", finishEvent = FsmEvent.GetFsmEvent("DONE") })
 				.AddTransition("DONE", "Check");
 			if (type == UnitType.Hero) {
+				unit.GetComponent<exSpriteAnimation>().AddAnimation("Idle", 0.3f, WrapMode.Loop);
+				fsm.AddState("Forward", new PlaySpriteAnimation { animName = "Idle", loopEvent = FsmEvent.GetFsmEvent("LOOP") })
+					.AddTransition("LOOP", "Check");
 				Skills(unit, fsm, tracker);
 			}
 		} else {

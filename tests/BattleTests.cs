@@ -35,6 +35,20 @@ public class BattleTests {
 		Assert.Equal(400f, units.SummonedHero.Hp);
 		Assert.Equal(1300f, units.HomePortal.Hp);
 		Assert.Equal("Battle", CoreFsm.ActiveStateName);
+		// The hero waits in "Forward" on its looping 0.3 s "Idle" clip, whose length a frame lands on
+		// exactly; the crossing after that frame sends it back to "Check", once.
+		PlayMakerFSM heroFsm = units.SummonedHero.GetComponent<PlayMakerFSM>();
+		exSpriteAnimState idle = units.SummonedHero.GetComponent<exSpriteAnimation>().GetAnimation("Idle");
+		Assert.True(Player.RunUntil(() => idle.time >= idle.length, 1f));
+		Assert.Equal(idle.length, idle.time);
+		Assert.Equal("Forward", heroFsm.ActiveStateName);
+		int leaves = 0;
+		for (int frame = 0; frame < 3; frame++) {
+			bool waiting = heroFsm.ActiveStateName == "Forward";
+			Player.Frame();
+			if (waiting && heroFsm.ActiveStateName != "Forward") leaves++;
+		}
+		Assert.Equal(1, leaves);
 		Player.Run(1f);
 		Assert.Equal(1, units.UnitCounter.EnemySummonCount);
 		Player.Run(5f);

@@ -98,7 +98,7 @@ namespace HutongGames.PlayMaker.Actions
 			
 			// For the other wrap modes the loop event is sent only when time crosses the length,
 			// not while it stays beyond it.
-			if (anim.wrapMode != WrapMode.ClampForever && anim.time > anim.length && prevAnimTime < anim.length) {
+			if (anim.wrapMode != WrapMode.ClampForever && anim.time > anim.length && prevAnimTime <= anim.length) {
 				Fsm.Event(loopEvent);
 			}
 			prevAnimTime = anim.time;
